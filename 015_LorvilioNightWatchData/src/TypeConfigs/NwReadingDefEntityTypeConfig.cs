@@ -1,0 +1,27 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata.Builders;
+using Lorvilio.NightWatch.Data.Entities;
+using Lorvilio.NightWatch.Models;
+
+namespace Lorvilio.NightWatch.Data.TypeConfigs;
+
+/// <summary>
+/// Defaults give an identity transform: multiplier 1, divisor 1, constant 0.
+/// </summary>
+public class NwReadingDefEntityTypeConfig : IEntityTypeConfiguration<NwReadingDefEntity>
+{
+    public void Configure(EntityTypeBuilder<NwReadingDefEntity> builder)
+    {
+        builder.Property(b => b.ExcludeFromOee).HasDefaultValue(false);
+        // Stored as the enum's integer value; renumbering members breaks existing definitions.
+        builder.Property(b => b.AggregationMethod).HasDefaultValue(NwReadingAggregations.Min).HasConversion<int>();
+        builder.Property(b => b.Multiplier).HasDefaultValue(1);
+        builder.Property(b => b.Divisor).HasDefaultValue(1);
+        builder.Property(b => b.Constant).HasDefaultValue(0);
+        // Indexes
+        builder.HasIndex(b => new { b.TenantId, b.InstanceId, b.ReadingDefinitionUid, b.VersionNo, b.ExternalId });
+        // Second lookup over the same version prefix, ending in measurement unit instead of
+        // external id.
+        builder.HasIndex(b => new { b.TenantId, b.InstanceId, b.ReadingDefinitionUid, b.VersionNo, b.MeasurementUnit });
+    }
+}
