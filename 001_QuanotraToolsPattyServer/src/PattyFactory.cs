@@ -92,15 +92,19 @@ namespace Quanotra.Tools.Patty.Server
         /// </summary>
         /// <param name="request">The IPattyRequest contains the data associated with the current request (like the verb, or the url).</param>
         /// <param name="response">The IPattyResponse is a future response. You can modify it and finally the HandleRequest method will send it to the user.</param>
-        private Task WrapOnRequest(IPattyRequest request, IPattyResponse response)
+        private async Task WrapOnRequest(IPattyRequest request, IPattyResponse response)
         {
-            // The handler's task is not awaited, so any output it writes after its first await may
-            // arrive after the response has already been terminated and sent.
-            OnRequest(request, response).ConfigureAwait(false);
-
-            // Returns an already completed task, so HandleRequest continues to OnTermination
-            // straight away.
-            return Task.FromResult(true);
+            // The handler is awaited, so its output is in before the response is sent; a handler
+            // that throws ends the request with 500 (unless it already terminated it) instead of
+            // leaving OnTermination, and with it the whole server, waiting forever.
+            try
+            {
+                await OnRequest(request, response).ConfigureAwait(false);
+            }
+            catch (Exception)
+            {
+                response.Terminate(System.Net.HttpStatusCode.InternalServerError);
+            }
         }
     }
 }

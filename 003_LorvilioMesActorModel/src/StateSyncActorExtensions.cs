@@ -24,7 +24,7 @@ namespace Lorvilio.Mes.ActorModel
           // Both checks use null-conditional access, so a null config simply creates nothing.
           if(config?.ShouldSyncState != true) return;
 
-          if(config?.DataStoreType != StateStoreTypes.Database) return;
+          if(config?.DataStoreType != StateStoreTypes.MesDb) return;
 
           // postgres hypertable only supported
           var stateStoreConfig = config.DbDataStore;

@@ -236,7 +236,7 @@ namespace Lorvilio.Mes.Core
 			// when the selected provider is SQLite.
 			var stateStore = stateStoreConfig.Databases.FirstOrDefault(x => x.Key.Equal_Invariant_CI(stateStoreConfig.DatabaseKey ?? "default"))?.Provider;
 
-			if (stateStore != SupportedDatabases.SQLite)
+			if (stateStore != SupportedDatabases.Sqlite)
 				return;
 
 			switch (mesConfig.StateSyncServiceType)
@@ -244,12 +244,12 @@ namespace Lorvilio.Mes.Core
 				case StateSyncServiceTypes.None:
 					return;
 
-				case StateSyncServiceTypes.EasyMesCloud:
+				case StateSyncServiceTypes.Database:
 					services.AddSingleton(mesConfig.DbSync);
 					services.AddTransient<IMesStateSyncService>(sp => new DbMesSystemStatusSyncService(sp.GetRequiredService<SyncDbConfig>()));
 					break;
 
-				case StateSyncServiceTypes.EasyThingsPlatform:
+				case StateSyncServiceTypes.EasyThings:
 					services.AddSingleton<EasyThingsStateSyncApiAuthenticator>();
 					services.AddSingleton(mesConfig.EasyThingsSync);
 					services.AddSingleton(mesConfig.EasyThingsSync.IdentityClient);

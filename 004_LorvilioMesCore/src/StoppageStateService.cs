@@ -181,7 +181,7 @@ namespace Lorvilio.Mes.Core
 				ReadingDefName = "Undefined Stoppage",
 				ReadingDefExtraProps = new()
 				{
-					SignalTypeEnum = Lorvilio.NightWatch.Models.NwSignalTypes.STOPPAGE,
+					SignalTypeEnum = Lorvilio.NightWatch.Models.NwSignalTypes.STOP,
 					StopStartValue = "1",
 					StopEndValue = "0",
 					SignalPriority = int.MinValue,

@@ -28,12 +28,12 @@ public static class AlertNotificationTransformExtensions
     {
         switch (publishType)
         {
-            case AlertPublishTypes.PerReadingAlert:
+            case AlertPublishTypes.PerAlertMessage:
                 {
                     var result = payload.SerializeAs_PerAlertMessage();
                     return result;
                 }
-            case AlertPublishTypes.DeviceGroupedAlert:
+            case AlertPublishTypes.GroupedByUnitMessages:
                 {
                     return payload.SerializeAs_GroupedByDevice();
                 }
@@ -166,14 +166,14 @@ public static class AlertNotificationTransformExtensions
     }
 
     /// <summary>
-    /// Device alerts support only PerAlert. Any other value, or null, returns null and the target
+    /// Device alerts support only PerAlertMessage. Any other value, or null, returns null and the target
     /// is skipped.
     /// </summary>
     static Dictionary<NwSinkDeviceAlertPayloadDescriptor, string> SerializeAlert(this List<DeviceAlertStatusResultSurrogate> payload, DeviceAlertPublishTypes? publishType)
     {
         switch (publishType)
         {
-            case DeviceAlertPublishTypes.PerAlert:
+            case DeviceAlertPublishTypes.PerAlertMessage:
                 {
                     return payload.SerializeAs_PerAlertMessage();
                 }

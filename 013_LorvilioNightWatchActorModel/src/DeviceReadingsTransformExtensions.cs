@@ -10,7 +10,6 @@ using Lorvilio.NightWatch.ActorModel.Support;
 using Azure.Messaging.ServiceBus;
 using System.Net.Http;
 using Lorvilio.NightWatch.Influx;
-using Lorvilio.NightWatch.Models.RouteConstants;
 using Lorvilio.NightWatch.DataCollector.IoBox.RegisterWrite;
 using RabbitMQ.Client;
 
@@ -27,11 +26,11 @@ namespace Lorvilio.NightWatch.ActorModel
         {
             if (publishType != null)
             {
-                // By_Device_AsIs takes no filter, so the MES-mode and caller filters are ignored
+                // Device_AsIs takes no filter, so the MES-mode and caller filters are ignored
                 // for that publish type.
                 switch(publishType)
                 {
-                    case ReadingPublishTypes.By_Device_AsIs:
+                    case ReadingPublishTypes.Device_AsIs:
                         return payload.SerializeToSinkPayload_By_Device_AsIs();
                     case ReadingPublishTypes.Device_Flat:
                         return payload.SerializeToSinkPayload_Device_Flat(filter);
@@ -110,7 +109,7 @@ namespace Lorvilio.NightWatch.ActorModel
 
                             // The topic name is derived per descriptor, so one topic can fan out
                             // to several MQTT topics.
-                            msg.Topic = topic.ReadingTopicOrQueue(payload.TenantId, payload.InstanceId, readingTypeDescriptor);
+                            msg.Topic = topic.ReadingTopicOrQueue(payload.TenantId, payload.InstanceId, readingTypeDescriptor, "/");
                             result.Add(msg);
                         }
                     }

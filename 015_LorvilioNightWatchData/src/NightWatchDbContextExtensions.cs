@@ -23,7 +23,7 @@ public static class NightWatchDbContextExtensions
 
         switch (provider)
         {
-            case SupportedDatabases.PostgreSql:
+            case SupportedDatabases.Postgres:
                 connectionString = configuration.GetConnectionString(NightwatchDatabaseProvider.Postgres.Provider.ToString());
                 break;
 
@@ -60,7 +60,7 @@ public static class NightWatchDbContextExtensions
     {
         switch (provider)
         {
-            case SupportedDatabases.PostgreSql:
+            case SupportedDatabases.Postgres:
                 builder.UseNpgsql(
                     connectionString,
                     x => x

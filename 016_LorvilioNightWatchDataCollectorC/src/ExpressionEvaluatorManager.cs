@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Lorvilio.NightWatch.Commons;
 using Lorvilio.NightWatch.Commons.Logging;
-using Lorvilio.NightWatch.Models.ApiTargets;
 using Lorvilio.NightWatch.Models.Configuration;
 
 namespace Lorvilio.NightWatch.DataCollector.Commons

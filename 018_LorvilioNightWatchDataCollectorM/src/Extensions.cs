@@ -9,7 +9,7 @@ internal static class Extensions
     {
         switch (dataType)
         {
-            case NwDataTypes.UInt8:
+            case NwDataTypes.U8:
                 // Keeps only the low byte of the first register, so 0x1234 reads as 52 (0x34).
                 return (byte)registers[0];
             case NwDataTypes.UInt16:
@@ -24,7 +24,7 @@ internal static class Extensions
                 return (float)registers.ToInt32();
             case NwDataTypes.UInt64:
                 return (float)registers.ToUInt64();
-            case NwDataTypes.Single:
+            case NwDataTypes.Float:
                 return registers.ToFloat();
             default:
                 return 0;

@@ -11,7 +11,7 @@ namespace Lorvilio.NightWatch.IoBox.Serial
     {
         public delegate void LorvilioSerialPortDataReceivedEventHandler(object? sender, LorvilioSerialPortDataReceivedArgs e);
 
-        public event EventHandler<LorvilioSerialPortDataReceivedArgs>? DataReceived;
+        public new event EventHandler<LorvilioSerialPortDataReceivedArgs>? DataReceived;
 
         public SerialPortConfig Config { get; private set; } = null!;
 

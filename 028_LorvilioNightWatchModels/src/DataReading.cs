@@ -59,4 +59,15 @@ public abstract class DataReading
 		this.ReadingDefUid = readingDefinitionUid;
 		UnitName = unitName;
 	}
+
+	/// <summary>
+	/// A copy with its own Values list, so clearing or refilling the copy's values leaves this
+	/// reading as it is.
+	/// </summary>
+	public DataReading Copy()
+	{
+		var copy = (DataReading)MemberwiseClone();
+		copy.Values = Values == null ? null : new List<DataReadingValue>(Values);
+		return copy;
+	}
 }

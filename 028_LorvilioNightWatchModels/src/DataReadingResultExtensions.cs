@@ -94,23 +94,23 @@ public static class DataReadingResultExtensions
                     SourceUtcTimestamp = a.r.SourceUtcTimestamp,
                     ServerUtcTimestamp = a.r.ServerUtcTimestamp,
                     Value = a.nv.Value,
+                    ValueType = a.nv.ClrType?.Name,
+                    Index = a.nv.Index,
+                    CorrelationId = a.nv.CorrelationId,
+                    MeasurementUnit = a.r.MeasurementUnit,
+                    IsExpression = a.r.IsExpression,
+                    DeviceExternalGroupCode = a.r.DeviceExternalGroupCode,
+                    UnitExternalGroupCode = a.r.UnitExternalGroupCode,
+                    ReadingDefExternalGroupCode = a.r.ReadingDefExternalGroupCode,
+                    ReadingDefExtraProps = a.r.ReadingDefExtraProps,
+                    // A null offset falls back to the host's local offset at the moment each record is
+                    // built, not to the device's offset.
+                    TimeZoneOffset = timeZoneOffset ?? DateTimeOffset.Now.Offset,
+                    // This is only ever true or null, never false.
+                    UndefinedStoppagesDisabled = a.r.UndefinedStoppagesDisabled ? true : null,
+                    ExtraTags = a.r.ExtraTags,
+                    IsSimulation = a.r.IsSimulation,
                 };
-                m.ValueType = a.nv.ClrType?.Name;
-                m.Index = a.nv.Index;
-                m.CorrelationId = a.nv.CorrelationId;
-                m.MeasurementUnit = a.r.MeasurementUnit;
-                m.IsExpression = a.r.IsExpression;
-                m.DeviceExternalGroupCode = a.r.DeviceExternalGroupCode;
-                m.UnitExternalGroupCode = a.r.UnitExternalGroupCode;
-                m.ReadingDefExternalGroupCode = a.r.ReadingDefExternalGroupCode;
-                m.ReadingDefExtraProps = a.r.ReadingDefExtraProps;
-                // A null offset falls back to the host's local offset at the moment each record is
-                // built, not to the device's offset.
-                m.TimeZoneOffset = timeZoneOffset ?? DateTimeOffset.Now.Offset;
-                // This is only ever true or null, never false.
-                m.UndefinedStoppagesDisabled = a.r.UndefinedStoppagesDisabled ? true : null;
-                m.ExtraTags = a.r.ExtraTags;
-                m.IsSimulation = a.r.IsSimulation;
                 return m;
             })
             .ToList();
@@ -155,21 +155,21 @@ public static class DataReadingResultExtensions
                     ReceivedOnSystemTimeUtc = NwTimeService.UtcNow,
                     SourceUtcTimestamp = reading.SourceUtcTimestamp,
                     ServerUtcTimestamp = reading.ServerUtcTimestamp,
-                    Value = a.nv.Value
+                    Value = a.nv.Value,
+                    ValueType = a.nv.ClrType?.Name,
+                    Index = a.nv.Index,
+                    CorrelationId = a.nv.CorrelationId,
+                    MeasurementUnit = reading.MeasurementUnit,
+                    IsExpression = reading.IsExpression,
+                    DeviceExternalGroupCode = reading.DeviceExternalGroupCode,
+                    UnitExternalGroupCode = reading.UnitExternalGroupCode,
+                    ReadingDefExternalGroupCode = reading.ReadingDefExternalGroupCode,
+                    ReadingDefExtraProps = reading.ReadingDefExtraProps,
+                    TimeZoneOffset = timeZoneOffset ?? DateTimeOffset.Now.Offset,
+                    UndefinedStoppagesDisabled = reading.UndefinedStoppagesDisabled ? true : null,
+                    ExtraTags = reading.ExtraTags,
+                    IsSimulation = reading.IsSimulation,
                 };
-                m.ValueType = a.nv.ClrType?.Name;
-                m.Index = a.nv.Index;
-                m.CorrelationId = a.nv.CorrelationId;
-                m.MeasurementUnit = reading.MeasurementUnit;
-                m.IsExpression = reading.IsExpression;
-                m.DeviceExternalGroupCode = reading.DeviceExternalGroupCode;
-                m.UnitExternalGroupCode = reading.UnitExternalGroupCode;
-                m.ReadingDefExternalGroupCode = reading.ReadingDefExternalGroupCode;
-                m.ReadingDefExtraProps = reading.ReadingDefExtraProps;
-                m.TimeZoneOffset = timeZoneOffset ?? DateTimeOffset.Now.Offset;
-                m.UndefinedStoppagesDisabled = reading.UndefinedStoppagesDisabled ? true : null;
-                m.ExtraTags = reading.ExtraTags;
-                m.IsSimulation = reading.IsSimulation;
                 return m;
             })
             .ToList();

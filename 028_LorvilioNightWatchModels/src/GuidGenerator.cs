@@ -36,10 +36,10 @@ namespace Lorvilio.NightWatch.Models
         {
             GuidGenerator generator = db switch
             {
-                SupportedDatabases.pgsql => new GuidGenerator(SequentialGuidType.PostgreOrMySql),
-                SupportedDatabases.mssql => new GuidGenerator(SequentialGuidType.SqlServer),
-                SupportedDatabases.mysql => new GuidGenerator(SequentialGuidType.PostgreOrMySql),
-                SupportedDatabases.sqlite => new GuidGenerator(SequentialGuidType.PostgreOrMySql),
+                SupportedDatabases.Postgres => new GuidGenerator(SequentialGuidType.PostgreOrMySql),
+                SupportedDatabases.SqlServer => new GuidGenerator(SequentialGuidType.SqlServer),
+                SupportedDatabases.MySql => new GuidGenerator(SequentialGuidType.PostgreOrMySql),
+                SupportedDatabases.Sqlite => new GuidGenerator(SequentialGuidType.PostgreOrMySql),
                 _ => throw new NotSupportedException($"Database {db} is not supported"),
             };
 

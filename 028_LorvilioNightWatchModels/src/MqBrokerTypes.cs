@@ -16,7 +16,7 @@ namespace Lorvilio.NightWatch.Models
         /// <summary>
         /// RabbitMQ message queue. 5672.
         /// </summary>
-        Rabbit = 20,
+        RabbitMQ = 20,
         /// <summary>
         /// Redis message queue. 6379.
         /// </summary>

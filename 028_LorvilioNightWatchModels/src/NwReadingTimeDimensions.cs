@@ -14,6 +14,12 @@ namespace Lorvilio.NightWatch.Models
         None,
 
         /// <summary>
+        /// Hourly
+        /// </summary>
+        [Description("Hourly")]
+        Hour = 5,
+
+        /// <summary>
         /// Daily
         /// </summary>
         [Description("Daily")]

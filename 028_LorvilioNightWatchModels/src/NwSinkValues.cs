@@ -1,8 +1,4 @@
 using System;
-using Lorvilio.NightWatch.Commons.Extensions;
-using Lorvilio.NightWatch.Commons.Models.Nightscout;
-using Lorvilio.NightWatch.Commons.Models.NightWatch.Extensions;
-using Lorvilio.NightWatch.Commons.Models.Nightwatch.UserPreferences.Enums;
 
 namespace Lorvilio.NightWatch.Models
 {

@@ -111,7 +111,7 @@ public static class ReadingPayloadExtensions
                     // returned.
                     var isChanged = (oldValue == null && newValue != null)
                                     || (oldValue != null && newValue == null)
-                                    || (oldValue != null && newValue != null && oldValue != newValue);
+                                    || (oldValue != null && newValue != null && !Equals(oldValue, newValue));
                     cache[key] = r;
                     if (isChanged) changes.Add(r);
                 }
@@ -152,7 +152,7 @@ public static class ReadingPayloadExtensions
         // never becomes a stop or start signal.
         if (externalWorkOrder == null || externalWorkOrder.IsTestProduction == null) return null;
 
-        var payload = new ReadingPayload
+        var payload = new ReadingPayload(null)
         {
             TenantId = externalWorkOrder.Unit.TenantId,
             InstanceId = externalWorkOrder.Unit.InstanceId,

@@ -382,7 +382,7 @@ namespace Lorvilio.NightWatch.Models
             var dataReadings = EvaluateUndefinedStoppages();
             if ((dataReadings?.Count ?? 0) > 0)
             {
-                var dataReadingsPayload = dataReadings.TransformReadingPayload(tenantId, instanceId, timezone: timezone);
+                var dataReadingsPayload = dataReadings.TransformReadingPayload(tenantId, instanceId, version: null, timeZoneOffset: timezone);
                 if ((dataReadingsPayload?.Count ?? 0) > 0)
                 {
                     payload.AddRange(dataReadingsPayload);

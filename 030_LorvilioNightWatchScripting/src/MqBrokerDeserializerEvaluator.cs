@@ -62,7 +62,7 @@ namespace Lorvilio.NightWatch.Scripting
         /// </summary>
         public MqMessageDeserializerBase GetInstance(MqDataCollectorConfigBase config)
         {
-            if (config.MessageDeserializerType != MqMessageDeserializerType.CustomMessageDeserializer)
+            if (config.MessageDeserializerType != MqMessageDeserializerTypes.Class)
             {
                 return null;
             }

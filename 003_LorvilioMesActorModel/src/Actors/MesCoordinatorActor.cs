@@ -426,7 +426,7 @@ namespace Lorvilio.Mes.ActorModel.Actors
                     _publisherActor = _context.ActorOf(rabbitProps, "mes_rabbit_publisher");
                 break;
 
-                case MqBrokerTypes.MQTT:
+                case MqBrokerTypes.Mqtt:
                     var mqttProps = MesMqttPublisherActor.CreateProps(_context!.System, _mesConfig);
                     _publisherActor = _context.ActorOf(mqttProps, "mes_mqtt_publisher");
                 break;

@@ -45,6 +45,9 @@ public class MesConfig
     [DisplayName("MES Remote Actor Path")]
     public string? MesRemoteActorPath { get; set; }
 
+    [Category("Deployment")]
+    public string? ClassName { get; set; }
+
     /// <summary>
     /// Derived and excluded from JSON; a remote deployment is valid only when it also has a
     /// non-blank actor path.

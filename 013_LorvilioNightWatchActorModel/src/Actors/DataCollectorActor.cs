@@ -217,12 +217,12 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
                 
                 _dc = new SimulationDataCollector(message.Config, logger);
             }
-            else if (message.Config.Type == DataCollectorTypes.Modbus)
+            else if (message.Config.Type == DataCollectorTypes.ModbusTcp)
             {
                 _dc = new ModbusDataCollector(message.Config,
                     message.DataCollectIntervalOverrideInSeconds, logger, modbusLogger);
             }
-            else if (message.Config.Type == DataCollectorTypes.OpcUa)
+            else if (message.Config.Type == DataCollectorTypes.OpcUA)
             {
                 _dc = new OpcUaDataCollector(message.Config, logger, message.DataCollectIntervalOverrideInSeconds);
             }
@@ -236,7 +236,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
                 var firstDev = message.Config?.DeviceGroups?.SelectMany(x => x.Devices).FirstOrDefault();
                 _dc = new SerialComDataCollector(message.Config, logger);
             }
-            else if (message.Config.Type == DataCollectorTypes.Plc)
+            else if (message.Config.Type == DataCollectorTypes.PlcS7)
             {
                 _dc = new PlcDataCollector(message.Config, message.DataCollectIntervalOverrideInSeconds, logger);
             }

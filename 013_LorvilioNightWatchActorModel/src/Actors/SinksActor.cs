@@ -90,7 +90,7 @@ public class SinksActor : ReceiveActor
             _log.Debug($"{GetType().Name} - Message does not contain any alerts. TenantId={_tenantId}");
             return;
         }
-        // Alerts are routed only to sinks registered as ALERT kind. Database, EasyThings, DCAS
+        // Alerts are routed only to sinks registered as Alert kind. Database, EasyThings, DCAS
         // Energy, DCAS Panel and OPC UA sinks are never registered here, so alerts for them are
         // dropped with a debug log.
         var alertSinkUid = message.SinkUid;
@@ -202,13 +202,11 @@ public class SinksActor : ReceiveActor
              // The child name includes the Uid, so Uids must be unique within one sink type or
              // ActorOf throws. The other creators follow the same naming pattern.
              var sinkActor = Context.ActorOf(actorProps, $"sink_mqtt_{sinkConfig.Uid}");
-            // A sink whose kind is neither ALERT nor DATA is still created, but it gets neither
-            // alerts nor data.
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 // The EventStream subscription gives this actor every CollectorDataReceivedEvent
                 // published in the actor system, not only data meant for this sink.
@@ -234,11 +232,11 @@ public class SinksActor : ReceiveActor
         {
             var actorProps = AzureServiceBusSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_azureservicebus_{sinkConfig.Uid}");
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -266,16 +264,16 @@ public class SinksActor : ReceiveActor
         var readingDefinitions = _config.GetDistinctChardReadingDeifinitons(); // special handling for Redis sinks
         foreach (var sinkConfig in _config.RedisSinks.Where(x => x.Enabled))
         {
-            // Chart reading definitions go only to DATA sinks with PublishChartData set. All other
+            // Chart reading definitions go only to Integration sinks with PublishChartData set. All other
             // Redis sinks get null.
-            var readingDeiftinitionsToPublish = (sinkConfig.SinkKind == SinkKinds.DATA && sinkConfig.PublishChartData) ? readingDefinitions : null;
+            var readingDeiftinitionsToPublish = (sinkConfig.SinkKind == SinkKinds.Integration && sinkConfig.PublishChartData) ? readingDefinitions : null;
             var actorProps = RedisSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig, readingDeiftinitionsToPublish);
             var sinkActor = Context.ActorOf(actorProps, $"sink_redis_{sinkConfig.Uid}");
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -303,11 +301,11 @@ public class SinksActor : ReceiveActor
         {
             var actorProps = RabbitSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_rabbit_{sinkConfig.Uid}");
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -336,11 +334,11 @@ public class SinksActor : ReceiveActor
         {
             var actorProps = WebHookSinkActor.CreateProps(this.Context.System, webHookSinkConfig);
             var webHookPublisherActor = Context.ActorOf(actorProps, $"sink_webhook_{webHookSinkConfig.Uid}");
-            if (webHookSinkConfig.SinkKind == SinkKinds.ALERT)
+            if (webHookSinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(webHookSinkConfig.Uid.ToString(), webHookPublisherActor);
             }
-            else if (webHookSinkConfig.SinkKind == SinkKinds.DATA)
+            else if (webHookSinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(webHookPublisherActor);
             }
@@ -372,8 +370,8 @@ public class SinksActor : ReceiveActor
             // configuration, even if it is not subscribed to data.
             _dbPublisherActors.Add((sinkActor, typeof(DatabaseSinkActor)));
             // With DoNotPublishValues set, the actor exists only to receive the configuration.
-            // Database sinks are never registered for alerts, even when their kind is ALERT.
-            if (sinkConfig.SinkKind == SinkKinds.DATA && !sinkConfig.DoNotPublishValues)
+            // Database sinks are never registered for alerts, even when their kind is Alert.
+            if (sinkConfig.SinkKind == SinkKinds.Integration && !sinkConfig.DoNotPublishValues)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -402,11 +400,11 @@ public class SinksActor : ReceiveActor
             var sinkActor = Context.ActorOf(actorProps, $"sink_rethinkdb_{sinkConfig.Uid}");
             // ReThinkDb sinks receive the configuration and can also be alert or data sinks.
             _dbPublisherActors.Add((sinkActor, typeof(ReThinkDbSinkActor)));
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -436,11 +434,11 @@ public class SinksActor : ReceiveActor
             var sinkActor = Context.ActorOf(actorProps, $"sink_mongodb_{sinkConfig.Uid}");
             // MongoDb sinks receive the configuration and can also be alert or data sinks.
             _dbPublisherActors.Add((sinkActor, typeof(MongoDbSinkActor)));
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -473,7 +471,7 @@ public class SinksActor : ReceiveActor
             _dbPublisherActors.Add((sinkActor, typeof(EasyThingsSinkActor)));
             // As with database sinks, DoNotPublishValues leaves an actor that only receives the
             // configuration. EasyThings sinks are never registered for alerts.
-            if (sinkConfig.SinkKind == SinkKinds.DATA && !sinkConfig.DoNotPublishValues)
+            if (sinkConfig.SinkKind == SinkKinds.Integration && !sinkConfig.DoNotPublishValues)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -502,11 +500,11 @@ public class SinksActor : ReceiveActor
             // of the instance id.
             var actorProps = InfluxSinkActor.CreateProps(this.Context.System, _tenantId, _config, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_influxdb_{sinkConfig.Uid}");
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -524,14 +522,14 @@ public class SinksActor : ReceiveActor
             _log.Error($"Can not create OPC UA sinks. Configuration is null. TenantId={_tenantId}");
             return;
         }
-        // This check counts every enabled sink, but the loop below takes only DATA sinks, so
-        // enabled non-DATA OPC UA sinks pass the check and create no actor and no log line.
+        // This check counts every enabled sink, but the loop below takes only Integration sinks, so
+        // enabled Alert-kind OPC UA sinks pass the check and create no actor and no log line.
         if (!_config.OpcUaSinks.Any(x => x.Enabled))
         {
             _log.Info($"No OPC UA sink definitions found in configuration. Will not create sink actors. TenantId={_tenantId}");
             return;
         }
-        foreach (var sinkConfig in _config.OpcUaSinks.Where(x => x.Enabled && x.SinkKind == SinkKinds.DATA))
+        foreach (var sinkConfig in _config.OpcUaSinks.Where(x => x.Enabled && x.SinkKind == SinkKinds.Integration))
         {
             var actorProps = OpcUaSinkActor.CreateProps(this.Context.System, _tenantId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_opcua_{sinkConfig.Uid}");
@@ -550,14 +548,14 @@ public class SinksActor : ReceiveActor
             _log.Error($"Can not create DCAS Panel  sinks. Configuration is null. TenantId={_tenantId}");
             return;
         }
-        // This check counts every enabled sink, but the loop takes only DATA sinks, so enabled
-        // non-DATA panel sinks are skipped without a log line.
+        // This check counts every enabled sink, but the loop takes only Integration sinks, so enabled
+        // Alert-kind panel sinks are skipped without a log line.
         if (!_config.DcasPanelSinks.Any(x => x.Enabled))
         {
             _log.Info($"No DCAS Panel sink definitions found in configuration. Will not create sink actors. TenantId={_tenantId}");
             return;
         }
-        foreach (var sinkConfig in _config.DcasPanelSinks.Where(x => x.Enabled && x.SinkKind == SinkKinds.DATA))
+        foreach (var sinkConfig in _config.DcasPanelSinks.Where(x => x.Enabled && x.SinkKind == SinkKinds.Integration))
         {
             // A config that fails validation is logged and skipped, and the remaining panels are
             // still created.
@@ -597,7 +595,7 @@ public class SinksActor : ReceiveActor
             var actorProps = DcasEnergySinkActor.CreateProps(this.Context.System, _tenantId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_dcasenergy_{sinkConfig.Uid}");
             // DCAS Energy sinks of any other kind are created but never registered for alerts.
-            if (sinkConfig.SinkKind == SinkKinds.DATA)
+            if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -626,11 +624,11 @@ public class SinksActor : ReceiveActor
         {
             var actorProps = KafkaSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_kafka_{sinkConfig.Uid}");
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }
@@ -657,11 +655,11 @@ public class SinksActor : ReceiveActor
         {
             var actorProps = TimeStreamDbSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_timestream_{sinkConfig.Uid}");
-            if (sinkConfig.SinkKind == SinkKinds.ALERT)
+            if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
                 _alertSinkActors.Add(sinkConfig.Uid.ToString(), sinkActor);
             }
-            else if (sinkConfig.SinkKind == SinkKinds.DATA)
+            else if (sinkConfig.SinkKind == SinkKinds.Integration)
             {
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             }

@@ -66,8 +66,8 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
 
         private bool IsMesConfigValid()
         {
-            // With an UNKNOWN deployment type the MES ids are not compared at all.
-            if (_mesConfig.DeploymentType == MesDeploymentTypes.UNKNOWN)
+            // With MES off (None) the MES ids are not compared at all.
+            if (_mesConfig.DeploymentType == MesDeploymentTypes.None)
             {
                 return true;
             }
@@ -172,7 +172,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
                     return;
                 }
 
-                if (_mesConfig.DeploymentType != MesDeploymentTypes.UNKNOWN)
+                if (_mesConfig.DeploymentType != MesDeploymentTypes.None)
                 {
                     // The second comparison repeats the check above, so here this rejects only
                     // when the MES instance id differs.

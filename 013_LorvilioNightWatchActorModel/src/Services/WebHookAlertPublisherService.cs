@@ -200,8 +200,8 @@ namespace Lorvilio.NightWatch.ActorModel.Services
             // Chooses one request per alert or one per unit; any other publish type throws.
             return topic.AlertPublishType switch
             {
-                AlertPublishTypes.PerMessage => CreateHttpRequestForReadingAlert_PerAlertMessage(topic, alerts, baseUrl),
-                AlertPublishTypes.GroupByUnit => CreateHttpRequestForReadingAlert_GroupedByUnit(topic, alerts, baseUrl),
+                AlertPublishTypes.PerAlertMessage => CreateHttpRequestForReadingAlert_PerAlertMessage(topic, alerts, baseUrl),
+                AlertPublishTypes.GroupedByUnitMessages => CreateHttpRequestForReadingAlert_GroupedByUnit(topic, alerts, baseUrl),
                 _ => throw new InvalidOperationException($"{nameof(AlertPublishTypes)} '{topic.AlertPublishType}' not supported")
             };
         }
@@ -211,7 +211,7 @@ namespace Lorvilio.NightWatch.ActorModel.Services
         {
             return topic.DeviceAlertPublishType switch
             {
-                DeviceAlertPublishTypes.PerMessage => CreateHttpRequestForDeviceAlert_PerAlertMessage(topic, alerts, baseUrl),
+                DeviceAlertPublishTypes.PerAlertMessage => CreateHttpRequestForDeviceAlert_PerAlertMessage(topic, alerts, baseUrl),
                 _ => throw new InvalidOperationException($"{nameof(DeviceAlertPublishTypes)} '{topic.DeviceAlertPublishType}' not supported")
             };
         }

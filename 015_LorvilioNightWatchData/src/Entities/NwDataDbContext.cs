@@ -126,7 +126,7 @@ public class NwDataDbContext : DbContext
                     x => x.MigrationsHistoryTable(MigrationsTableName));
                 break;
 
-            case SupportedDatabases.Sqlserver:
+            case SupportedDatabases.SqlServer:
 
                 optionsBuilder.UseSqlServer(_connectionString, x =>
                 {
@@ -143,7 +143,7 @@ public class NwDataDbContext : DbContext
                     x => x.MigrationsHistoryTable(MigrationsTableName));
                 break;
 
-            case SupportedDatabases.MySQL:
+            case SupportedDatabases.MySql:
                 // The latest supported server version is assumed instead of being detected from
                 // the server, so no connection is opened while the options are configured.
                 var mysqlVersion = Microsoft.EntityFrameworkCore.MySqlServerVersion.LatestSupportedServerVersion;

@@ -12,7 +12,6 @@ using Lorvilio.NightWatch.Data.Entities;
 using Lorvilio.NightWatch.Models;
 using Lorvilio.NightWatch.Models.Configuration;
 using Lorvilio.NightWatch.Models.Events;
-using Lorvilio.NightWatch.Models.Results;
 using Lorvilio.NightWatch.Models.Sinks;
 using Lorvilio.NightWatch.Models.WorkOrder;
 using Lorvilio.NightWatch.TimeService;

@@ -10,9 +10,9 @@ public class NwDataNumericEntityTypeConfig : IEntityTypeConfiguration<NwDataNume
     public void Configure(EntityTypeBuilder<NwDataNumericEntity> builder)
     {
         builder.Property(b => b.IsManualEntry).HasDefaultValue(false);
-        // The enum is stored as an int with NoAggregation as the database default. Changing that
+        // The enum is stored as an int with None as the database default. Changing that
         // member's numeric value alters the meaning of existing rows.
-        builder.Property(b => b.AggregationMethod).HasDefaultValue(NwReadingAggregations.NoAggregation).HasConversion<int>();
+        builder.Property(b => b.AggregationMethod).HasDefaultValue(NwReadingAggregations.None).HasConversion<int>();
 
         // Same non-unique lookup index as the other reading tables. Keep the column order, because
         // queries can only use a leading prefix of it.

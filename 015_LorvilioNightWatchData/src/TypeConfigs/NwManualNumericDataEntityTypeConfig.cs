@@ -12,7 +12,7 @@ public class NwManualNumericDataEntityTypeConfig : IEntityTypeConfiguration<NwMa
         // The database default applies only when the column is omitted on insert; the int
         // conversion stores the enum's numeric value, so renumbering enum members changes the
         // meaning of stored rows.
-        builder.Property(b => b.AggregationMethod).HasDefaultValue(NwReadingAggregations.Min).HasConversion<int>();
+        builder.Property(b => b.AggregationMethod).HasDefaultValue(NwReadingAggregations.None).HasConversion<int>();
         // Rows not copied from previous days get false when the value is not sent.
         builder.Property(b => b.CopiedFromPrevDays).HasDefaultValue(false);
         // Indexes

@@ -14,7 +14,7 @@ public class NwReadingDefEntityTypeConfig : IEntityTypeConfiguration<NwReadingDe
     {
         builder.Property(b => b.ExcludeFromOee).HasDefaultValue(false);
         // Stored as the enum's integer value; renumbering members breaks existing definitions.
-        builder.Property(b => b.AggregationMethod).HasDefaultValue(NwReadingAggregations.Min).HasConversion<int>();
+        builder.Property(b => b.AggregationMethod).HasDefaultValue(NwReadingAggregations.None).HasConversion<int>();
         builder.Property(b => b.Multiplier).HasDefaultValue(1);
         builder.Property(b => b.Divisor).HasDefaultValue(1);
         builder.Property(b => b.Constant).HasDefaultValue(0);

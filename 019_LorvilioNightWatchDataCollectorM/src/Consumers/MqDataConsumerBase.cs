@@ -70,7 +70,7 @@ namespace Lorvilio.NightWatch.DataCollector.MqBroker.Consumers {
             if (_deseralizer != null) return _deseralizer;
 
             var t = config.MessageDeserializerType;
-            _deseralizer = t != MqMessageDeserializerType.Code
+            _deseralizer = t != MqMessageDeserializerTypes.Class
                                 ? MqMessageDeserializerRegistry.GetDeseralizer(config.MessageDeserializerType)
                                 : _codeEvaluator.GetInstance(config);
 

@@ -15,11 +15,11 @@ namespace Lorvilio.NightWatch.DataCollector.MqBroker.Consumers
         {
             switch( device.MqBrokerType)
             {
-                case MqBrokerTypes.MQTT:
+                case MqBrokerTypes.Mqtt:
                     return new MqttDataConsumer(tenantId, device, logger);
-                case MqBrokerTypes.REDIS:
+                case MqBrokerTypes.Redis:
                     return new RedisDataConsumer(tenantId, device, logger);
-                case MqBrokerTypes.RABBIT:
+                case MqBrokerTypes.RabbitMQ:
                     return new RabbitDataConsumer(tenantId, device, logger);
                 default:
                     throw new NotImplementedException($"MqBrokerType {device.MqBrokerType} is not implemented");

@@ -6,6 +6,10 @@ namespace Lorvilio.NightWatch.Models.Configuration
     public enum DataCollectorTypes
     {
         /// <summary>
+        /// Not set; no data collector is started.
+        /// </summary>
+        UNKNOWN = 0,
+        /// <summary>
         /// Modbus TCP
         /// </summary>
         ModbusTcp = 10,

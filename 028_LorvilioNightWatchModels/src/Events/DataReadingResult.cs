@@ -47,4 +47,14 @@ public class DataReadingResult : EventArgs
     public DataReadingResult() { }
 
     public DataReadingResult(string version) => Version = version;
+
+    /// <summary>
+    /// A copy whose readings (and their value lists) are copies too.
+    /// </summary>
+    public DataReadingResult Copy()
+    {
+        var copy = (DataReadingResult)MemberwiseClone();
+        copy.Readings = Readings?.Select(r => r?.Copy()).ToList();
+        return copy;
+    }
 }

@@ -117,8 +117,8 @@ public class AzureServiceBusItemConfig
     // MES related configurations
     [Category("MES")]
     [DisplayName("MES Mode")]
-    [Description("If None all signals will be published, if MesSignalsOnly only MES " +
-        "signals will be published, if DiscardMesSignals MES signals will not be published")]
+    [Description("If None all signals will be published, if Signal only MES " +
+        "signals will be published, if NonSignal MES signals will not be published")]
     [JsonConverter(typeof(JsonStringEnumConverter))]
     public TopicMesMode MesMode { get; set; }
 }

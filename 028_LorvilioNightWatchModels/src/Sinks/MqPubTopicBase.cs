@@ -117,7 +117,7 @@ namespace Lorvilio.NightWatch.Models.Sinks
         [JsonConverter(typeof(JsonStringEnumConverter))]
         [Category("MES")]
         [DisplayName("MES Mode")]
-        [Description("If None all signals will be published, if MesSignalsOnly only MES signals will be published, if DiscardMesSignals MES signals will not be published")]
+        [Description("If None all signals will be published, if Signal only MES signals will be published, if NonSignal MES signals will not be published")]
         public TopicMesMode MesMode { get; set; }
     }
 }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Lorvilio.NightWatch.Commons;
-using Lorvilio.NightWatch.MqBrokerMessages.Models;
 using System.Text.Json.Serialization;
 using static Lorvilio.NightWatch.Commons.UtilityExtensions;
 

@@ -1,7 +1,5 @@
 using Lorvilio.NightWatch.Commons;
-using Lorvilio.NightWatch.MqBrokerMessages.Models;
 using System.Text.Json.Serialization;
-using MQTTnet;
 
 namespace Lorvilio.NightWatch.Models.Sinks
 {

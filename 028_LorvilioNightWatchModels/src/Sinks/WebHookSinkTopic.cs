@@ -58,12 +58,12 @@ namespace Lorvilio.NightWatch.Models.Sinks
         public string ClientSecretEnc { get; set; }
 
         /// <summary>
-        /// None publishes every signal, MesSignalsOnly publishes only MES signals, and
-        /// DiscardMesSignals leaves MES signals out.
+        /// None publishes every signal, Signal publishes only MES signals, and
+        /// NonSignal leaves MES signals out.
         /// </summary>
         [Category("MES")]
         [DisplayName("MES Mode")]
-        [Description("If None all signals will be published, if MesSignalsOnly only MES signals will be published, if DiscardMesSignals MES signals will not be published")]
+        [Description("If None all signals will be published, if Signal only MES signals will be published, if NonSignal MES signals will not be published")]
         public TopicMesMode MesMode { get; set; }
 
     }

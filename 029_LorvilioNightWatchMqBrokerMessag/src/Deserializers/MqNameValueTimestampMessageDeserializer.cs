@@ -39,7 +39,7 @@ public class MqNameValueTimestampMessageDeserializer : MqMessageDeserializerBase
                 {
                     Name = message.Name,
                     Value = message.Value,
-                    TimestampUtc = (config?.IsTimestampUtc == true) ? message.Timestamp : message.Timestamp.ToUniversalTime()
+                    TimestampUtc = (config?.IsTimestampUtc == true) ? new DateTimeOffset(message.Timestamp.DateTime, TimeSpan.Zero) : message.Timestamp.ToUniversalTime()
                 }
             };
     }
@@ -57,7 +57,7 @@ public class MqNameValueTimestampMessageDeserializer : MqMessageDeserializerBase
         {
             Name = message.Name,
             Value = message.Value,
-            TimestampUtc = (config?.IsTimestampUtc == true) ? message.Timestamp : message.Timestamp.ToUniversalTime()
+            TimestampUtc = (config?.IsTimestampUtc == true) ? new DateTimeOffset(message.Timestamp.DateTime, TimeSpan.Zero) : message.Timestamp.ToUniversalTime()
         }).ToArray();
 
         return new List<MqRawData[]>() { values };

@@ -62,7 +62,7 @@ public class MesRabbitPublisherActor : MesBaseMqPublisherActor
             var payloadBytes = System.Text.Encoding.UTF8.GetBytes(payload);
 
             _channel.BasicPublish(_config.Exchange.Name, MqPublisherConsts.RoutingKeyFor(
-                MqBrokerTypes.RabbitMq, _mesConfig!.TenantId, _mesConfig.InstanceId,
+                MqBrokerTypes.RabbitMQ, _mesConfig!.TenantId, _mesConfig.InstanceId,
                 message.RoutingKeyOrTopic.Item1, message.RoutingKeyOrTopic.Item2),
                 props, payloadBytes);
         }
@@ -142,7 +142,7 @@ public class MesRabbitPublisherActor : MesBaseMqPublisherActor
                         args.Add("x-message-ttl", q.TTL.Value);
 
                     var q_name = MqPublisherConsts.QueueFor(
-                        MqBrokerTypes.RabbitMq, _mesConfig!.TenantId,
+                        MqBrokerTypes.RabbitMQ, _mesConfig!.TenantId,
                         _mesConfig.InstanceId, queueName);
 
                     _channel.QueueDeclare(
@@ -162,12 +162,12 @@ public class MesRabbitPublisherActor : MesBaseMqPublisherActor
                 try
                 {
                     var queueName = MqPublisherConsts.QueueFor(
-                        MqBrokerTypes.RabbitMq, 
+                        MqBrokerTypes.RabbitMQ, 
                         _mesConfig!.TenantId, 
                         _mesConfig.InstanceId,
                         topic.Key);
                     var queueRoutingKey = MqPublisherConsts.RoutingKeyFor(
-                        MqBrokerTypes.RabbitMq, 
+                        MqBrokerTypes.RabbitMQ, 
                         _mesConfig.TenantId,
                         _mesConfig.InstanceId,
                         topic.Value.Item1, topic.Value.Item2);

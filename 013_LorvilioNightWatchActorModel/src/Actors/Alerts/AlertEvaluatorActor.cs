@@ -13,7 +13,6 @@ using Lorvilio.NightWatch.Models.Configuration;
 using Lorvilio.NightWatch.Models.Events;
 using Lorvilio.NightWatch.Models.Sinks;
 using Lorvilio.NightWatch.MqBrokerMessages.Messages;
-using Lorvilio.NightWatch.MqBrokerMessages.Models;
 
 namespace Lorvilio.NightWatch.ActorModel.Actors.Alerts;
 
@@ -166,7 +165,7 @@ public class AlertEvaluatorActor : ReceiveActor, IWithTimers
                          notification => notification.SinkConfigUid,
                          sink => sink.Uid,
                          (notification, sink) => new { notification, sink })
-                     .Where(a => a.sink.Enabled && a.notification.Enabled && a.sink.SinkKind == SinkKinds.EasyThings)
+                     .Where(a => a.sink.Enabled && a.notification.Enabled && a.sink.SinkKind == SinkKinds.Alert)
                      .Select(a => new { SinkUid = a.sink.Uid }))
         {
             var deliverMessage = new DeliverReadingAlertMessageToSink(sink.SinkUid.ToString(), alerts);

@@ -12,7 +12,8 @@ using Lorvilio.NightWatch.Commons;
 using Lorvilio.NightWatch.Models.Alerts;
 using Lorvilio.NightWatch.Models.Channels;
 using Lorvilio.NightWatch.Models.Configuration;
-using Lorvilio.NightWatch.Models.Postgres.Namings;
+using Lorvilio.NightWatch.Models;
+using Lorvilio.NightWatch.Models.Charts;
 
 namespace Lorvilio.NightWatch.ActorModel.Actors.Channels
 {

@@ -107,7 +107,7 @@ public class TelegramChannelActor : ReceiveActor
                 // built from the chart and data points is used only in the attachment file or the
                 // oversized-text document.
                 var textMessage = alert.PrepareHtmlMessage(message?.Body);
-                var htmlMessage = alert.PrepareHtmlMessage(unitChart: unitChart, dataPoints: dataPoints, aggregatedDataPoint: aggDataPoint);
+                var htmlMessage = alert.PrepareHtmlMessage(chartUri: unitChart, dataPoints: dataPoints, aggregateDataPoint: aggDataPoint);
 
                 // The dictionaries are keyed by UnitUid, so a second alert for the same unit
                 // throws on Add. The catch below logs it, and that alert is dropped from every

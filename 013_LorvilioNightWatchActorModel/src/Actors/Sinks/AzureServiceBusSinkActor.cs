@@ -17,7 +17,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
 {
     /// <summary>
     /// One actor serves one sink config and keeps one Service Bus client for its whole life.
-    /// Readings are sent only when SinkKind is Azure, and alerts only when it is NightWatch.
+    /// Readings are sent only when SinkKind is Integration, and alerts only when it is Alert.
     /// </summary>
     public class AzureServiceBusSinkActor : ReceiveActor
     {
@@ -104,7 +104,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
 
         async Task HandleDataReceivedFromCollectorEvent(CollectorDataReceivedEvent message)
         {
-            if (_config.SinkKind != SinkKinds.Azure)
+            if (_config.SinkKind != SinkKinds.Integration)
                 return;
 
             if (message is null || message.Payload is null)
@@ -165,7 +165,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
 
         async Task HandleDeliverReadingAlertMessageToSink(DeliverReadingAlertMessageToSink message)
         {
-            if (_config.SinkKind != SinkKinds.NightWatch)
+            if (_config.SinkKind != SinkKinds.Alert)
                 return;
 
             // Nothing is done unless at least one item config has an alert publish type other than
@@ -243,7 +243,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
 
         async Task HandleDeliverDeviceAlertMessageToSink(DeliverDeviceAlertMessageToSink message)
         {
-            if (_config.SinkKind != SinkKinds.NightWatch)
+            if (_config.SinkKind != SinkKinds.Alert)
                 return;
 
             // Device alerts use DeviceAlertPublishType rather than AlertPublishType. Without a

@@ -92,7 +92,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
             CollectorDataReceivedEvent message)
         {
             // Non-storage sinks ignore readings but still accept config publishes and work orders.
-            if (_config.SinkKind != SinkKinds.Storage)
+            if (_config.SinkKind != SinkKinds.Integration)
                 return;
 
             // Readings refer to devices, units and definitions that must already be in the

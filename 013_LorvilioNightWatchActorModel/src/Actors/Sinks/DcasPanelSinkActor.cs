@@ -41,7 +41,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
 
         private async Task HandleDataReceivedFromCollectorEventAsync(CollectorDataReceivedEvent message)
         {
-            if (_config.SinkKind != SinkKinds.Storage)
+            if (_config.SinkKind != SinkKinds.Integration)
                 return;
 
             if (message?.Payload == null)

@@ -50,7 +50,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
         {
             // Each sink instance serves one kind; data messages reaching an alert sink are ignored
             // without logging.
-            if (_config.SinkKind != SinkKinds.DataPoints)
+            if (_config.SinkKind != SinkKinds.Integration)
                 return;
 
             if (message == null || message.Payload == null)
@@ -149,7 +149,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
         private void HandleDeliverAlertMessageToSink(DeliverReadingAlertMessageToSink? message)
         {
             // Alert messages reaching a data-point sink are ignored without logging.
-            if (_config.SinkKind != SinkKinds.Alerts)
+            if (_config.SinkKind != SinkKinds.Alert)
                 return;
 
             // A null message and an empty or null alert list are treated alike and only logged at

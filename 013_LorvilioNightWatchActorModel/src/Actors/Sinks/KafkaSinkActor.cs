@@ -54,7 +54,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
         {
             // Every sink actor receives all three message types. Each handler acts only for its
             // own SinkKind and ignores the others without logging.
-            if (_config.SinkKind != SinkKinds.MessageBroker)
+            if (_config.SinkKind != SinkKinds.Integration)
             {
                 return;
             }

@@ -101,13 +101,13 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
         }
 
         /// <summary>
-        /// Only DataConsumer sinks store readings. Every other kind ignores the event without
+        /// Only Integration sinks store readings. Every other kind ignores the event without
         /// logging.
         /// </summary>
         private async Task HandleDataReceivedFromCollectorEventAsync(CollectorDataReceivedEvent message)
         {
             //Publish values for sinks that are Readings consumers
-            if (_config.SinkKind != SinkKinds.DataConsumer)
+            if (_config.SinkKind != SinkKinds.Integration)
             {
                 return;
             }

@@ -41,7 +41,7 @@ public class MqttSinkActor : ReceiveActor
 
     async Task HandleDataReceivedFromCollectorEvent(CollectorDataReceivedEvent message)
     {
-        if (_config.SinkKind != SinkKinds.Readings)
+        if (_config.SinkKind != SinkKinds.Integration)
         {
             // Not reading sink.
             return;
@@ -90,7 +90,7 @@ public class MqttSinkActor : ReceiveActor
 
     async Task HandleDeliverReadingAlertMessageToSink(DeliverReadingAlertMessageToSink message)
     {
-        if (_config.SinkKind != SinkKinds.Alerts)
+        if (_config.SinkKind != SinkKinds.Alert)
         {
             // Not alerts sink.
             return;
@@ -128,7 +128,7 @@ public class MqttSinkActor : ReceiveActor
 
         // Transform result
 
-        List<AlertNotification> alerts = message.Alerts.FromAlertStatusResults();
+        var alerts = message.Alerts.FromAlertStatusResults();
         var msgList = alerts.TransformMqtt(_tenantId, _instanceId, _config.Topics);
         if (!msgList.HasItems())
         {
@@ -157,7 +157,7 @@ public class MqttSinkActor : ReceiveActor
 
     async Task HandleDeliverDeviceAlertMessageToSink(DeliverDeviceAlertMessageToSink message)
     {
-        if (_config.SinkKind != SinkKinds.Alerts)
+        if (_config.SinkKind != SinkKinds.Alert)
         {
             // Not alerts sink.
             return;
@@ -193,7 +193,7 @@ public class MqttSinkActor : ReceiveActor
 
         // Transform result
 
-        List<AlertNotification> alerts = message.Alerts.FromAlertStatusResults();
+        var alerts = message.Alerts.FromAlertStatusResults();
         // Device alerts go through the same conversion and topic mapping as reading alerts.
         var msgList = alerts.TransformMqtt(_tenantId, _instanceId, _config.Topics);
         if (!msgList.HasItems())

@@ -40,7 +40,7 @@ public class OpcUaSinkActor : ReceiveActor
         // Connects before the SinkKind check, so a non-reading sink still opens a session.
         await TryToCreateOpcUaWriteClientAsync();
 
-        if (_config.SinkKind != SinkKinds.Readings)
+        if (_config.SinkKind != SinkKinds.Integration)
         {
             // Not reading sink.
             return;

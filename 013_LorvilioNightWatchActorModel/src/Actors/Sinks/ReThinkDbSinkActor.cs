@@ -108,7 +108,7 @@ public class ReThinkDbSinkActor : ReceiveActor
     {
         // Only sinks of kind Database store readings; other kinds ignore this event without
         // logging.
-        if (_config!.SinkKind != SinkKinds.Database)
+        if (_config!.SinkKind != SinkKinds.Integration)
         {
             return;
         }

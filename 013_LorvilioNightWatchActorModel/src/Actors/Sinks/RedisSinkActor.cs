@@ -8,7 +8,6 @@ using Lorvilio.NightWatch.Commons;
 using Lorvilio.NightWatch.Models.Alerts;
 using Lorvilio.NightWatch.Models.Charts;
 using Lorvilio.NightWatch.Models.Sinks;
-using Lorvilio.NightWatch.Models.StdIn;
 using StackExchange.Redis;
 using System;
 using System.Collections.Generic;
@@ -65,9 +64,9 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
         
         private async Task HandleDataReceivedFromCollectorEvent(CollectorDataReceivedEvent message)
         {
-            // Reading events are handled only by Mq sinks. Alert sinks receive their work through
+            // Reading events are handled only by Integration sinks. Alert sinks receive their work through
             // the alert handlers instead.
-            if (_config.SinkKind != SinkKinds.Mq) return;
+            if (_config.SinkKind != SinkKinds.Integration) return;
 
             // Readings are published before chart data. Both calls open the client if needed, so
             // the second call reuses the connection from the first.
@@ -77,7 +76,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
         
         private async Task TryToPublishDeviceReadings(CollectorDataReceivedEvent message)
         {
-            if (_config.SinkKind != SinkKinds.Mq) return;
+            if (_config.SinkKind != SinkKinds.Integration) return;
             await StartMqClient();
             
             if (_subscriber == null)
@@ -127,8 +126,8 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
         
         private async Task TryToPublishChartReadings(CollectorDataReceivedEvent message)
         {
-            // Chart data is written only when PublishChartData is enabled on an Mq sink.
-            if (_config.SinkKind != SinkKinds.Mq || !_config.PublishChartData) return;
+            // Chart data is written only when PublishChartData is enabled on an Integration sink.
+            if (_config.SinkKind != SinkKinds.Integration || !_config.PublishChartData) return;
             
             if ( _config.MaxChartDataPointCount <= 0)
             {
@@ -191,7 +190,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
 
         private async Task TryToPublishChartDataKeys()
         {
-            if (_config.SinkKind != SinkKinds.Mq || !_config.PublishChartData) return;
+            if (_config.SinkKind != SinkKinds.Integration || !_config.PublishChartData) return;
 
             // With no definitions there is nothing to register, so the Redis connection is not
             // opened here.

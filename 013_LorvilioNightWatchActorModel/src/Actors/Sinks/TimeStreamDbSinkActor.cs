@@ -48,7 +48,7 @@ public class TimeStreamDbSinkActor : ReceiveActor
     {
         // Readings are silently ignored by sinks of any other kind, so several sinks can share the
         // same event without logging noise.
-        if (_config.SinkKind != SinkKinds.DeviceReadings)
+        if (_config.SinkKind != SinkKinds.Integration)
         {
             return;
         }

@@ -42,7 +42,7 @@ public class WebHookSinkActor : ReceiveActor
 
     private async Task HandleDataReceivedFromCollectorEvent(CollectorDataReceivedEvent message)
     {
-        if (_config.SinkKind != SinkKinds.DeviceReadings)
+        if (_config.SinkKind != SinkKinds.Integration)
         {
             return;
         }

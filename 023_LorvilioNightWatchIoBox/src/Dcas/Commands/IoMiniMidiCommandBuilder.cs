@@ -12,7 +12,7 @@ public class IoMiniMidiCommandBuilder : IoCardCommandBuilderBase
 
     public IoMiniMidiCommandBuilder WithWorkMode(IoMiniMidiWorkModes mode)
     {
-        if (CardProperties.SupportsWorkMode)
+        if (!CardProperties.SupportsWorkMode)
         {
             return this;
         }

@@ -1,7 +1,6 @@
 using System;
 using Bogus;
 using Lorvilio.NightWatch.Models.Configuration;
-using Lorvilio.NightWatch.Models.MqttMessages;
 
 namespace Lorvilio.NightWatch.Models.Simulation.Generators;
 

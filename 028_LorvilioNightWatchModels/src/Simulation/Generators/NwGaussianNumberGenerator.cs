@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Bogus;
 using Lorvilio.NightWatch.Models.Configuration;
-using Lorvilio.NightWatch.Models.MqttMessages;
 
 namespace Lorvilio.NightWatch.Models.Simulation.Generators;
 

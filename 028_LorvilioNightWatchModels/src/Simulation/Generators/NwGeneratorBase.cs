@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bogus;
 using Lorvilio.NightWatch.Models.Configuration;
-using Lorvilio.NightWatch.Models.MqttMessages;
 
 namespace Lorvilio.NightWatch.Models.Simulation.Generators;
 

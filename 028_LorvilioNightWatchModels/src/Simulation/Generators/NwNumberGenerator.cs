@@ -1,6 +1,5 @@
 using System;
 using Lorvilio.NightWatch.Models.Configuration;
-using Lorvilio.NightWatch.Models.MqttMessages;
 
 namespace Lorvilio.NightWatch.Models.Simulation.Generators;
 

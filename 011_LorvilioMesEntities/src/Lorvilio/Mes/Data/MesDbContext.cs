@@ -73,13 +73,13 @@ namespace Lorvilio.Mes.Data
             {
                 switch (_dbType)
                 {
-                    case SupportedDatabases.PostgreSql:
+                    case SupportedDatabases.Postgres:
                         optionsBuilder.UseNpgsql(_connectionString, x =>
                         {
                             x.MigrationsHistoryTable(MigrationsTableName);
                         });
                         break;
-                    case SupportedDatabases.Sqlserver:
+                    case SupportedDatabases.SqlServer:
                         optionsBuilder.UseSqlServer(_connectionString, x =>
                         {
                             x.MigrationsHistoryTable(MigrationsTableName);

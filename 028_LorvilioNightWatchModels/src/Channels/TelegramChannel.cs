@@ -1,0 +1,25 @@
+namespace Lorvilio.NightWatch.Models.Channels
+{
+    /// <summary>
+    /// Delivery through a Telegram bot.
+    /// </summary>
+    public class TelegramChannel : NwChannelBase
+    {
+        public override ChannelTypes SinkType => ChannelTypes.Telegram;
+
+        /// <summary>
+        /// Bot token; only AccessTokenEnc reaches JSON.
+        /// </summary>
+        [Category("Authentication")]
+        [PasswordPropertyText(true)]
+        [JsonIgnore]
+        public string AccessToken
+        {
+            get => EncryiptionUtils.DecryptString(AccessTokenEnc);
+            set => AccessTokenEnc = EncryiptionUtils.EncryptString(value);
+        }
+
+        [Browsable(false)]
+        public string AccessTokenEnc { get; set; }
+    }
+}

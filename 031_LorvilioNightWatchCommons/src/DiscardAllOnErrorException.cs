@@ -1,0 +1,3 @@
+namespace Lorvilio.NightWatch.Commons;
+
+public class DiscardAllOnErrorException(string message) : Exception(message);
