@@ -26,13 +26,13 @@ namespace Lorvilio.Mes.ActorModel
 
           if(config?.DataStoreType != StateStoreTypes.MesDb) return;
 
-          // postgres hypertable only supported
+          // Only a local SQLite store is synced; ConfigureCoreMes registers the sync service for it alone.
           var stateStoreConfig = config.DbDataStore;
           // With no database key set, the entry keyed "default" is used, compared
           // case-insensitively; no match gives a null provider and no actors.
           var dbProvider = stateStoreConfig.Databases
             .FirstOrDefault(x => x.Key.Equal_Invariant_CI(stateStoreConfig.DatabaseKey ?? "default"))?.Provider;
-          if(dbProvider != SupportedDatabases.PGSQL_HyperTable) return;
+          if(dbProvider != SupportedDatabases.Sqlite) return;
 
 
           context.CreateStateSyncGenericActors<MesStoppageSliceEntity, Model.Dto.Stoppage.MesStoppageSliceSyncStateDto>(stateSyncActors);

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Lorvilio.Mes.Model;
 using Lorvilio.Mes.Model.Dto.Counter;
-using Lorvilio.Mes.Model.Dto.Recipe;
 using Lorvilio.Mes.Model.Stores;
 using Lorvilio.NightWatch.Model.Mappings;
 using Lorvilio.NightWatch.Models;
@@ -90,12 +89,12 @@ namespace Lorvilio.Mes.Core
                 if (psSlice != null)
                 {
                     _log.LogDebug($"Will create pulse counter slice");
-                    var created = await _store.CreateSliceAsync(psSlice, cancellationToken);
+                    var createdPulseSlice = await _store.CreateSliceAsync(psSlice, cancellationToken);
                     // Saved is raised only for slices the store returned. A failed create is
                     // logged and the loop moves on to the next reading.
-                    if (created != null)
+                    if (createdPulseSlice != null)
                     {
-                        OnSaved(created);
+                        OnSaved(createdPulseSlice);
                     }
                     else
                     {

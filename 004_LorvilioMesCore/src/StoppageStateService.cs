@@ -6,6 +6,7 @@ using Lorvilio.Mes.Model.Dto.Stoppage;
 using Lorvilio.Mes.Model.Stores;
 using Lorvilio.NightWatch.Model.Mappings;
 using Lorvilio.NightWatch.Models;
+using TimeService = Lorvilio.NightWatch.TimeService;
 
 namespace Lorvilio.Mes.Core
 {
@@ -206,11 +207,11 @@ namespace Lorvilio.Mes.Core
 
 			// Update unit on/off state
 			var receivedOnUtc = reading.ReceivedOnUtc;
-			// A unit-status signal whose value means "ended" marks the unit as off before the
-			// stoppage is created, so the new records carry IsUnitOn = false.
+			// A unit-status stoppage that starts marks the unit as off before the stoppage is
+			// created, so the new records carry IsUnitOn = false.
 			if (isUnitStatusSignal)
 			{
-				if (reading.IsSignalEnded())
+				if (reading.IsSignalStarted())
 				{
 					_isUnitOn = false;
 				}
@@ -339,11 +340,11 @@ namespace Lorvilio.Mes.Core
 				return false;
 			}
 
-			// The unit is marked on again before the next slice is created, so that slice carries
-			// the new state.
+			// The unit is marked on again when its unit-status stoppage ends, before the next slice
+			// is created, so that slice carries the new state.
 			if (isUnitStatusSignal)
 			{
-				if (reading.IsSignalStarted())
+				if (reading.IsSignalEnded())
 				{
 					_isUnitOn = true;
 				}

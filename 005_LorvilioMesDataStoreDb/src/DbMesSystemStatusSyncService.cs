@@ -180,7 +180,7 @@ public class DbMesSystemStatusSyncService : IMesStateSyncService
             .Where(x => x.InstanceId == input.InstanceId)
             .Where(x => x.UnitUid == input.UnitUid)
             .Where(x => x.ReadingDefUid == input.ReadingDefUid)
-            .Where(x => x.Index is null && input.Index is null || x.Index == input.Index)
+            .Where(x => x.Index == null && input.Index == null || x.Index == input.Index)
             .FirstOrDefaultAsync(cancellationToken);
         if (entity is null)
         {

@@ -92,10 +92,10 @@ namespace Lorvilio.Mes.DataStore.Db
                 Sync = true
             };
 
-            // A value that is null or doesn't parse as a boolean yields false, so such readings
-            // are stored as false rather than rejected.
-            bool.TryParse(input.Value?.ToString(), out bool value);
-            entity.Value = value;
+            // A boolean value is stored as it is; a number (TEST_PROD signals send 1/0) is true
+            // when it is not zero. A null value or other text yields false rather than a rejection.
+            var text = Convert.ToString(input.Value, System.Globalization.CultureInfo.InvariantCulture);
+            entity.Value = bool.TryParse(text, out bool value) ? value : double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var number) && number != 0;
 
             await using var db = CreateDb();
             db.TestProductions.Add(entity);

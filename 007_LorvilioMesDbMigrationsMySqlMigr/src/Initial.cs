@@ -209,7 +209,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // The name ends in "~" because it is cut to the 64-character identifier limit set in
             // the snapshot.
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_counter_slice_tenant_id_unit_uid_reading_def_uid_in~",
+                name: "IX_lorvilio_mes_counter_slice_tenant_id_unit_uid_reading_def_ui~",
                 table: "lorvilio_mes_counter_slice",
                 columns: new[] { "tenant_id", "unit_uid", "reading_def_uid", "index", "signal_type", "measure_unit", "slice_on" });
 
@@ -218,7 +218,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // several status rows for the same tenant, unit, definition and index are allowed.
             // Rows whose tenant_id or index is null are indexed as well.
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_counter_status_tenant_id_unit_uid_reading_def_uid_i~",
+                name: "IX_lorvilio_mes_counter_status_tenant_id_unit_uid_reading_def_u~",
                 table: "lorvilio_mes_counter_status",
                 columns: new[] { "tenant_id", "unit_uid", "reading_def_uid", "index" });
 
@@ -245,7 +245,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
                 columns: new[] { "is_planned", "priority", "started_on" });
 
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_stoppage_slice_tenant_id_unit_uid_reading_def_uid",
+                name: "IX_lorvilio_mes_stoppage_slice_tenant_id_unit_uid_reading_def_u~",
                 table: "lorvilio_mes_stoppage_slice",
                 columns: new[] { "tenant_id", "unit_uid", "reading_def_uid" });
 

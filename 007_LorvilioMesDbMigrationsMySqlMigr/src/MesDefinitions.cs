@@ -152,7 +152,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // formula_name and si_unit are varchar(255) rather than longtext because MySQL cannot
             // index a longtext column without a prefix length.
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_readingdef_uid_fo~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_readingdef_ui~",
                 table: "lorvilio_mes_reading_def",
                 columns: new[] { "tenant_id", "instance_id", "readingdef_uid", "formula_name", "si_unit" });
 

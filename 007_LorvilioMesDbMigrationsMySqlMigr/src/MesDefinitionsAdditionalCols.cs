@@ -17,7 +17,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // The old index covers readingdef_uid and has no device column, so it is dropped
             // before the renames and rebuilt under a new name at the end.
             migrationBuilder.DropIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_unit_uid_readingd~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_unit_uid_read~",
                 table: "lorvilio_mes_reading_def");
 
             // Each rename target must not already exist in its table when the rename runs, so the
@@ -82,7 +82,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // This must run after AddColumn because the index includes device_uid. The name is cut
             // with "~" to fit the 64-character identifier limit.
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_unit_u~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_un~",
                 table: "lorvilio_mes_reading_def",
                 columns: new[] { "tenant_id", "instance_id", "device_uid", "unit_uid", "uid", "formula_name", "si_unit" });
         }
@@ -95,7 +95,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
         {
             // The index covers device_uid, so it is dropped before that column.
             migrationBuilder.DropIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_unit_u~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_un~",
                 table: "lorvilio_mes_reading_def");
 
             // Dropping the column discards any device links stored since Up ran. Rolling back does
@@ -151,7 +151,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
 
             // This runs last because its columns exist only after readingdef_uid is renamed back.
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_unit_uid_readingd~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_unit_uid_read~",
                 table: "lorvilio_mes_reading_def",
                 columns: new[] { "tenant_id", "instance_id", "unit_uid", "readingdef_uid", "formula_name", "si_unit" });
         }

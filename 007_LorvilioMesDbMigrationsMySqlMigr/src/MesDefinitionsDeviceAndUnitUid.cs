@@ -55,6 +55,12 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
                 table: "lorvilio_mes_reading_def",
                 newName: "unit_uid");
 
+            // The target model of this step no longer has Address; without the drop the required
+            // column stays and inserts of reading definitions fail.
+            migrationBuilder.DropColumn(
+                name: "address",
+                table: "lorvilio_mes_reading_def");
+
             // The model sets no column name for this property, so the column keeps the PascalCase
             // property name. It is nullable so existing rows get null and the key below can be
             // added without filling them first. A foreign key on a string column needs the same
@@ -176,6 +182,13 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
                 name: "unit_uid",
                 table: "lorvilio_mes_reading_def",
                 newName: "unit_id");
+
+            migrationBuilder.AddColumn<int>(
+                name: "address",
+                table: "lorvilio_mes_reading_def",
+                type: "int",
+                nullable: false,
+                defaultValue: 0);
 
             // This has to follow the rename back, because device_id does not exist before it.
             migrationBuilder.CreateIndex(

@@ -49,7 +49,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // 64-character MaxIdentifierLength set in the target model, so it was shortened this
             // way. The text must match the database exactly or MySQL rejects the drop.
             migrationBuilder.DropIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_readingdef_uid_fo~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_readingdef_ui~",
                 table: "lorvilio_mes_reading_def");
 
             // This index has to be gone before external_id is widened to longtext. MySQL cannot
@@ -97,7 +97,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // under InnoDB's 3072-byte key limit. Widening formula_name or si_unit to longtext
             // would make this index impossible.
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_unit_uid_readingd~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_unit_uid_read~",
                 table: "lorvilio_mes_reading_def",
                 columns: new[] { "tenant_id", "instance_id", "unit_uid", "readingdef_uid", "formula_name", "si_unit" });
         }
@@ -112,7 +112,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
                 table: "lorvilio_mes_unit");
 
             migrationBuilder.DropIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_unit_uid_readingd~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_unit_uid_read~",
                 table: "lorvilio_mes_reading_def");
 
             // The column comes back nullable and empty, so every existing unit gets NULL and no
@@ -168,7 +168,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // This name must stay byte-for-byte equal to the one dropped in Up, including the "~".
             // Otherwise a later Up on this database cannot find it.
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_readingdef_uid_fo~",
+                name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_readingdef_ui~",
                 table: "lorvilio_mes_reading_def",
                 columns: new[] { "tenant_id", "instance_id", "readingdef_uid", "formula_name", "si_unit" });
 

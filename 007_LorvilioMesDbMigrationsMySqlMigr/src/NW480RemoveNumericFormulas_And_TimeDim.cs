@@ -20,7 +20,7 @@ public class NW480RemoveNumericFormulas_And_TimeDim : Migration
         // otherwise shrink or reject the index when the column is dropped, and the later
         // CreateIndex would collide with a leftover name.
         migrationBuilder.DropIndex(
-            name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_unit_u~",
+            name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_un~",
             table: "lorvilio_mes_reading_def");
 
         // Dropping the column discards every stored formula name; Down re-adds the column but
@@ -33,7 +33,7 @@ public class NW480RemoveNumericFormulas_And_TimeDim : Migration
         // The name ends in "~" because the generated name was cut to fit MySQL's 64-character
         // identifier limit, so it no longer lists every column.
         migrationBuilder.CreateIndex(
-            name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_unit_u~",
+            name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_un~",
             table: "lorvilio_mes_reading_def",
             columns: new[] { "tenant_id", "instance_id", "device_uid", "unit_uid", "uid", "si_unit" });
     }
@@ -44,7 +44,7 @@ public class NW480RemoveNumericFormulas_And_TimeDim : Migration
         // The index is dropped first so formula_name can be put back into the middle of its key
         // column order before it is rebuilt.
         migrationBuilder.DropIndex(
-            name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_unit_u~",
+            name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_un~",
             table: "lorvilio_mes_reading_def");
 
         // Restored as nullable because existing rows have no value to fill in. varchar(255) rather
@@ -59,7 +59,7 @@ public class NW480RemoveNumericFormulas_And_TimeDim : Migration
         // Column order matches the index as it was before Up: formula_name sits between uid and
         // si_unit, so queries that relied on that prefix order behave as they did.
         migrationBuilder.CreateIndex(
-            name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_unit_u~",
+            name: "IX_lorvilio_mes_reading_def_tenant_id_instance_id_device_uid_un~",
             table: "lorvilio_mes_reading_def",
             columns: new[] { "tenant_id", "instance_id", "device_uid", "unit_uid", "uid", "formula_name", "si_unit" });
     }

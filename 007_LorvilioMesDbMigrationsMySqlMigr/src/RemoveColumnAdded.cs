@@ -26,6 +26,13 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
                 nullable: false,
                 defaultValue: false);
 
+            // The work order's StartedOnSystemTimeUtc first appears in this step's target model.
+            migrationBuilder.AddColumn<DateTimeOffset>(
+                name: "started_on_system",
+                table: "lorvilio_mes_workorder",
+                type: "datetime(6)",
+                nullable: true);
+
             migrationBuilder.AddColumn<bool>(
                 name: "remove",
                 table: "lorvilio_mes_test_prod",
@@ -84,6 +91,10 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
         {
             migrationBuilder.DropColumn(
                 name: "remove",
+                table: "lorvilio_mes_workorder");
+
+            migrationBuilder.DropColumn(
+                name: "started_on_system",
                 table: "lorvilio_mes_workorder");
 
             migrationBuilder.DropColumn(

@@ -553,10 +553,9 @@ public class TestProductionCreateTable : Migration {
                         .HasColumnType("char(36)")
                         .HasColumnName("unit_uid");
 
-                    // This property is named through nameof, so renaming it on the entity class
-                    // changes the snapshot key as well. The column name stays fixed.
+                    // The snapshot names this property by a fixed string, as it does the others.
                     b
-                        .Property<int>(nameof(Stoppage.UsedPlannedDurationMilliseconds))
+                        .Property<int>("UsedPlannedDurationMilliseconds")
                         .HasColumnType("int")
                         .HasColumnName("used_planned_duration_milliseconds");
 
@@ -582,103 +581,102 @@ public class TestProductionCreateTable : Migration {
                 "Lorvilio.Mes.Entities.StoppageSlice",
                 b => {
                     b
-                        .Property<Guid>(nameof(StoppageSlice.Id))
+                        .Property<Guid>("Id")
                         .ValueGeneratedOnAdd()
                         .HasColumnType("char(36)")
                         .HasColumnName("id");
 
                     b
-                        .Property<int?>(nameof(StoppageSlice.DurationMilliseconds))
+                        .Property<int?>("DurationMilliseconds")
                         .HasColumnType("int")
                         .HasColumnName("duration_milliseconds");
 
                     b
-                        .Property<DateTimeOffset?>(nameof(StoppageSlice.EndedOnUtc))
+                        .Property<DateTimeOffset?>("EndedOnUtc")
                         .HasColumnType("datetime(6)")
                         .HasColumnName("ended_on");
 
                     b
-                        .Property<bool>(nameof(StoppageSlice.IsPlanned))
+                        .Property<bool>("IsPlanned")
                         .HasColumnType("tinyint(1)")
                         .HasColumnName("is_planned");
 
                     b
-                        .Property<bool?>(nameof(StoppageSlice.IsTestProd))
+                        .Property<bool?>("IsTestProd")
                         .HasColumnType("tinyint(1)")
                         .HasColumnName("is_test_prod");
 
                     b
-                        .Property<bool?>(nameof(StoppageSlice.IsUnitOn))
+                        .Property<bool?>("IsUnitOn")
                         .HasColumnType("tinyint(1)")
                         .HasColumnName("is_unit_on");
 
                     b
-                        .Property<int?>(nameof(StoppageSlice.PlannedDurationMilliseconds))
+                        .Property<int?>("PlannedDurationMilliseconds")
                         .HasColumnType("int")
                         .HasColumnName("planned_duration_milliseconds");
 
                     b
-                        .Property<int?>(nameof(StoppageSlice.Priority))
+                        .Property<int?>("Priority")
                         .HasColumnType("int")
                         .HasColumnName("priority");
 
                     b
-                        .Property<bool>(nameof(StoppageSlice.Purge))
+                        .Property<bool>("Purge")
                         .HasColumnType("tinyint(1)")
                         .HasColumnName("purge");
 
                     b
-                        .Property<Guid>(nameof(StoppageSlice.ReadingDefUid))
+                        .Property<Guid>("ReadingDefUid")
                         .HasColumnType("char(36)")
                         .HasColumnName("reading_def_uid");
 
                     b
-                        .Property<Guid?>(nameof(StoppageSlice.RemoteId))
+                        .Property<Guid?>("RemoteId")
                         .HasColumnType("char(36)")
                         .HasColumnName("remote_id");
 
-                    b.Property<DateTimeOffset?>(nameof(StoppageSlice.StartedOnSystemTimeUtc))
+                    b.Property<DateTimeOffset?>("StartedOnSystemTimeUtc")
                          .HasColumnType("datetime(6)")
                          .HasColumnName("started_on_system");
 
                     b
-                        .Property<DateTimeOffset>(nameof(StoppageSlice.StartedOnUtc))
+                        .Property<DateTimeOffset>("StartedOnUtc")
                         .HasColumnType("datetime(6)")
                         .HasColumnName("started_on");
 
                     b
-                        .Property<bool>(nameof(StoppageSlice.Sync))
+                        .Property<bool>("Sync")
                         .HasColumnType("tinyint(1)")
                         .HasColumnName("sync");
 
                     b
-                        .Property<Guid?>(nameof(StoppageSlice.TenantId))
+                        .Property<Guid?>("TenantId")
                         .HasColumnType("char(36)")
                         .HasColumnName("tenant_id");
 
                     b
-                        .Property<string>(nameof(StoppageSlice.TriggeredBy))
+                        .Property<string>("TriggeredBy")
                         .HasColumnType("longtext")
                         .HasColumnName("triggered_by");
 
                     b
-                        .Property<Guid>(nameof(StoppageSlice.UnitUid))
+                        .Property<Guid>("UnitUid")
                         .HasColumnType("char(36)")
                         .HasColumnName("unit_uid");
 
-                    // The key and the indexes reference properties through nameof. They therefore
-                    // stay bound to the StoppageSlice class at compile time, while the other
-                    // entities use string names.
-                    b.HasKey(nameof(StoppageSlice.Id));
+                    // The key and the indexes reference properties by string names, like the other
+                    // entities.
+                    b.HasKey("Id");
                     b.HasIndex(
-                        nameof(StoppageSlice.IsPlanned),
-                        nameof(StoppageSlice.Priority),
-                        nameof(StoppageSlice.StartedOnUtc));
+                        "IsPlanned",
+                        "Priority",
+                        "StartedOnUtc");
 
                     b.HasIndex(
-                        nameof(StoppageSlice.TenantId),
-                        nameof(StoppageSlice.UnitUid),
-                        nameof(StoppageSlice.ReadingDefUid));
+                        "TenantId",
+                        "UnitUid",
+                        "ReadingDefUid");
 
                     b.ToTable("lorvilio_mes_stoppage_slice");
                 });

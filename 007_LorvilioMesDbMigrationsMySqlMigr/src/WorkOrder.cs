@@ -82,7 +82,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             // identifier limit set in the model. tenant_id comes first so lookups scoped to a
             // tenant can use the index.
             migrationBuilder.CreateIndex(
-                name: "IX_lorvilio_mes_workorder_tenant_id_device_uid_unit_uid_reading_def~",
+                name: "IX_lorvilio_mes_workorder_tenant_id_device_uid_unit_uid_reading~",
                 table: "lorvilio_mes_workorder",
                 columns: new[] { "tenant_id", "device_uid", "unit_uid", "reading_def_uid", "external_id", "stock_external_id" });
         }
@@ -92,7 +92,7 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
         {
             // Drop this index first, because it covers columns that are removed below.
             migrationBuilder.DropIndex(
-                name: "IX_lorvilio_mes_workorder_tenant_id_device_uid_unit_uid_reading_def~",
+                name: "IX_lorvilio_mes_workorder_tenant_id_device_uid_unit_uid_reading~",
                 table: "lorvilio_mes_workorder");
 
             migrationBuilder.DropColumn(

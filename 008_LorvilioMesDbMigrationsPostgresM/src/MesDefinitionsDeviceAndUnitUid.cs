@@ -59,6 +59,12 @@ namespace Lorvilio.Mes.DbMigrations.Postgres.Migrations
                 table: "lorvilio_mes_reading_def",
                 newName: "unit_uid");
 
+            // The target model of this step no longer has Address; without the drop the required
+            // column stays and inserts of reading definitions fail.
+            migrationBuilder.DropColumn(
+                name: "address",
+                table: "lorvilio_mes_reading_def");
+
             // This column is nullable and has no default, so every unit that already exists starts
             // with no parent device link. Its name has no snake-case mapping, so it stays mixed
             // case and must be double-quoted in raw PostgreSQL.
@@ -172,6 +178,13 @@ namespace Lorvilio.Mes.DbMigrations.Postgres.Migrations
                 name: "unit_uid",
                 table: "lorvilio_mes_reading_def",
                 newName: "unit_id");
+
+            migrationBuilder.AddColumn<int>(
+                name: "address",
+                table: "lorvilio_mes_reading_def",
+                type: "integer",
+                nullable: false,
+                defaultValue: 0);
 
             migrationBuilder.CreateIndex(
                 name: "IX_lorvilio_mes_unit_device_id",

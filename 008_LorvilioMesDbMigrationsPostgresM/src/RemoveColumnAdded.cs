@@ -28,6 +28,13 @@ namespace Lorvilio.Mes.DbMigrations.Postgres.Migrations
                 nullable: false,
                 defaultValue: false);
 
+            // The work order's StartedOnSystemTimeUtc first appears in this step's target model.
+            migrationBuilder.AddColumn<DateTimeOffset>(
+                name: "started_on_system",
+                table: "lorvilio_mes_workorder",
+                type: "timestamp with time zone",
+                nullable: true);
+
             migrationBuilder.AddColumn<bool>(
                 name: "remove",
                 table: "lorvilio_mes_test_prod",
@@ -88,6 +95,10 @@ namespace Lorvilio.Mes.DbMigrations.Postgres.Migrations
             // gone fails, so Down assumes Up completed on every table.
             migrationBuilder.DropColumn(
                 name: "remove",
+                table: "lorvilio_mes_workorder");
+
+            migrationBuilder.DropColumn(
+                name: "started_on_system",
                 table: "lorvilio_mes_workorder");
 
             migrationBuilder.DropColumn(

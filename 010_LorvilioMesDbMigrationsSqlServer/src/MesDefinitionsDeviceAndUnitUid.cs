@@ -57,6 +57,12 @@ namespace Lorvilio.Mes.DbMigrations.SqlServer.Migrations
                 table: "lorvilio_mes_reading_def",
                 newName: "unit_uid");
 
+            // The target model of this step no longer has Address; without the drop the required
+            // column stays and inserts of reading definitions fail.
+            migrationBuilder.DropColumn(
+                name: "address",
+                table: "lorvilio_mes_reading_def");
+
             // This is the relationship column that now links a unit to its device row. It is
             // nullable and nothing in this migration fills it, so existing units start with no
             // device link here. Any backfill from device_uid would have to be a separate step.
@@ -176,6 +182,13 @@ namespace Lorvilio.Mes.DbMigrations.SqlServer.Migrations
                 name: "unit_uid",
                 table: "lorvilio_mes_reading_def",
                 newName: "unit_id");
+
+            migrationBuilder.AddColumn<int>(
+                name: "address",
+                table: "lorvilio_mes_reading_def",
+                type: "int",
+                nullable: false,
+                defaultValue: 0);
 
             migrationBuilder.CreateIndex(
                 name: "IX_lorvilio_mes_unit_device_id",

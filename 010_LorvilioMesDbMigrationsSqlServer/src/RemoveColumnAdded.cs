@@ -18,7 +18,7 @@ namespace Lorvilio.Mes.DbMigrations.SqlServer.Migrations
         {
             // The column is NOT NULL, so the default of false is required. SQL Server cannot add a
             // NOT NULL column without a default to a table that already holds rows, and the
-            // default also fills every existing row with false. The eight AddColumn calls are
+            // default also fills every existing row with false. The AddColumn calls are
             // independent of each other, so their order does not matter.
             migrationBuilder.AddColumn<bool>(
                 name: "remove",
@@ -26,6 +26,13 @@ namespace Lorvilio.Mes.DbMigrations.SqlServer.Migrations
                 type: "bit",
                 nullable: false,
                 defaultValue: false);
+
+            // The work order's StartedOnSystemTimeUtc first appears in this step's target model.
+            migrationBuilder.AddColumn<DateTimeOffset>(
+                name: "started_on_system",
+                table: "lorvilio_mes_workorder",
+                type: "datetimeoffset",
+                nullable: true);
 
             migrationBuilder.AddColumn<bool>(
                 name: "remove",
@@ -85,6 +92,10 @@ namespace Lorvilio.Mes.DbMigrations.SqlServer.Migrations
             // column's default constraint before it drops the column.
             migrationBuilder.DropColumn(
                 name: "remove",
+                table: "lorvilio_mes_workorder");
+
+            migrationBuilder.DropColumn(
+                name: "started_on_system",
                 table: "lorvilio_mes_workorder");
 
             migrationBuilder.DropColumn(

@@ -80,7 +80,7 @@ public static class AlertNotificationTransformExtensions
                         // ContentType below tells subscribers how to read it.
                         byte[] encoded = System.Text.Encoding.UTF8.GetBytes(v);
                         message.QualityOfServiceLevel = topic.QualityOfServiceLevel;
-                        message.Payload = encoded;
+                        message.PayloadSegment = encoded;
                         message.ContentType = "application/json";
                         // The topic name is built per message from the tenant, the instance and
                         // the descriptor key. It uses "/" as the separator, following MQTT topic
@@ -216,7 +216,7 @@ public static class AlertNotificationTransformExtensions
                         var message = new MqttApplicationMessage();
                         byte[] encoded = System.Text.Encoding.UTF8.GetBytes(v);
                         message.QualityOfServiceLevel = topic.QualityOfServiceLevel;
-                        message.Payload = encoded;
+                        message.PayloadSegment = encoded;
                         message.ContentType = "application/json";
                         // Same "/" topic layout as reading alerts, so a subscriber can match both
                         // with one topic pattern.

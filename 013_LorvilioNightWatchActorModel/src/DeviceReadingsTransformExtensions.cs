@@ -10,7 +10,6 @@ using Lorvilio.NightWatch.ActorModel.Support;
 using Azure.Messaging.ServiceBus;
 using System.Net.Http;
 using Lorvilio.NightWatch.Influx;
-using Lorvilio.NightWatch.DataCollector.IoBox.RegisterWrite;
 using RabbitMQ.Client;
 
 namespace Lorvilio.NightWatch.ActorModel
@@ -104,7 +103,7 @@ namespace Lorvilio.NightWatch.ActorModel
                             byte[] data = Encoding.UTF8.GetBytes(val);
 
                             msg.QualityOfServiceLevel = topic.QualityOfServiceLevel;
-                            msg.Payload = data;
+                            msg.PayloadSegment = data;
                             msg.ContentType = "application/json";
 
                             // The topic name is derived per descriptor, so one topic can fan out

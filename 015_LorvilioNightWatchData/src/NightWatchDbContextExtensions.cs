@@ -75,7 +75,6 @@ public static class NightWatchDbContextExtensions
                     x => x
                         .MigrationsAssembly(NightwatchDatabaseProvider.SqlServer.Assembly)
                         .MigrationsHistoryTable("__EFMigrationsHistory_NightWatch")
-                        .UseDateOnlyTimeOnly()
                     );
                 break;
 

@@ -21,8 +21,7 @@ public abstract class NwBaseData
     public Guid? InstanceId { get; set; }
 
     /// <summary>
-    /// This is a Guid, while definition ids are long. The link to a definition is therefore not its
-    /// primary key.
+    /// The definition's Uid from the configuration, not the primary key of its definition row.
     /// </summary>
     [Column("readingdef_uid")]
     public Guid ReadingDefinitionUid { get; set; }

@@ -3,7 +3,7 @@ using Lorvilio.NightWatch.Models;
 
 namespace Lorvilio.NightWatch.DataCollector.Simulation;
 
-internal static class Extensions
+public static class Extensions
 {
 	/// <summary>
 	/// Undefined or cast enum values fall back to Parity.None rather than throwing.

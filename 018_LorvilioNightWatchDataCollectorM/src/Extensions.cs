@@ -3,7 +3,7 @@ using Lorvilio.NightWatch.Models;
 
 namespace Lorvilio.NightWatch.DataCollector.Modbus;
 
-internal static class Extensions
+public static class Extensions
 {
     public static double ConvertTo(this ushort[] registers, NwDataTypes dataType)
     {
@@ -12,18 +12,16 @@ internal static class Extensions
             case NwDataTypes.U8:
                 // Keeps only the low byte of the first register, so 0x1234 reads as 52 (0x34).
                 return (byte)registers[0];
-            case NwDataTypes.UInt16:
+            case NwDataTypes.U16:
                 return registers[0].ToUInt16();
-            case NwDataTypes.Int16:
+            case NwDataTypes.S16:
                 return registers[0].ToInt16();
-            case NwDataTypes.UInt32:
-                // Passing through float keeps 24 significant bits, so 16777217 reads back as
-                // 16777216.
-                return (float)registers.ToUInt32();
-            case NwDataTypes.Int32:
-                return (float)registers.ToInt32();
-            case NwDataTypes.UInt64:
-                return (float)registers.ToUInt64();
+            case NwDataTypes.U32:
+                return registers.ToUInt32();
+            case NwDataTypes.S32:
+                return registers.ToInt32();
+            case NwDataTypes.UL:
+                return registers.ToUInt64();
             case NwDataTypes.Float:
                 return registers.ToFloat();
             default:

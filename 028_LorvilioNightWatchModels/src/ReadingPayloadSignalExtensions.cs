@@ -45,10 +45,11 @@ public static class ReadingPayloadSignalExtensions
         => r?.Value != null && ValueText(r) == r.ReadingDefExtraProps?.StopEndValue;
 
     /// <summary>
-    /// Whether the newest unit status reading says the unit is on; null when there is none.
+    /// Whether the newest unit status reading says the unit is on, i.e. no unit-status stoppage
+    /// has started (a stoppage starts at the signal start value); null when there is none.
     /// </summary>
     public static bool? IsUnitOn(this IEnumerable<ReadingPayload> readings)
-        => Latest(readings, x => x.IsUnitStatus())?.IsSignalStarted();
+        => Latest(readings, x => x.IsUnitStatus()) is { } r ? !r.IsSignalStarted() : null;
 
     /// <summary>
     /// Whether the newest test production reading says it runs; null when there is none.

@@ -87,7 +87,7 @@ public class DeviceCodeEvaluator : IDisposable
                             .Select(e => e.rd);
         foreach (var definition in definitions)
         {
-            var resDataType = definition.DataType.DataCollectorType(this._dataCollectorType).CsType;
+            var resDataType = definition.DataType.DataCollectorType(this._dataCollectorType).Item2;
             var arrayModifier = definition.HasSlice && definition.ArrayItemCount > 0 ? "[]" : "";
 
             // The type text is built by hand, e.g. "System.Double?" or, for a sliced array reading
@@ -120,7 +120,7 @@ public class DeviceCodeEvaluator : IDisposable
                 continue;
             }
 
-            var resDataType = methodDefinition.DataType.DataCollectorType(this._dataCollectorType).CsType;
+            var resDataType = methodDefinition.DataType.DataCollectorType(this._dataCollectorType).Item2;
                        
             var method =  new CodeMemberMethod();
             method.Name = methodDefinition.Name;
@@ -269,8 +269,9 @@ public class DeviceCodeEvaluator : IDisposable
     {
 
         // Assemblies are de-duplicated by full name so the same identity loaded twice is not
-        // referenced twice.
-        foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().DistinctBy(x => x.FullName))
+        // referenced twice. Collectible assemblies (earlier scripts) are skipped: their metadata is
+        // freed when their context unloads, which would crash a compile still reading it.
+        foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(x => !x.IsCollectible).DistinctBy(x => x.FullName))
         {
             this.AddAssembly(script, assembly);
         }
@@ -382,9 +383,6 @@ public class DeviceCodeEvaluator : IDisposable
 
         yield return typeof(NwScriptContext);
 
-        yield return typeof(Accord.Math.Beta); // in math toolkit
-
-        yield return typeof(MathNet.Filtering.OnlineFilter); // in math toolkit
         yield return typeof(MathNet.Numerics.Constants); // in math toolkit
         yield return typeof(MathNet.Spatial.Euclidean.CoordinateSystem);
 

@@ -139,11 +139,13 @@ namespace Lorvilio.NightWatch.Scripting
         /// <summary>
         /// Assemblies are de-duplicated by full name. The typeof calls in TypeExtensions load
         /// assemblies that nothing has touched yet, so scripts can still reference them.
+        /// Collectible assemblies (earlier scripts) are skipped: their metadata is freed when their
+        /// context unloads, which would crash a compile still reading it.
         /// </summary>
         private void AddReferences(CSharpScriptExecution script)
         {
             var loadedAssemblies = AppDomain.CurrentDomain.GetAssemblies()
-                .DistinctBy(x => x.FullName);
+                .Where(x => !x.IsCollectible).DistinctBy(x => x.FullName);
             foreach (var asm in loadedAssemblies)
             {
                 AddAssembly(script, asm);
@@ -271,10 +273,6 @@ namespace Lorvilio.NightWatch.Scripting
             yield return typeof(MqMessageDeserializerBase); // MqBroker
 
             yield return typeof(Newtonsoft.Json.JsonConvert); //  nust json
-
-            yield return typeof(Accord.Math.Beta);          // Accord
-
-            yield return typeof(MathNet.Filtering.OnlineFilter); // math net filter
 
             yield return typeof(MathNet.Numerics.Constants);    // math net numerics
 

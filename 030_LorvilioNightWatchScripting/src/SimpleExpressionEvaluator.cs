@@ -61,7 +61,7 @@ namespace Lorvilio.NightWatch.Scripting
                     return;
                 }
 
-                var type = varValue.DataType.DataCollectorType(device.DeviceType).type;
+                var type = varValue.DataType.DataCollectorType(device.DeviceType).Item2;
 
                 // The expression is checked with placeholder values rather than real readings: an
                 // empty string for string types and a default instance otherwise, for example 0

@@ -46,6 +46,7 @@ namespace Lorvilio.Mes.ActorModel.Actors
 
         private IActorRef? _definitionsStateSyncActor;
         private IActorRef? _mesDefinitionsActor;
+        private IActorRef? _heartbeatActor;
 
         #region Unit Actor Key
         /// <summary>
@@ -101,10 +102,9 @@ namespace Lorvilio.Mes.ActorModel.Actors
             // readings are handled while children are being stopped and recreated.
             await CreateMqPublisherActor();
             await CreateUnitActors(message);
-            // A second ConfigLoadedEvent would create another child named mes_heartbeat_{TenantId}
-            // while the first one still exists. Unlike the unit and publisher actors, it is not
-            // stopped first.
-            CreateHeartbeatActor();
+            // The heartbeat child is created once; a later ConfigLoadedEvent keeps it, since its
+            // name mes_heartbeat_{TenantId} would still be taken.
+            if (_heartbeatActor is null) CreateHeartbeatActor();
             _context.CreateStateSyncGenericActors(_mesConfig, _stateSyncActors);
 
             // The definitions actors are created once per coordinator lifetime, and later config
@@ -229,7 +229,7 @@ namespace Lorvilio.Mes.ActorModel.Actors
             }
 
             var props = MesHeartbeatActor.CreateProps(_context.System, _mesConfig);
-            _context.ActorOf(props, $"mes_heartbeat_{_mesConfig.TenantId}");
+            _heartbeatActor = _context.ActorOf(props, $"mes_heartbeat_{_mesConfig.TenantId}");
         }
         
 

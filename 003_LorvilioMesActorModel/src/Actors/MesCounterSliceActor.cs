@@ -155,15 +155,17 @@ public class
         (List<ReadingPayload>? _readings, bool _collected) = GetReadingsFromSystemCache();
         _log.Debug($"CollectDataAndSaveSlices: ChangesOnly:{_mesConfig.CounterSlice.ChangesOnly}, saveAll:{saveAll}");
 
-        // With ChangesOnly set and no full save requested, only the readings returned from the
-        // shared cache are used. A full save, or ChangesOnly off, takes every value held in this
-        // actor's own cache.
+        // With ChangesOnly set and no full save requested, the readings returned from the shared
+        // cache are used, or, when it gives nothing (no cache registered, no collector), the
+        // changes of the latest reading message, taken once. A full save, or ChangesOnly off,
+        // takes every value held in this actor's own cache.
         var readings =
             _collected ?
                 _readings :
                 (_mesConfig.CounterSlice.ChangesOnly && !saveAll) 
-            ?  _readings : 
+            ?  _readings ?? _changes?.ToList() : 
             CachedReadings;
+        if (_readings is null && _mesConfig.CounterSlice.ChangesOnly && !saveAll) _changes?.Clear();
      _log.Debug($"CollectDataAndSaveSlices: Reading count:{readings?.Count}");       
 
         // Unit status is always read from the full local cache, not from the selected readings.

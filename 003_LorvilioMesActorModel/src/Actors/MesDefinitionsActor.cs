@@ -5,7 +5,6 @@ using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Lorvilio.Mes.ActorModel.Commons;
 using Lorvilio.Mes.ActorModel.Messages;
 using Lorvilio.Mes.Model.Stores;
 using Lorvilio.NightWatch.ActorModel.Commons.Events;

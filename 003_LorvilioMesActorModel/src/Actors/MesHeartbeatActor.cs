@@ -62,7 +62,7 @@ public class MesHeartbeatActor : ReceiveActor, IWithTimers
         try
         {
             // The first heartbeat fires one interval after start, not immediately.
-            _ = Timers?.StartPeriodicTimer(_timerKey, new MesHeartbeatMessage(), TimeSpan.FromMilliseconds(_heartbeatInterval));
+            Timers?.StartPeriodicTimer(_timerKey, new MesHeartbeatMessage(), TimeSpan.FromMilliseconds(_heartbeatInterval));
         }
         catch (Exception ex)
         {

@@ -195,7 +195,7 @@ public class MesPulseCounterSliceActor : ReceiveActor, IWithTimers
 
             var when = TimeSpan.FromMilliseconds(10);
             // The first tick comes after 10 ms, then one every second.
-            _ = Timers?.StartPeriodicTimer(_timerKey, new PulseCounterTimerMessage(), when, TimeSpan.FromSeconds(1));
+            Timers?.StartPeriodicTimer(_timerKey, new PulseCounterTimerMessage(), when, TimeSpan.FromSeconds(1));
         }
         catch (Exception ex)
         {

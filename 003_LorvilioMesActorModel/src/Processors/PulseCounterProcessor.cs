@@ -96,15 +96,17 @@ public class PulseCounterProcessor
             var isUnitOn = readings?.IsUnitOn() ?? false;
 
             // With discards applied, cached counters are filtered against the stoppage readings in
-            // this batch before saving.
+            // this batch before saving; a discard-all stoppage gives null.
             var counterReadings = applyStoppageDiscards
                 ? _cache.Values
                         .ApplyStoppageDiscard(readings.Where(x => x.IsStoppage()))
-                        .ToList()
+                        ?.ToList()
                 : _cache.Values.ToList();
 
             if ((counterReadings?.Count ?? 0) <= 0)
             {
+                // Pulses discarded by a running stoppage are dropped, not saved later.
+                _cache.Clear();
                 return;
             }
 

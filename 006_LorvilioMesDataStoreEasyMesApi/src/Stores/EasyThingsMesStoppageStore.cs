@@ -6,6 +6,7 @@ using Lorvilio.Mes.Model;
 using Lorvilio.Mes.Model.Dto;
 using Lorvilio.Mes.Model.Dto.Stoppage;
 using Lorvilio.Mes.Model.Stores;
+using Lorvilio.NightWatch.Commons.Flurl;
 using Lorvilio.NightWatch.Models;
 
 namespace Lorvilio.Mes.DataStore.EasyMesApi.Stores;

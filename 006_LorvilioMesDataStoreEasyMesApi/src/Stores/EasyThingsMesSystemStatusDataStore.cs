@@ -2,6 +2,7 @@ using Flurl;
 using Flurl.Http;
 using Lorvilio.EasyMes.Client.Api;
 using Lorvilio.Mes.Model.Stores;
+using Lorvilio.NightWatch.Commons.Flurl;
 using Lorvilio.NightWatch.TimeService;
 
 namespace Lorvilio.Mes.DataStore.EasyMesApi.Stores;

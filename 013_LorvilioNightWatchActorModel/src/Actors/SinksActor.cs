@@ -198,7 +198,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.MqttSinks.Where(x => x.Enabled))
         {
-             var actorProps = MqttSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+             var actorProps = MqttSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
              // The child name includes the Uid, so Uids must be unique within one sink type or
              // ActorOf throws. The other creators follow the same naming pattern.
              var sinkActor = Context.ActorOf(actorProps, $"sink_mqtt_{sinkConfig.Uid}");
@@ -230,7 +230,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.AzureServiceBusSinks.Where(x => x.Enabled))
         {
-            var actorProps = AzureServiceBusSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+            var actorProps = AzureServiceBusSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_azureservicebus_{sinkConfig.Uid}");
             if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
@@ -267,7 +267,7 @@ public class SinksActor : ReceiveActor
             // Chart reading definitions go only to Integration sinks with PublishChartData set. All other
             // Redis sinks get null.
             var readingDeiftinitionsToPublish = (sinkConfig.SinkKind == SinkKinds.Integration && sinkConfig.PublishChartData) ? readingDefinitions : null;
-            var actorProps = RedisSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig, readingDeiftinitionsToPublish);
+            var actorProps = RedisSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig, readingDeiftinitionsToPublish);
             var sinkActor = Context.ActorOf(actorProps, $"sink_redis_{sinkConfig.Uid}");
             if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
@@ -299,7 +299,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.RabbitSinks.Where(x => x.Enabled))
         {
-            var actorProps = RabbitSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+            var actorProps = RabbitSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_rabbit_{sinkConfig.Uid}");
             if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
@@ -332,7 +332,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var webHookSinkConfig in _config.WebHookSinks.Where(x => x.Enabled))
         {
-            var actorProps = WebHookSinkActor.CreateProps(this.Context.System, webHookSinkConfig);
+            var actorProps = WebHookSinkActor.CreateProps(Context.System, webHookSinkConfig);
             var webHookPublisherActor = Context.ActorOf(actorProps, $"sink_webhook_{webHookSinkConfig.Uid}");
             if (webHookSinkConfig.SinkKind == SinkKinds.Alert)
             {
@@ -364,7 +364,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.DatabaseSinks.Where(x => x.Enabled))
         {
-            var actorProps = DatabaseSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+            var actorProps = DatabaseSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_modbusdatadb_{sinkConfig.Uid}");
             // Recorded whatever its kind, so every enabled database sink receives the
             // configuration, even if it is not subscribed to data.
@@ -396,7 +396,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.ReThinkDbSinks.Where(x => x.Enabled))
         {
-            var actorProps = ReThinkDbSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+            var actorProps = ReThinkDbSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_rethinkdb_{sinkConfig.Uid}");
             // ReThinkDb sinks receive the configuration and can also be alert or data sinks.
             _dbPublisherActors.Add((sinkActor, typeof(ReThinkDbSinkActor)));
@@ -430,7 +430,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.MongoDbSinks.Where(x => x.Enabled))
         {
-            var actorProps = MongoDbSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+            var actorProps = MongoDbSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_mongodb_{sinkConfig.Uid}");
             // MongoDb sinks receive the configuration and can also be alert or data sinks.
             _dbPublisherActors.Add((sinkActor, typeof(MongoDbSinkActor)));
@@ -464,7 +464,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.EasyThingsDataSinks.Where(x => x.Enabled))
         {
-            var actorProps = EasyThingsSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+            var actorProps = EasyThingsSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_easythings_{sinkConfig.Uid}");
             // Recorded so PublishConfigurationToDb sends the EasyThings-specific configuration
             // message to it.
@@ -498,7 +498,7 @@ public class SinksActor : ReceiveActor
         {
             // Unlike the other sinks, this one is given the whole collector configuration instead
             // of the instance id.
-            var actorProps = InfluxSinkActor.CreateProps(this.Context.System, _tenantId, _config, sinkConfig);
+            var actorProps = InfluxSinkActor.CreateProps(Context.System, _tenantId, _config, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_influxdb_{sinkConfig.Uid}");
             if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
@@ -531,7 +531,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.OpcUaSinks.Where(x => x.Enabled && x.SinkKind == SinkKinds.Integration))
         {
-            var actorProps = OpcUaSinkActor.CreateProps(this.Context.System, _tenantId, sinkConfig);
+            var actorProps = OpcUaSinkActor.CreateProps(Context.System, _tenantId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_opcua_{sinkConfig.Uid}");
             Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
             _log.Info($"Created OPC UA {sinkConfig.SinkKind} Sink: {sinkConfig.Name}. TenantId={_tenantId}");
@@ -566,7 +566,7 @@ public class SinksActor : ReceiveActor
             }
             else
             {
-                var actorProps = DcasPanelSinkActor.CreateProps(this.Context.System, _tenantId, sinkConfig);
+                var actorProps = DcasPanelSinkActor.CreateProps(Context.System, _tenantId, sinkConfig);
                 var sinkActor = Context.ActorOf(actorProps, $"sink_dcaspanel_{sinkConfig.Uid}");
                 Context.System.EventStream.Subscribe<CollectorDataReceivedEvent>(sinkActor);
                 _log.Info($"Created DCAS Panel {sinkConfig.SinkKind} Sink: {sinkConfig.Name}. TenantId={_tenantId}");
@@ -592,7 +592,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.DcasEnergySinks.Where(x => x.Enabled))
         {
-            var actorProps = DcasEnergySinkActor.CreateProps(this.Context.System, _tenantId, sinkConfig);
+            var actorProps = DcasEnergySinkActor.CreateProps(Context.System, _tenantId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_dcasenergy_{sinkConfig.Uid}");
             // DCAS Energy sinks of any other kind are created but never registered for alerts.
             if (sinkConfig.SinkKind == SinkKinds.Integration)
@@ -622,7 +622,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.KafkaSinks.Where(x => x.Enabled))
         {
-            var actorProps = KafkaSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+            var actorProps = KafkaSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_kafka_{sinkConfig.Uid}");
             if (sinkConfig.SinkKind == SinkKinds.Alert)
             {
@@ -653,7 +653,7 @@ public class SinksActor : ReceiveActor
         }
         foreach (var sinkConfig in _config.TimeStreamDbSinks.Where(x => x.Enabled))
         {
-            var actorProps = TimeStreamDbSinkActor.CreateProps(this.Context.System, _tenantId, _instanceId, sinkConfig);
+            var actorProps = TimeStreamDbSinkActor.CreateProps(Context.System, _tenantId, _instanceId, sinkConfig);
             var sinkActor = Context.ActorOf(actorProps, $"sink_timestream_{sinkConfig.Uid}");
             if (sinkConfig.SinkKind == SinkKinds.Alert)
             {

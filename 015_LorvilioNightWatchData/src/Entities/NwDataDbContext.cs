@@ -1,4 +1,5 @@
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using Lorvilio.NightWatch.Models.Sinks;
 using Lorvilio.NightWatch.Data.Entities.Aggregation;
 
@@ -131,9 +132,6 @@ public class NwDataDbContext : DbContext
                 optionsBuilder.UseSqlServer(_connectionString, x =>
                 {
                     x.MigrationsHistoryTable(MigrationsTableName);
-                    // Maps DateOnly columns, such as the "Date" typed local_data_day on manual
-                    // numeric data, on SQL Server, which does not map them without this option.
-                    x.UseDateOnlyTimeOnly();
                 });
                 break;
 
@@ -152,6 +150,16 @@ public class NwDataDbContext : DbContext
                     x => x.MigrationsHistoryTable(MigrationsTableName));
                 break;
         }
+    }
+
+    /// <summary>
+    /// SQLite cannot order by DateTimeOffset columns (the latest-value lookups do), so there they
+    /// are stored as numbers.
+    /// </summary>
+    protected override void ConfigureConventions(ModelConfigurationBuilder builder)
+    {
+        if (_dbType == SupportedDatabases.Sqlite)
+            builder.Properties<DateTimeOffset>().HaveConversion<DateTimeOffsetToBinaryConverter>();
     }
 
     /// <summary>

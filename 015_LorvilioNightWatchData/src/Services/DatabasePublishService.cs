@@ -43,6 +43,9 @@ namespace Lorvilio.NightWatch.Data.Services
             // One context serves the whole config. An exception before the final save leaves
             // nothing written.
             await using var db = new NwDataDbContext(_sinkConfig.DbType, _sinkConfig.ConnectionString);
+            // The config push is the sink's first step after it starts. This creates the database
+            // and its tables when the database is missing or has no tables yet.
+            await db.Database.EnsureCreatedAsync();
 
             foreach (var deviceGroup in config.DeviceGroups)
             {
@@ -51,7 +54,7 @@ namespace Lorvilio.NightWatch.Data.Services
                     // Devices are matched with a null InstanceId, so one device row is shared by
                     // all instances of a tenant. Units and reading definitions are matched on
                     // config.InstanceId instead.
-                    var entity = await db.Devices.Where(x => x.Uid == device.Uid && x.TenantId == config.TenantId && x.InstanceId == null).FirstOrDefaultAsync();
+                    var entity = await db.Devices.Where(x => x.DeviceUid == device.Uid && x.TenantId == config.TenantId && x.InstanceId == null).FirstOrDefaultAsync();
                     // The lookup reads the database, not entities added earlier in this call, so a
                     // Uid repeated in the config is added again.
                     if (entity == null)
@@ -59,7 +62,7 @@ namespace Lorvilio.NightWatch.Data.Services
                         entity = new NwDeviceEntity()
                         {
                             Id = _guidGen.Create(),
-                            Uid = device.Uid,
+                            DeviceUid = device.Uid,
                             DisplayName = device.DisplayName,
                             ExternalId = device.ExternalId,
                             ExternalGroupCode = device.ExternalGroupCode,
@@ -74,7 +77,7 @@ namespace Lorvilio.NightWatch.Data.Services
                     entity.ExternalId = device.ExternalId;
                     entity.ExternalGroupCode = device.ExternalGroupCode;
 
-                    foreach (var unit in device.Units)
+                    foreach (var unit in device.UnitGroups.SelectMany(g => g.Units))
                     {
                         // Units are matched on tenant, instance and unit Uid only. DeviceUid is
                         // set only when the row is created, so an existing unit keeps its first
@@ -98,16 +101,11 @@ namespace Lorvilio.NightWatch.Data.Services
                         // ExternalId and ExternalGroupCode are set only on creation; the fields
                         // below are refreshed on every run.
                         unitEntity.DisplayName = unit.DisplayName;
-                        unitEntity.MinWarming = unit.MinWarming;
-                        unitEntity.WarmupTimeoutSec = unit.WarmupTimeoutSec;
-                        unitEntity.MinOptimum = unit.MinOptimum;
-                        unitEntity.PeakLifetimeSec = unit.PeakLifetimeSec;
-                        unitEntity.CoolingTimeoutSec = unit.CoolingTimeoutSec;
                     }
-                    //proces declared reading defintions
-                    foreach (var item in deviceGroup.DeclaredReadingDefinitions)
+                    //proces the reading defintions of the device's units
+                    foreach (var item in device.UnitGroups.SelectMany(g => g.Units).SelectMany(u => u.ReadingDefinitions))
                     {
-                        var entity1 = await db.ReadingDefs
+                        var entity1 = await db.ReadingDefinitions
                             .Where(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.ReadingDefinitionUid == item.Uid)
                             .FirstOrDefaultAsync();
                         if (entity1 == null)
@@ -121,11 +119,11 @@ namespace Lorvilio.NightWatch.Data.Services
                                 ExternalId = item.ExternalId,
                                 ExternalGroupCode = item.ExternalGroupCode
                             };
-                            db.ReadingDefs.Add(entity1);
+                            db.ReadingDefinitions.Add(entity1);
                         }
                         // ExternalId and ExternalGroupCode are set only on creation; everything
                         // below is refreshed on every run.
-                        entity1.ReadingType = item.ReadingType;
+                        entity1.ReadingType = item.DataType;
                         entity1.MeasurementUnit = item.MeasurementUnit;
                         entity1.ArrayStartIdx = item.ArrayStartIdx;
                         entity1.ArrayEndIdx = item.ArrayEndIdx;
@@ -550,8 +548,8 @@ namespace Lorvilio.NightWatch.Data.Services
                         entity.Description = payload.Order.Description;
                         entity.ExternalGroupCode = payload.Order.ExternalGroupCode;
                         entity.DisplayName = payload.Order.DisplayName;
-                        entity.StartedOnUtc = payload.Order.StartedOnUtc;
-                        entity.EndedOnUtc = payload.Order.EndedOnUtc;
+                        entity.StartedOnUtc = payload.Order.StartedOnUtc.ToUniversalTime();
+                        entity.EndedOnUtc = payload.Order.EndedOnUtc?.ToUniversalTime();
                         entity.StockNo = payload.Stock.StockNo;
                         entity.StockExternalId = payload.Stock.StockExternalId;
                         // Cycle fields change only for a valid cycle. Otherwise an existing order

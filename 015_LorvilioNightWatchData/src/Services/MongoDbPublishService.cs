@@ -92,7 +92,9 @@ namespace Lorvilio.NightWatch.Data.Services
 			deviceAlertTableName = nameof(DeviceAlertStatusResult);
 
 			this._sinkConfig = sinkConfig;
-			this._guidGen = GuidGenerator.CreateGenerator(SupportedDatabases.MongoDB);
+			this._guidGen = new GuidGenerator(SequentialGuidType.PostgreOrMySql);
+			// MongoDB.Driver 3 serializes no Guid until a representation is chosen.
+			MongoDB.Bson.Serialization.BsonSerializer.TryRegisterSerializer(new MongoDB.Bson.Serialization.Serializers.GuidSerializer(MongoDB.Bson.GuidRepresentation.Standard));
 			// A null logger falls back to a no-op logger, so logging calls never need a null
 			// check.
 			this._log = (logger ?? NullNightWatchLogger.Instance).ForContext(GetType());

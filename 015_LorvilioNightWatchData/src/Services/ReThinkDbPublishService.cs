@@ -52,7 +52,7 @@ namespace Lorvilio.NightWatch.Data.Services
         public ReThinkDbPublishService(ReThinkDbSinkConfig sinkConfig, INightWatchLogger logger = null)
         {
             _sinkConfig = sinkConfig;
-            _guidGen = GuidGenerator.CreateGenerator(default);
+            _guidGen = new GuidGenerator(SequentialGuidType.PostgreOrMySql);
             _log = (logger ?? NullNightWatchLogger.Instance).ForContext(GetType());
 
             // This list is the only input to CreateDbAnTablesIfNotExist. A table that is not

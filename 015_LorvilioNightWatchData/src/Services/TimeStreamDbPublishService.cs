@@ -4,6 +4,7 @@ using Amazon.TimestreamWrite;
 using Amazon.TimestreamWrite.Model;
 using Lorvilio.NightWatch.Commons;
 using Lorvilio.NightWatch.Commons.Logging;
+using Lorvilio.NightWatch.Data.Entities;
 using Lorvilio.NightWatch.Models;
 using Lorvilio.NightWatch.Models.Alerts;
 using Lorvilio.NightWatch.Models.Events;
@@ -68,7 +69,7 @@ namespace Lorvilio.NightWatch.Data.Services
         public TimeStreamDbPublishService(TimeStreamDbSinkConfig sinkConfig, INightWatchLogger? logger = null)
         {
             _sinkConfig = sinkConfig;
-            _guidGen = GuidGenerator.CreateGenerator(SupportedDatabases.None);
+            _guidGen = new GuidGenerator(SequentialGuidType.PostgreOrMySql);
             _log = (logger ?? NullNightWatchLogger.Instance).ForContext(GetType());
             
             // Each request times out after 10 seconds and the SDK retries it up to 3 times. A
@@ -830,13 +831,13 @@ namespace Lorvilio.NightWatch.Data.Services
         /// "NwDataNumericEntity" becomes the table name "NwDataNumeric".
         /// </summary>
         public static readonly string numericTableName =
-            nameof(NwDataNumericEntity).Replace(nameof(Entity), "");
+            nameof(NwDataNumericEntity).Replace("Entity", "");
         public static readonly string stringTableName =
-            nameof(NwDataStringEntity).Replace(nameof(Entity), "");
+            nameof(NwDataStringEntity).Replace("Entity", "");
         public static readonly string guidTableName =
-            nameof(NwDataGuidEntity).Replace(nameof(Entity), "");
+            nameof(NwDataGuidEntity).Replace("Entity", "");
         public static readonly string datetimeTableName =
-            nameof(NwDataDateTimeEntity).Replace(nameof(Entity), "");
+            nameof(NwDataDateTimeEntity).Replace("Entity", "");
         /// <summary>
         /// Private, so GetFields() does not return it and it never ends up in its own list. It
         /// caches the names after the first read of Tables.

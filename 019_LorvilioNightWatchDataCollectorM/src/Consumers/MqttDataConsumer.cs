@@ -256,6 +256,7 @@ namespace Lorvilio.NightWatch.DataCollector.MqBroker.Consumers
         protected override void Dispose(bool disposing)
         {
             StopAsync().GetAwaiter().GetResult();
+            base.Dispose(disposing);
         }
 
 

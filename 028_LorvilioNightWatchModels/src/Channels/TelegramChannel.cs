@@ -21,5 +21,12 @@ namespace Lorvilio.NightWatch.Models.Channels
 
         [Browsable(false)]
         public string AccessTokenEnc { get; set; }
+
+        /// <summary>
+        /// Bot API server, e.g. a local Bot API server or a loopback stand-in; blank uses the
+        /// public one (https://api.telegram.org).
+        /// </summary>
+        [Category("Connection")]
+        public string BotApiBaseUrl { get; set; }
     }
 }

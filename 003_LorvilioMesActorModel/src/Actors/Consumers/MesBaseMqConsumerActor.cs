@@ -4,7 +4,6 @@ using AutoMapper.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;
-using Lorvilio.Mes.ActorModel.Actors.Heartbeat;
 using Lorvilio.Mes.ActorModel.Actors.Sync;
 using Lorvilio.Mes.ActorModel.Messages;
 using Lorvilio.Mes.ActorModel.Processors;
@@ -192,7 +191,8 @@ namespace Lorvilio.Mes.ActorModel.Actors.Consumers
             if (_mesDefinitionsActor is not null)
                 _mesDefinitionsActor.Forward(message);
 
-            foreach (var item in filteredPayload)
+            // One pass per unit: each pass sends the unit all its readings of the batch.
+            foreach (var item in filteredPayload.GroupBy(x => x.UnitUid).Select(g => g.First()))
             {
                 var unitUid = item.UnitUid;
                 var deviceUid = item.DeviceUid;

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Threading.Tasks;
 using Lorvilio.Mes.ActorModel.Messages;
-using Lorvilio.Mes.Core.Services;
 using Lorvilio.Mes.Entities;
 using Lorvilio.Mes.Model;
 using Lorvilio.Mes.Model.Configuration;

@@ -52,7 +52,7 @@ public class MesMqttPublisherActor : MesBaseMqPublisherActor
 
             var m = new MqttApplicationMessage();
             m.QualityOfServiceLevel = _config.QOS;
-            m.Payload = payloadBytes;
+            m.PayloadSegment = payloadBytes;
             // ContentType is set only when the protocol supports it. It is a property of MQTT 5
             // and older protocol versions have no such field.
             if (_config.ProtocolSupportsContentType)

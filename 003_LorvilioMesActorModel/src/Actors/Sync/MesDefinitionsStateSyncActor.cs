@@ -83,6 +83,7 @@ public class MesDefinitionsStateSyncActor : ReceiveActor, IWithTimers
                     else
                     {
                         entity.RemoteId = remoteId;    
+                        entity.Sync = false;
                     }
                 }
                 catch (Exception e)

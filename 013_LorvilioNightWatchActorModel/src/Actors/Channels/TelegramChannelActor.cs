@@ -31,7 +31,8 @@ public class TelegramChannelActor : ReceiveActor
         _channel = channel;
         _config = config;
         _tenantId = config.TenantId;
-        _botClient = new TelegramBotClient(channel.AccessToken);
+        // A blank BotApiBaseUrl talks to the public Bot API server.
+        _botClient = new TelegramBotClient(new TelegramBotClientOptions(channel.AccessToken, string.IsNullOrWhiteSpace(channel.BotApiBaseUrl) ? null : channel.BotApiBaseUrl));
 
         ReceiveAsync<DeliverReadingAlertMessageToChannel>(HandleDeliverReadingAlertMessage);
         ReceiveAsync<DeliverDeviceAlertMessageToChannel>(HandleDeliverDeviceAlertMessage);
@@ -138,7 +139,7 @@ public class TelegramChannelActor : ReceiveActor
 
         if (message != null && message.AttachDetails)
         {
-            // If all alerts added to the single message document attachment SendDocumentAsync method
+            // If all alerts added to the single message document attachment SendDocument method
             var fileBytes = System.Text.Encoding.UTF8.GetBytes(attachmentsBuilder.ToString().Replace(Environment.NewLine, "<br/>"));
             var stream = new MemoryStream(fileBytes);
 
@@ -155,7 +156,7 @@ public class TelegramChannelActor : ReceiveActor
                     // empty file.
                     var stream_file1 = InputFile.FromStream(new MemoryStream(fileBytes), $"{message.Subject}.html");
 
-                    await _botClient.SendDocumentAsync(
+                    await _botClient.SendDocument(
                           chatId: chatId,
                           document: stream_file1,
                           caption: message.Body.Truncate(1024),
@@ -202,7 +203,7 @@ public class TelegramChannelActor : ReceiveActor
                                 var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes((message.Body + Environment.NewLine + htmlMessage).Replace(Environment.NewLine, "<br/>")));
                                 var stream_file = InputFile.FromStream(stream, $"{message.Subject}.html");
 
-                                await _botClient.SendDocumentAsync(
+                                await _botClient.SendDocument(
                                       chatId: chatId,
                                       document: stream_file,
                                       caption: message.Body.Truncate(1024),
@@ -216,7 +217,7 @@ public class TelegramChannelActor : ReceiveActor
                                 var stream = new MemoryStream(Convert.FromBase64String(image));
                                 var stream_file = InputFile.FromStream(stream, $"{message.Subject}.png");
 
-                                await _botClient.SendPhotoAsync(
+                                await _botClient.SendPhoto(
                                     chatId: chatId,
                                     photo: stream_file,
                                     caption: item.Value,
@@ -227,7 +228,7 @@ public class TelegramChannelActor : ReceiveActor
                             {
                                 // 4096 characters is the text message limit. Text is truncated
                                 // rather than split, so anything longer is cut off.
-                                await _botClient.SendTextMessageAsync(
+                                await _botClient.SendMessage(
                                     chatId: chatId,
                                     text: item.Value.Truncate(4096),
                                     parseMode: ParseMode.Html,
@@ -236,7 +237,7 @@ public class TelegramChannelActor : ReceiveActor
                         }
                         else
                         {
-                            await _botClient.SendTextMessageAsync(
+                            await _botClient.SendMessage(
                                 chatId: chatId,
                                 text: item.Value.Truncate(4096),
                                 parseMode: ParseMode.Html,
@@ -303,7 +304,7 @@ public class TelegramChannelActor : ReceiveActor
 
                     if (!string.IsNullOrWhiteSpace(htmlMessage))
                     {
-                        await _botClient.SendTextMessageAsync(
+                        await _botClient.SendMessage(
                               chatId: chatId,
                               text: htmlMessage.Truncate(4096),
                               parseMode: ParseMode.Html,

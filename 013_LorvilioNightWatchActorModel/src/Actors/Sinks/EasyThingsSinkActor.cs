@@ -2,7 +2,6 @@ using Akka.Actor;
 using Akka.DependencyInjection;
 using Akka.Event;
 using Microsoft.Extensions.DependencyInjection;
-using Lorvilio.EasyMes.Client.Api.SpecificApis;
 using Lorvilio.Mes.DataStore.WemsSinkApiClient;
 using Lorvilio.NightWatch.ActorModel.Commons.Events;
 using Lorvilio.NightWatch.ActorModel.Commons.Messages;

@@ -7,6 +7,7 @@ using Lorvilio.NightWatch.DataCollector.OpcUa;
 using Lorvilio.NightWatch.Models;
 using Lorvilio.NightWatch.Models.Events;
 using Lorvilio.NightWatch.Models.Sinks;
+using Lorvilio.NightWatch.Models.Configuration;
 using Akka.Event;
 using Opc.Ua;
 
@@ -86,7 +87,7 @@ public class OpcUaSinkActor : ReceiveActor
 
         foreach (var targetItem in _config.WriteValues)
         {
-            Type valueType = targetItem.TargetDataType.DataCollectorType().Item2;
+            Type valueType = targetItem.TargetDataType.DataCollectorType(DataCollectorTypes.OpcUA).Item2;
 
             // Matches on reading definition and index; a null index matches only a null
             // SourceIndex.

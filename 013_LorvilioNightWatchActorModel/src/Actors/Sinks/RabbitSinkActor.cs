@@ -2,7 +2,6 @@ using Akka.Actor;
 using Akka.DependencyInjection;
 using Akka.Event;
 using RabbitMQ.Client;
-using Lorvilio.NightWatch.ActorModel.Commons.AlertsSourceActors;
 using Lorvilio.NightWatch.ActorModel.Commons.Events;
 using Lorvilio.NightWatch.ActorModel.Commons.Messages;
 using Lorvilio.NightWatch.ActorModel.Support;

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Lorvilio.NightWatch.ActorModel.Commons;
 using Lorvilio.NightWatch.ActorModel.Commons.Events;
 using Lorvilio.NightWatch.ActorModel.Commons.Messages;
+using Lorvilio.NightWatch.Commons;
 using Lorvilio.NightWatch.ActorModel.Services;
 using Lorvilio.NightWatch.Models;
 using Lorvilio.NightWatch.Models.Alerts;
@@ -55,7 +56,7 @@ public class WebHookSinkActor : ReceiveActor
 
         //Convert numeric reading result to http request data
         var httpRequests = message.Payload
-            .TransformWebHook(_config.Topics, tenantId: null);
+            .TransformWebHook(_config.Topics);
 
         //if null or empty return
         if (!httpRequests.HasItems())

@@ -21,9 +21,8 @@ namespace Lorvilio.Mes.Entities
             var configuration = BuildConfiguration();
             var builder = new DbContextOptionsBuilder<NwDataDbContext>();
             // The provider name is read from args[1], so at least two arguments must be passed.
-            // The parse is case-sensitive and throws if the name is not a SupportedDatabases
-            // member.
-            var provider = Enum.Parse<SupportedDatabases>(args[1]);
+            // The parse ignores case and throws if the name is not a SupportedDatabases member.
+            var provider = Enum.Parse<SupportedDatabases>(args[1], true);
 
             return CreateDbContext(builder, provider, configuration);
         }

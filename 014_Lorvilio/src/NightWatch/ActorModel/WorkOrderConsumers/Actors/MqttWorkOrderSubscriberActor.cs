@@ -138,8 +138,8 @@ public class MqttWorkOrderSubscriberActor : ReceiveActor, IWithTimers
         try
         {
             var msgStr = Encoding.UTF8.GetString(arg.ApplicationMessage.Payload);
-            var options = Commons.JsonConstants.Default();
-            options.Converters.Add(new Commons.DataReadingObjectValueConverter());
+            var options = Lorvilio.NightWatch.Commons.JsonConstants.Default();
+            options.Converters.Add(new Lorvilio.NightWatch.Commons.DataReadingObjectValueConverter());
 
             var payload = JsonSerializer.Deserialize<Models.WorkOrder.MesExternalWorkOrderPayload[]>(msgStr, options);
             // A JSON literal null gives null and is ignored without a log entry.

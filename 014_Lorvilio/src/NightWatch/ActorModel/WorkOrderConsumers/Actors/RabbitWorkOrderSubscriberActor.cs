@@ -190,8 +190,8 @@ public class RabbitWorkOrderSubscriberActor : ReceiveActor, IWithTimers
             return;
         }
 
-        var options = Commons.JsonConstants.Default();
-        options.Converters.Add(new Commons.DataReadingObjectValueConverter());
+        var options = Lorvilio.NightWatch.Commons.JsonConstants.Default();
+        options.Converters.Add(new Lorvilio.NightWatch.Commons.DataReadingObjectValueConverter());
 
         var payload = JsonSerializer.Deserialize<Models.WorkOrder.MesExternalWorkOrderPayload[]>(msgStr, options);
         if (payload == null)
