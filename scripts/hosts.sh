@@ -4,7 +4,7 @@
 # Safe to run again: what is installed or running is left as it is.
 set -euo pipefail
 
-PKGS="postgresql mariadb-server mosquitto redis-server rabbitmq-server socat python3-pymodbus python3-serial python3-aiosmtpd"
+PKGS="postgresql mariadb-server mosquitto mosquitto-clients redis-server rabbitmq-server socat python3-pymodbus python3-serial python3-aiosmtpd"
 missing=""
 for p in $PKGS; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then
@@ -55,4 +55,19 @@ if ! up 5672; then
   (HOME=/var/lib/rabbitmq rabbitmq-server >/dev/null 2>&1 &)
   wait_port 5672
 fi
-echo "hosts.sh: PostgreSQL 5432, MariaDB 3306, mosquitto 1883, Redis 6379, RabbitMQ 5672 up"
+# Broker stand-ins, recording what they receive under /tmp/backend-standins/{kafka,servicebus}/<topic or queue>.jsonl:
+# Kafka on 127.0.0.1:9092 (stubs/KafkaStandIn, librdkafka's mock cluster) and Azure Service Bus AMQP on
+# 127.0.0.1:5673 (stubs/ServiceBusStandIn, rhea; development-emulator connection string).
+SI=/tmp/backend-standins ROOT="$(cd "$(dirname "$0")/.." && pwd)"
+mkdir -p $SI
+if ! up 9092; then
+  dotnet build "$ROOT/stubs/KafkaStandIn/KafkaStandIn.csproj" -c Release -o $SI/kafka-bin -nologo -v q >/dev/null
+  (nohup dotnet $SI/kafka-bin/KafkaStandIn.dll --port 9092 --data $SI/kafka >$SI/kafka.log 2>&1 &)
+  wait_port 9092
+fi
+if ! up 5673; then
+  [ -d "$ROOT/stubs/ServiceBusStandIn/node_modules/rhea" ] || (cd "$ROOT/stubs/ServiceBusStandIn" && npm ci --no-audit --no-fund >/dev/null)
+  (nohup node "$ROOT/stubs/ServiceBusStandIn/server.js" --port 5673 --data $SI/servicebus >$SI/servicebus.log 2>&1 &)
+  wait_port 5673
+fi
+echo "hosts.sh: PostgreSQL 5432, MariaDB 3306, mosquitto 1883, Redis 6379, RabbitMQ 5672, Kafka 9092, Service Bus 5673 up"

@@ -3,7 +3,7 @@ using System.Text;
 
 namespace Lorvilio.NightWatch.ActorModel
 {
-    internal static class Extensions
+    internal static partial class Extensions
     {
 
 

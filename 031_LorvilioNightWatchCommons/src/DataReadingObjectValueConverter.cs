@@ -4,8 +4,8 @@ using System.Text.Json.Serialization;
 namespace Lorvilio.NightWatch.Commons;
 
 /// <summary>
-/// Reads JSON primitives of <c>object</c> properties as bool/long/double/DateTimeOffset/string instead of JsonElement
-/// (objects and arrays stay JsonElement).
+/// Reads JSON primitives of <c>object</c> properties as bool/double/DateTimeOffset/string instead of JsonElement
+/// (objects and arrays stay JsonElement). Numbers are doubles, the type numeric reading values have.
 /// </summary>
 public class DataReadingObjectValueConverter : JsonConverter<object>
 {
@@ -15,7 +15,7 @@ public class DataReadingObjectValueConverter : JsonConverter<object>
         {
             case JsonTokenType.True: return true;
             case JsonTokenType.False: return false;
-            case JsonTokenType.Number: return reader.TryGetInt64(out var l) ? (object)l : reader.GetDouble();
+            case JsonTokenType.Number: return reader.GetDouble();
             case JsonTokenType.String: return reader.TryGetDateTimeOffset(out var d) ? (object)d : reader.GetString();
             default:
                 using (var doc = JsonDocument.ParseValue(ref reader)) { return doc.RootElement.Clone(); }

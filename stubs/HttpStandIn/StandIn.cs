@@ -56,6 +56,13 @@ public static class StandIn
 
         TokenEndpoint.Map(app);
         EasyMesApi.Map(app);
+        TelegramBotApi.Map(app);
+        WebHooks.Map(app);
+        InfluxWrite.Map(app);
+        EasyThingsSinkApi.Map(app);
+        WemsApi.Map(app);
+        ConfigProvider.Map(app);
+        SchemaRegistryApi.Map(app);
         return app;
     }
 }

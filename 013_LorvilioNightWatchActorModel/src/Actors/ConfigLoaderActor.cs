@@ -8,7 +8,6 @@ using Lorvilio.NightWatch.ActorModel.Config;
 using Lorvilio.NightWatch.ActorModel.Config.Events;
 using Lorvilio.NightWatch.Commons.Configuration;
 using Lorvilio.NightWatch.Commons.Configuration.Services;
-using Lorvilio.NightWatch.Logging.Serilog;
 using Lorvilio.NightWatch.Models.Configuration;
 using Lorvilio.Mes.Model.Configuration;
 using Lorvilio.NightWatch.ActorModel.Commons.Events;
@@ -56,6 +55,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
             // ShouldReloadConfiguration then returns false for an empty hash, and periodic checks
             // stop until a load succeeds.
             _md5 = configWrapper?.Md5;
+            _skipReloadConfig = false;
             
             var configInstance = configWrapper?.Configuration;
             if(configInstance == null)
@@ -67,7 +67,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
             {
                 // An empty Id counts as no configuration: nothing is published and the tenant is
                 // not set, although the hash from this load has already been kept.
-                if (configInstance.Id == Guid.Empty)
+                if (configInstance.Uid == Guid.Empty)
                 {
                     return;
                 }
@@ -136,8 +136,8 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
                     return;
                 }
 
-                // From here on every ReloadConfigMessage returns at the first check, so at most
-                // one reload is ever queued by this handler; the reload itself runs through the
+                // Checks are skipped until the queued LoadConfigMessage has run (it clears the
+                // flag), so one change queues one reload; the reload itself runs through the
                 // normal LoadConfigMessage path.
                 _skipReloadConfig = true;
 

@@ -8,7 +8,6 @@ using Lorvilio.Mes.Model.Configuration;
 using Lorvilio.NightWatch.ActorModel.Commons.Events;
 using Lorvilio.NightWatch.ActorModel.Commons.Messages;
 using Lorvilio.NightWatch.ActorModel.Config;
-using Lorvilio.NightWatch.Logging.Serilog;
 using Lorvilio.NightWatch.Models;
 using Lorvilio.NightWatch.Models.Configuration;
 using Lorvilio.Wems.ApiClient;

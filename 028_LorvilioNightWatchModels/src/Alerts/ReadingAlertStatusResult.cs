@@ -63,8 +63,9 @@ namespace Lorvilio.NightWatch.Models.Alerts
 
         public static void AppendChart(StringBuilder sb, string chartUri, List<NwDataPoint> dataPoints, NwAggregateDataPoint aggregateDataPoint)
         {
+            // The chart generator answers base64 PNG text; anything with a scheme is used as it is.
             if (!string.IsNullOrWhiteSpace(chartUri))
-                sb.AppendLine($"<img src=\"{WebUtility.HtmlEncode(chartUri)}\"/>");
+                sb.AppendLine($"<img src=\"{WebUtility.HtmlEncode(chartUri.Contains(':') ? chartUri : "data:image/png;base64," + chartUri)}\"/>");
             if (aggregateDataPoint?.First != null)
                 sb.AppendLine(aggregateDataPoint.ToString());
             if (dataPoints?.Count > 0)

@@ -66,9 +66,10 @@ public class MesActorTests
     }
 
     [Fact]
-    public async Task Coordinator_StoresCounterStatusAndStoppageFromCollectedReadings()
+    public async Task Coordinator_StoresCounterStatusStoppageAndCronSliceFromCollectedReadings()
     {
-        var (sys, config, db) = Start();
+        // A cron slice every second; with no reading cache registered it takes the latest changes.
+        var (sys, config, db) = Start(c => c.CounterSlice.Cron = "* * * * * *");
         using var _ = sys;
         var unit = new Unit { Uid = Unit, Name = "unit", ReadingDefinitions = new()
         {
@@ -86,7 +87,8 @@ public class MesActorTests
 
         using var mes = new MesDbContext(SupportedDatabases.Sqlite, db);
         await Until(() => mes.Stoppages.AsNoTracking().Any(s => s.ReadingDefUid == StopDef && s.EndedOnUtc == t0.AddSeconds(30))
-                          && mes.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == CountDef && c.CurrentValue == 15));
+                          && mes.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == CountDef && c.CurrentValue == 15)
+                          && mes.CounterSlices.AsNoTracking().Any(c => c.ReadingDefUid == CountDef && c.TriggeredBy == null));
     }
 
     [Fact]
@@ -109,7 +111,7 @@ public class MesActorTests
         var batch = JsonSerializer.SerializeToUtf8Bytes(new[] { reading }, JsonConstants.Default());
 
         using var mes = new MesDbContext(SupportedDatabases.Sqlite, db);
-        await Until(() => mes.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == CountDef && c.CurrentValue == 7),
+        await Until(() => mes.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == CountDef && c.CurrentValue == 7.0),
             () => { channel.BasicPublish(exchange, rabbit.RoutingKey(config.TenantId), null, batch); return Task.CompletedTask; });
     }
 

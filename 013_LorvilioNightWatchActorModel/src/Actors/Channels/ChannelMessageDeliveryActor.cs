@@ -154,7 +154,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Channels
                 // token first collapse to one and that one is then skipped.
                 if (string.IsNullOrWhiteSpace(item.AccessToken) == false)
                 {
-                    var props = TelegramChannelActor.CreateProps(this.Context.System, this._config, item);
+                    var props = TelegramChannelActor.CreateProps(Context.System, this._config, item);
                     // The child name embeds the entry Uid, so each Uid may have only one live
                     // child of this kind under this actor.
                     var actorRef = Context.ActorOf(props, $"TelegramChannelActor_{item.Uid}");
@@ -200,7 +200,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Channels
             {
                 if (string.IsNullOrWhiteSpace(item.HostName) == false)
                 {
-                    var props = SmtpChannelActor.CreateProps(this.Context.System, this._config, item);
+                    var props = SmtpChannelActor.CreateProps(Context.System, this._config, item);
                     var actorRef = Context.ActorOf(props, $"SmtpChannelActor_{item.Uid}");
                     var key = item.Uid;
                     if (this._channelActors.ContainsKey(key))
@@ -241,7 +241,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Channels
             {
                 if (string.IsNullOrWhiteSpace(item.TargetEndpoint) == false)
                 {
-                    var props = WebHookChannelActor.CreateProps(this.Context.System, this._config, item);
+                    var props = WebHookChannelActor.CreateProps(Context.System, this._config, item);
                     var actorRef = Context.ActorOf(props, $"WebHookActor_{item.Uid}");
                     var key = item.Uid;
                     if (this._channelActors.ContainsKey(key))
@@ -282,7 +282,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Channels
             {
                 if (string.IsNullOrWhiteSpace(item.IncomingWebhookConnection) == false)
                 {
-                    var props = MSTeamsChannelActor.CreateProps(this.Context.System, this._config, item);
+                    var props = MSTeamsChannelActor.CreateProps(Context.System, this._config, item);
                     var actorRef = Context.ActorOf(props, $"MSTeamsActor_{item.Uid}");
                     var key = item.Uid;
                     if (this._channelActors.ContainsKey(key))
@@ -324,7 +324,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Channels
             {
                 if (string.IsNullOrWhiteSpace(item.AccessKey) == false)
                 {
-                    var props = EventGridChannelActor.CreateProps(this.Context.System, this._config, item);
+                    var props = EventGridChannelActor.CreateProps(Context.System, this._config, item);
                     var actorRef = Context.ActorOf(props, $"EventGridChannelActor_{item.Uid}");
                     var key = item.Uid;
                     if (this._channelActors.ContainsKey(key))

@@ -147,10 +147,9 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Channels
 
                         foreach (ReadingAlertStatusResult alert in message.Alerts)
                         {
-                            // Alerts are rendered into the body only when the message has at least
-                            // one unit chart. Otherwise the mail holds just the body text and a
-                            // single "<hr/>".
-                            if (message?.UnitCharts.HasItems() == true)
+                            // Every alert is rendered into the body, with its unit's chart when
+                            // the message has one.
+                            if (message != null)
                             {
                                 try
                                 {

@@ -124,9 +124,8 @@ public class WebHookChannelActor : ReceiveActor
         try
         {
             var payload = new WebHookReadingAlertPayload { Alert = alertStatusResultSurrogate, Base64Png = base64Png, AggregateDataPoint = aggregateDataPoint };
-            // Sending credentials requires only a non-blank username; the password is passed as
-            // stored, even when blank or null.
-            bool willUseBasicAuth = !string.IsNullOrWhiteSpace(_channel!.BasicAuthUsername) && !string.IsNullOrWhiteSpace(_channel.BasicAuthUsername);
+            // Credentials are sent only when both the username and the password are set.
+            bool willUseBasicAuth = !string.IsNullOrWhiteSpace(_channel!.BasicAuthUsername) && !string.IsNullOrWhiteSpace(_channel.BasicAuthPassword);
             await Utils.BuildRetryPolicy(3)
                 .ExecuteAsync(() =>
                 {
@@ -212,7 +211,7 @@ public class WebHookChannelActor : ReceiveActor
     {
         try
         {
-            bool willUseBasicAuth = !string.IsNullOrWhiteSpace(_channel!.BasicAuthUsername) && !string.IsNullOrWhiteSpace(_channel.BasicAuthUsername);
+            bool willUseBasicAuth = !string.IsNullOrWhiteSpace(_channel!.BasicAuthUsername) && !string.IsNullOrWhiteSpace(_channel.BasicAuthPassword);
             await Utils.BuildRetryPolicy(3)
                 .ExecuteAsync(() =>
                 {

@@ -116,7 +116,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
                     .TagIf(() => _config.TagConfig?.MeasurementUnitName ?? true, "measurementunit", reading.MeasurementUnit)
                     .TagIf(() => _config.TagConfig?.CorrelationId ?? true, "correlationid", value.CorrelationId?.ToString())
                     .TagIf(() => _config.TagConfig?.Version ?? true, "version", payload.Version)
-                    .TagIf(() => _config.TagConfig?.TenantUid ?? true, "tenentuid", _tenantId.ToString())
+                    .TagIf(() => _config.TagConfig?.TenantUid ?? true, "tenantuid", _tenantId.ToString())
                     .TagIf(() => reading.ReadingDefExtraProps.SignalTypeEnum != NwSignalTypes.None && (_config.TagConfig?.SignalType ?? true), "mes_signaltype", reading.ReadingDefExtraProps.SignalTypeEnum.ToString())
                     .TagIf(() => _config.TagConfig?.ExternalSignalType ?? false, "mes_signaltype_external", reading.ExternalSignalType)
                     .Tag("index", value.Index?.ToString())

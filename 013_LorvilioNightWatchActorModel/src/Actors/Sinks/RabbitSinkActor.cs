@@ -223,9 +223,8 @@ public class RabbitSinkActor : ReceiveActor
         foreach (var topic in _config.Topics)
         {
             var args = new Dictionary<string, object>();
-            // For any sink kind other than Integration this uses the alert publish type, so device
-            // alert topics are declared under the alert publish type code, not the device alert
-            // one.
+            // For any sink kind other than Integration this uses the alert publish type; the device
+            // alert queue is declared and bound below when its code differs.
             var publishType = _config.SinkKind == SinkKinds.Integration
                 ? topic.PublishType.GetCode()
                 : topic.AlertPublishType.GetCode();
@@ -244,6 +243,13 @@ public class RabbitSinkActor : ReceiveActor
                     args.Add("x-message-ttl", topic.QueueMessageTtlInMilliseconds.Value);
                 _channel.QueueDeclare(queueName, topic.QueueDurable, topic.QueueExclusive, topic.QueueAutoDelete, args);
                 _channel.QueueBind(queueName, topic.ExchangeName, routingKey);
+                var deviceAlertPublishType = topic.DeviceAlertPublishType.GetCode();
+                if (_config.SinkKind != SinkKinds.Integration && topic.DeviceAlertPublishType != DeviceAlertPublishTypes.None && deviceAlertPublishType != publishType)
+                {
+                    var deviceAlertQueueName = topic.QueueName(_tenantId, _instanceId, _config.SinkKind, deviceAlertPublishType);
+                    _channel.QueueDeclare(deviceAlertQueueName, topic.QueueDurable, topic.QueueExclusive, topic.QueueAutoDelete, args);
+                    _channel.QueueBind(deviceAlertQueueName, topic.ExchangeName, deviceAlertQueueName);
+                }
             }
             catch (Exception e)
             {

@@ -179,7 +179,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
                     }
                     
                     // Trim after push to keep the count fixed
-                    db.ListTrim(payload.Key, 0, _config.MaxChartDataPointCount);
+                    db.ListTrim(payload.Key, 0, _config.MaxChartDataPointCount - 1);
                 }
                 catch (Exception ex)
                 {

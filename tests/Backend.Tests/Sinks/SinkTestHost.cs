@@ -1,0 +1,129 @@
+using System.Text.Json;
+using Akka.Actor;
+using Akka.DependencyInjection;
+using Akka.Event;
+using Lorvilio.NightWatch.ActorModel;
+using Lorvilio.NightWatch.ActorModel.Actors;
+using Lorvilio.NightWatch.ActorModel.Commons.Events;
+using Lorvilio.NightWatch.ActorModel.Commons.Messages;
+using Lorvilio.NightWatch.ActorModel.Config;
+using Lorvilio.NightWatch.Commons;
+using Lorvilio.NightWatch.Models;
+using Lorvilio.NightWatch.Models.Alerts;
+using Lorvilio.NightWatch.Models.Configuration;
+using Lorvilio.NightWatch.Models.Events;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Backend.Tests.Sinks;
+
+/// <summary>
+/// The sinks coordinator in an actor system built as the host builds it (the NightWatch service
+/// registration, DependencyResolverSetup), started with a collector configuration written as JSON:
+/// one device (ExternalId 7) with one unit (ExternalId 3) reading "energy" (kWh) and "mode", one
+/// reading alert, the device's no-data alert, and the sinks given ("{EnergyUid}" in them stands
+/// for the energy reading definition's uid).
+/// </summary>
+internal sealed class SinkTestHost : IDisposable
+{
+    public Guid TenantId { get; } = Guid.NewGuid();
+    public Guid InstanceId { get; } = Guid.NewGuid();
+    public Guid DeviceUid { get; } = Guid.NewGuid();
+    public Guid UnitUid { get; } = Guid.NewGuid();
+    public Guid EnergyUid { get; } = Guid.NewGuid();
+    public DataCollectorConfig Config { get; }
+    public ActorSystem System { get; }
+
+    public SinkTestHost(string sinksJson)
+    {
+        var json = $$"""
+        {
+          "Name": "sinks", "Type": "ModbusTcp", "TenantId": "{{TenantId}}", "InstanceId": "{{InstanceId}}",
+          "DeviceGroups": [ { "Name": "line", "Devices": [ {
+            "Uid": "{{DeviceUid}}", "Name": "press", "ExternalId": "7", "IpAddress": "127.0.0.1", "PortNo": 502,
+            "NoDataAlert": { "Uid": "{{Guid.NewGuid()}}", "Name": "No Data", "TriggerWhen": "NoValue", "TrackDurationInSeconds": 60 },
+            "UnitGroups": [ { "Name": "ug", "Units": [ { "Uid": "{{UnitUid}}", "Name": "unit", "ExternalId": "3", "ReadingDefinitions": [
+              { "Uid": "{{EnergyUid}}", "Name": "energy", "Address": 1, "DataType": "Double", "MeasurementUnit": "kWh" },
+              { "Uid": "{{Guid.NewGuid()}}", "Name": "mode", "Address": 3, "DataType": "Int16" } ] } ] } ] } ] } ],
+          "Alerts": [ { "Uid": "{{Guid.NewGuid()}}", "Name": "hot", "TriggerWhen": "ValueAbove", "ReadingDefinitionName": "energy", "Value": 90 } ],
+          {{sinksJson.Replace("{EnergyUid}", EnergyUid.ToString())}}
+        }
+        """;
+        Config = JsonSerializer.Deserialize<DataCollectorConfig>(json, JsonConstants.Default());
+
+        var sp = new ServiceCollection().AddNightWatchServices(new NightWatchAppSettings()).BuildServiceProvider();
+        System = ActorSystem.Create("sinks", BootstrapSetup.Create().And(DependencyResolverSetup.Create(sp)));
+        // As SystemCoordinatorBase.CreateSinksActor does.
+        var sinks = System.ActorOf(SinksActor.CreateProps(System), "sinks_coordinator");
+        sinks.Tell(new StartSinksMessages(Config));
+        System.EventStream.Subscribe<DeliverReadingAlertMessageToSink>(sinks);
+        System.EventStream.Subscribe<DeliverDeviceAlertMessageToSink>(sinks);
+        // Answered after the start message, so the sinks exist and listen from here on.
+        sinks.Ask<ActorIdentity>(new Identify(null), TimeSpan.FromSeconds(10)).Wait();
+    }
+
+    /// <summary>Publishes one collector result with the named readings' values, as the collector does.</summary>
+    public void PublishReadings(params (string Name, double Value)[] values)
+    {
+        var device = Config.DeviceGroups[0].Devices[0];
+        var unit = device.UnitGroups[0].Units[0];
+        var readings = values.Select(v =>
+        {
+            var rd = unit.ReadingDefinitions.Single(r => r.Name == v.Name);
+            var reading = new NumericReading(device.Uid, unit.Uid, unit.Name, rd.Uid, rd.MeasurementUnit, rd.DataType, DateTimeOffset.UtcNow)
+            {
+                ReadingDefinitionName = rd.Name,
+                ReadingDefExtraProps = rd.ExtraProps,
+                DeviceExternalId = device.ExternalId,
+                UnitExternalId = unit.ExternalId,
+            };
+            reading.Values.Add(new NumericReadingValue(rd.Uid, v.Value));
+            return (DataReading)reading;
+        }).ToList();
+        System.EventStream.Publish(new CollectorDataReceivedEvent(new DataReadingResult(Config.Version)
+        {
+            TenantId = TenantId, InstanceId = InstanceId, ConfigUid = Config.Uid, CreatedOn = DateTimeOffset.UtcNow,
+            DeviceUid = device.Uid, DeviceName = device.Name, DeviceExternalId = device.ExternalId, Readings = readings,
+        }));
+    }
+
+    /// <summary>Publishes the reading alert (value 99) for the sink, as the alert evaluator does.</summary>
+    public void PublishReadingAlert(Guid sinkUid) =>
+        System.EventStream.Publish(new DeliverReadingAlertMessageToSink(sinkUid.ToString(), new List<ReadingAlertStatusResult>
+        {
+            new(Config.Alerts[0]) { TenantId = TenantId, InstanceId = InstanceId, DeviceUid = DeviceUid, UnitUid = UnitUid, ParentName = "unit", LastValue = 99, LastValueReceivedOn = DateTimeOffset.UtcNow },
+        }));
+
+    /// <summary>Publishes the device's no-data alert for the sink.</summary>
+    public void PublishDeviceAlert(Guid sinkUid) =>
+        System.EventStream.Publish(new DeliverDeviceAlertMessageToSink(sinkUid.ToString(), new List<DeviceAlertStatusResult>
+        {
+            new(Config.DeviceGroups[0].Devices[0].NoDataAlert) { TenantId = TenantId, DeviceUid = DeviceUid, ParentName = "press", LastValueReceivedOn = DateTimeOffset.UtcNow },
+        }));
+
+    /// <summary>
+    /// Repeats the action (e.g. a publish) every half second until the check holds, for at most
+    /// 20 seconds; a check that throws (e.g. a table not created yet) counts as not yet.
+    /// </summary>
+    public static async Task Until(Func<Task<bool>> check, Action repeat = null)
+    {
+        var deadline = DateTime.UtcNow.AddSeconds(20);
+        Exception last = null;
+        while (DateTime.UtcNow < deadline)
+        {
+            repeat?.Invoke();
+            await Task.Delay(500);
+            try
+            {
+                if (await check()) return;
+            }
+            catch (Exception e)
+            {
+                last = e;
+            }
+        }
+        Assert.Fail($"nothing arrived at the host in 20 seconds. {last?.Message}");
+    }
+
+    public void Dispose() => System.Terminate().Wait(TimeSpan.FromSeconds(10));
+}
