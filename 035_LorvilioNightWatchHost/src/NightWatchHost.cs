@@ -59,15 +59,22 @@ public static class NightWatchHost
         services.AddLogging(b => b.AddSerilog());
         services.AddSingleton<INwConfigLoader<DataCollectorConfig>, NwConfigLoader<DataCollectorConfig>>();
         services.AddSingleton<ReadingPayloadCache>();
-        services.ConfigureCoreMes<NightWatchSystemCoordinator>(mesConfig);
+        // Remote: the MES (its stores and processors) runs in the process at MesRemoteActorPath.
+        if (mesConfig.DeploymentType is not (MesDeploymentTypes.None or MesDeploymentTypes.Remote))
+        {
+            services.ConfigureCoreMes<NightWatchSystemCoordinator>(mesConfig);
+            services.ConfigureReadingProcessors();
+        }
         // Always there: the loaders' props take it, and Akka DI can not pass a null argument.
         services.TryAddSingleton(mesConfig);
-        if (mesConfig.DeploymentType is not (MesDeploymentTypes.None or MesDeploymentTypes.Remote))
-            services.ConfigureReadingProcessors();
         var sp = services.BuildServiceProvider();
 
         var akkaConf = Path.Combine(settingsFolder, "akka.conf");
         var hocon = File.Exists(akkaConf) ? ConfigurationFactory.ParseString(File.ReadAllText(akkaConf)) : Config.Empty;
+        // A fixed remoting port from the settings ("Akka": { "Port": 8091 }): a MES that collectors in other
+        // processes reach at MesRemoteActorPath.
+        if (int.TryParse(configuration["Akka:Port"], out var port))
+            hocon = ConfigurationFactory.ParseString($"akka.remote.dot-netty.tcp.port = {port}").WithFallback(hocon);
         var sys = ActorSystem.Create("NightWatch", BootstrapSetup.Create().WithConfig(hocon).And(DependencyResolverSetup.Create(sp)));
         sys.RegisterOnTermination(sp.Dispose);
         sys.ActorOf(NightWatchSystemCoordinator.CreateProps(sys), "nightwatch_coordinator");

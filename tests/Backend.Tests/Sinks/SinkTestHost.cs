@@ -13,6 +13,7 @@ using Lorvilio.NightWatch.Models.Alerts;
 using Lorvilio.NightWatch.Models.Configuration;
 using Lorvilio.NightWatch.Models.Events;
 using Microsoft.Extensions.DependencyInjection;
+using MQTTnet;
 using Xunit;
 
 namespace Backend.Tests.Sinks;
@@ -100,6 +101,21 @@ internal sealed class SinkTestHost : IDisposable
         {
             new(Config.DeviceGroups[0].Devices[0].NoDataAlert) { TenantId = TenantId, DeviceUid = DeviceUid, ParentName = "press", LastValueReceivedOn = DateTimeOffset.UtcNow },
         }));
+
+    /// <summary>
+    /// Publishes one work order (external id WO-1, stock ST-1) for the device's unit on the MQTT topic the sinks'
+    /// MQTT work-order subscribers listen on (mosquitto on 1883).
+    /// </summary>
+    public void PublishWorkOrder()
+    {
+        using var mqtt = new MqttClientFactory().CreateMqttClient();
+        mqtt.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build()).Wait();
+        mqtt.PublishStringAsync($"nightwatch/{TenantId}/workorder/transactions", $$"""
+            [{ "unit": { "tenantId": "{{TenantId}}", "instanceId": "{{InstanceId}}", "deviceUid": "{{DeviceUid}}", "unitUid": "{{UnitUid}}" },
+               "order": { "externalId": "WO-1", "orderNo": "1001", "startedOnUtc": "2024-05-01T10:00:00Z" },
+               "stock": { "stockNo": "S-1", "stockExternalId": "ST-1" } }]
+            """).Wait();
+    }
 
     /// <summary>
     /// Repeats the action (e.g. a publish) every half second until the check holds, for at most
