@@ -308,11 +308,11 @@ namespace Lorvilio.NightWatch.Models
                             ?.Where(c => c.Key.UnitUid == key.UnitUid)
                             ?.Where(c => systemNow > c.LastAcceptableUpdate)?.FirstOrDefault();
 
-                        // Takes the earliest-received cached reading of the unit. Its identity and
+                        // Takes the latest-received cached reading of the unit. Its identity and
                         // name label the signal, and its receive time becomes the end time.
                         var recentCounterPayload = _cache.Where(x => x.Key.DeviceUid == key.DeviceUid)
                             ?.Where(x => x.Key.UnitUid == key.UnitUid)?.Select(x => x.Value)
-                           ?.OrderBy(x => x.ReceivedOnUtc)?.FirstOrDefault();
+                           ?.OrderByDescending(x => x.ReceivedOnUtc)?.FirstOrDefault();
 
                         // If the cache has no reading for the unit, it is skipped and its
                         // start/end state is left unchanged.

@@ -281,6 +281,8 @@ namespace Lorvilio.Mes.ActorModel.Actors
                 return;
             }
 
+            _mesDefinitionsActor?.Tell(message);
+
             //1 - Split DataCollector messages into Device MES messages
 
             var uniqueUnitsAndDevices = message

@@ -62,6 +62,7 @@ public class
         _sys = Context.System;
         _timerKey = $"timer_key_counter_slice_{_unitUid}";
         _counterSliceStateService = _scope.ServiceProvider.GetRequiredService<ICounterSliceStateService>();
+        _counterSliceStateService.Saved += (_, slice) => _sys.PublishToBroker(slice, MqPublisherConsts.Topics.CounterSlice);
         // The reading cache is optional. Without it, no readings come from the shared cache.
         _readingCache = _scope.ServiceProvider.GetService<ReadingPayloadCache>();
 

@@ -52,6 +52,7 @@ public class MesPulseCounterSliceActor : ReceiveActor, IWithTimers
 
         _timerKey = $"timer_key_pulse_counter_slice_{_unitUid}";
         _pulseCounterProcessor = _scope.ServiceProvider.GetRequiredService<PulseCounterProcessor>();
+        _pulseCounterProcessor.Saved += (_, slice) => _sys.PublishToBroker(slice, MqPublisherConsts.Topics.CounterSlice);
 
         Receive<MesUnitDataReadingMessage>(ProcessDataReadings);
         ReceiveAsync<PulseCounterTimerMessage>(HandlePulseCounterTimerMessageAsync);

@@ -20,6 +20,8 @@ public class PulseCounterProcessor
     /// </summary>
     private readonly Dictionary<ReadingPayloadKey, ReadingPayload> _cache = new();
 
+    public event EventHandler<Lorvilio.Mes.Model.Dto.Counter.MesCounterSliceDto> Saved { add => _counterSliceStateService.Saved += value; remove => _counterSliceStateService.Saved -= value; }
+
     public PulseCounterProcessor(
         ICounterSliceStateService counterSliceStateService,
         ILogger<PulseCounterProcessor> log)

@@ -126,7 +126,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
             }
             else if(_dc != null)
             {
-                s = DataCollectorActorStatuses.Active;
+                s = DataCollectorActorStatuses.Subscribed;
             }
 
             var response = new DataCollectorActorStatusResponse

@@ -66,6 +66,7 @@ namespace Lorvilio.Mes.ActorModel.Actors.Consumers
             if (IsMesConfigValid())
             {
                 Receive<MqDataReadingMessage>(HandleMqDataReadingMessage);
+                Receive<UndefinedStoppageTimerMessage>(_ => HandleUndefinedStoppageTimerMessage());
                 ReceiveAsync<CheckMqBrokerConnectionMessage>(HandleCheckMqBrokerConnectionMessage);
                 ReceiveAsync<MqWorkOrderMessage>(HandleMqWorkOrderMessageAsync);
 
@@ -330,6 +331,20 @@ namespace Lorvilio.Mes.ActorModel.Actors.Consumers
             var syncInterval = TimeSpan.FromSeconds(_mesConfig?.Consumer.CheckConnectionIntervalInSeconds ?? 5);
             var delay = TimeSpan.FromMilliseconds(10);
             Timers?.StartPeriodicTimer(_timerKey, new CheckMqBrokerConnectionMessage(), delay, syncInterval);
+
+            // Undefined stoppages are also evaluated between batches, so a unit that goes silent
+            // still gets one once its cycle runs out.
+            Timers?.StartPeriodicTimer(nameof(UndefinedStoppageTimerMessage), new UndefinedStoppageTimerMessage(), syncInterval);
+        }
+
+        private void HandleUndefinedStoppageTimerMessage()
+        {
+            // Evaluates the cached state only; generated readings go through the normal batch path.
+            var generated = _undefinedStoppageSignalGenerator.EvaluateUndefinedStoppages(null, _mesConfig.TenantId, _mesConfig.InstanceId, null);
+            if ((generated?.Count ?? 0) > 0)
+            {
+                _self.Tell(new MqDataReadingMessage { Payload = generated.ToArray() });
+            }
         }
 
         public async override void AroundPostStop()
@@ -337,6 +352,7 @@ namespace Lorvilio.Mes.ActorModel.Actors.Consumers
             // The timer is cancelled before StopAsync so that no further connection checks are
             // queued during shutdown.
             Timers?.Cancel(_timerKey);
+            Timers?.Cancel(nameof(UndefinedStoppageTimerMessage));
 
             await StopAsync();
 
