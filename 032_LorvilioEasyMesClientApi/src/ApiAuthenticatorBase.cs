@@ -41,26 +41,36 @@ public abstract class ApiAuthenticatorBase
             if (_token != null && _token.ExpiresOnUtc > NwTimeService.UtcNow.AddSeconds(30))
                 return _token;
 
-            var response = await _config.TokenEndpoint
-                .PostUrlEncodedAsync(new
-                {
-                    grant_type = "client_credentials",
-                    client_id = _config.ClientId,
-                    client_secret = _config.ClientSecret,
-                })
-                .ReceiveJson<TokenResponse>();
+            var (token, expiresOnUtc) = await ClientCredentials.RequestTokenAsync(
+                new FlurlRequest(_config.TokenEndpoint), _config.ClientId, _config.ClientSecret);
 
-            _token = new ApiAccessToken
-            {
-                Token = response.AccessToken,
-                ExpiresOnUtc = NwTimeService.UtcNow.AddSeconds(response.ExpiresIn),
-            };
+            _token = new ApiAccessToken { Token = token, ExpiresOnUtc = expiresOnUtc };
             return _token;
         }
         finally
         {
             _lock.Release();
         }
+    }
+}
+
+/// <summary>
+/// The OAuth2 client-credentials request shared by the API authenticators.
+/// </summary>
+internal static class ClientCredentials
+{
+    public static async Task<(string Token, DateTimeOffset ExpiresOnUtc)> RequestTokenAsync(IFlurlRequest tokenEndpoint, string clientId, string clientSecret)
+    {
+        var response = await tokenEndpoint
+            .PostUrlEncodedAsync(new
+            {
+                grant_type = "client_credentials",
+                client_id = clientId,
+                client_secret = clientSecret,
+            })
+            .ReceiveJson<TokenResponse>();
+
+        return (response.AccessToken, NwTimeService.UtcNow.AddSeconds(response.ExpiresIn));
     }
 
     private class TokenResponse

@@ -1,4 +1,3 @@
-using System.Text.Json.Serialization;
 using Flurl.Http;
 using Lorvilio.NightWatch.Models;
 using Lorvilio.NightWatch.TimeService;
@@ -34,29 +33,10 @@ public class WemsApiAuthenticator
 
     public async Task<WemsAccessToken> AuthenticateAsync()
     {
-        var response = await _client.Request(_settings.TokenEndpoint)
-            .PostUrlEncodedAsync(new
-            {
-                grant_type = "client_credentials",
-                client_id = _settings.ClientId,
-                client_secret = _settings.ClientSecret,
-            })
-            .ReceiveJson<TokenResponse>();
+        var (token, expiresOnUtc) = await Lorvilio.EasyMes.Client.Api.ClientCredentials.RequestTokenAsync(
+            _client.Request(_settings.TokenEndpoint), _settings.ClientId, _settings.ClientSecret);
 
-        return new WemsAccessToken
-        {
-            Token = response.AccessToken,
-            ExpiresOnUtc = NwTimeService.UtcNow.AddSeconds(response.ExpiresIn),
-        };
-    }
-
-    private class TokenResponse
-    {
-        [JsonPropertyName("access_token")]
-        public string AccessToken { get; set; }
-
-        [JsonPropertyName("expires_in")]
-        public int ExpiresIn { get; set; }
+        return new WemsAccessToken { Token = token, ExpiresOnUtc = expiresOnUtc };
     }
 }
 

@@ -2,7 +2,6 @@ using System.Text;
 using Akka.Actor;
 using Lorvilio.NightWatch.Host;
 using MQTTnet;
-using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
@@ -57,13 +56,7 @@ internal sealed class MesRun : IAsyncDisposable
     }
 
     /// <summary>Repeats the step (a publish) until the check holds; a store not made yet counts as not yet.</summary>
-    public static async Task Until(Func<bool> done, Func<Task> step)
-    {
-        bool Done() { try { return done(); } catch (Exception) { return false; } }
-        for (var deadline = DateTime.UtcNow.AddSeconds(30); !Done() && DateTime.UtcNow < deadline; await Task.Delay(500))
-            await step();
-        Assert.True(Done());
-    }
+    public static Task Until(Func<bool> done, Func<Task> step) => MesLineHost.Until(done, step);
 
     public async ValueTask DisposeAsync()
     {

@@ -1,4 +1,0 @@
-// Imported by 003 MesBaseMqPublisherActor; nothing from it is used.
-namespace Lorvilio.Mes.Core.Services
-{
-}
