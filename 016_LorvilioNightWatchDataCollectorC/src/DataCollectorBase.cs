@@ -621,7 +621,7 @@ namespace Lorvilio.NightWatch.DataCollector.Commons
                 if (expressions.Any(x => x.ReadingDef.UseAdvancedEvaluatorMethod))
                 {
                     code = _codeEvaluators.AddOrGet(device);
-                    if (code.EnsureLoaded())
+                    if (EnsureLoaded(code, device))
                     {
                         code.ClearVariables(ctx);
                         variables.ForEach(v => code.SetVariable(ctx, v.VariableName, v.Value));
@@ -650,6 +650,14 @@ namespace Lorvilio.NightWatch.DataCollector.Commons
             }
 
             return result;
+        }
+
+        // A class that can't be generated (a data type the device type has no C# type for) is
+        // reported like one that does not compile; the device's other readings go on.
+        private bool EnsureLoaded(DeviceCodeEvaluator code, Device device)
+        {
+            try { return code.EnsureLoaded(); }
+            catch (Exception ex) { RaiseError(DataCollectorError.FromException(ex, $"Can not generate the class of {device}", device.Uid)); return false; }
         }
 
         /// <summary>

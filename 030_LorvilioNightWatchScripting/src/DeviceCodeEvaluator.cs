@@ -726,16 +726,16 @@ public class DeviceCodeEvaluator : IDisposable
                 // The incoming array must be an object[]; other array kinds fail the cast, which
                 // the catch below logs.
                 var valueArray = (object[])value;
-                // Elements are copied into an array of the property's element type, e.g. object[]
+                // Elements are converted into an array of the property's element type, e.g. object[]
                 // { 1.5, null } becomes a double?[] of length 2, so the assignment matches the
                 // property type.
                 var resizedArray = Array.CreateInstance(elementType, valueArray.Length);
-                Array.Copy(valueArray, resizedArray, valueArray.Length);
+                for (var i = 0; i < valueArray.Length; i++) resizedArray.SetValue(ToPropertyType(valueArray[i], elementType), i);
                 prop?.SetValue(this._instance, resizedArray);
             }
             else
             {
-                prop?.SetValue(this._instance, value);
+                prop?.SetValue(this._instance, ToPropertyType(value, prop.PropertyType));
             }
 
         }
@@ -746,6 +746,11 @@ public class DeviceCodeEvaluator : IDisposable
             this._log.Error(ex, "Can not set variable value. Variable is: " + variableName);                           
         }
     }
+
+    // Reading values arrive as their own type (numbers as double); the generated members are typed
+    // from the reading definitions (UInt16?, Single?, ...).
+    private static object? ToPropertyType(object? value, Type type)
+        => value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type);
 
     public void Dispose()
     {

@@ -51,9 +51,8 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
         private async Task HandleLoadConfig(LoadConfigMessage message)
         {
             var configWrapper = await LoadConfiguration(_configProvider?.ConfigurationPath);
-            // The hash is stored before the null check, so a failed load leaves it null.
-            // ShouldReloadConfiguration then returns false for an empty hash, and periodic checks
-            // stop until a load succeeds.
+            // The hash is stored before the null check, so a failed load leaves it null and the
+            // next periodic check loads again once the provider answers with a hash.
             _md5 = configWrapper?.Md5;
             _skipReloadConfig = false;
             
@@ -62,6 +61,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
             {
                 return;
             }
+            configInstance.EnsureDeviceTypes();
 
             try
             {
@@ -171,9 +171,9 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
 
         private async Task<bool> ShouldReloadConfiguration(string checkUrl, string md5)
         {
-            // Without a check path or a known hash there is nothing to compare, so no reload
-            // happens.
-            if (string.IsNullOrWhiteSpace(checkUrl) || string.IsNullOrWhiteSpace(md5))
+            // Without a check path there is nothing to compare, so no reload happens. Without a
+            // known hash (the last load failed) any hash the provider answers means a reload.
+            if (string.IsNullOrWhiteSpace(checkUrl))
             {
                 return false;
             }

@@ -94,17 +94,17 @@ public static class NwGeneratorExtensions
     {
         switch (clrType.Name)
         {
-            // With onlyPositive the lower bound becomes 1 and min is ignored.
-            case "Byte": return faker.Random.Byte(onlyPositive ? (byte)1 : (byte)min, (byte)max);
-            case "SByte": return faker.Random.SByte(onlyPositive ? (sbyte)1 : (sbyte)min, (sbyte)max);
-            case "Int32": return faker.Random.Int(onlyPositive ? 1 : (int)min, (int)max);
-            case "UInt32": return faker.Random.UInt(onlyPositive ? 1 : (uint)min, (uint)max);
-            case "Int16": return faker.Random.Short(onlyPositive ? (short)1 : (short)min, (short)max);
-            case "UInt16": return faker.Random.UShort(onlyPositive ? (ushort)1 : (ushort)min, (ushort)max);
-            case "Int64": return faker.Random.Long(onlyPositive ? 1 : (long)min, (long)max);
-            case "UInt64": return faker.Random.ULong(onlyPositive ? 1 : (ulong)min, (ulong)max);
-            case "Double": return faker.Random.Double(onlyPositive ? 1 : (double)min, (double)max);
-            case "Single": return faker.Random.Float(onlyPositive ? 1 : (float)min, (float)max);
+            // With onlyPositive the lower bound is at least 1; a larger min stays.
+            case "Byte": return faker.Random.Byte(onlyPositive ? Math.Max((byte)1, (byte)min) : (byte)min, (byte)max);
+            case "SByte": return faker.Random.SByte(onlyPositive ? Math.Max((sbyte)1, (sbyte)min) : (sbyte)min, (sbyte)max);
+            case "Int32": return faker.Random.Int(onlyPositive ? Math.Max(1, (int)min) : (int)min, (int)max);
+            case "UInt32": return faker.Random.UInt(onlyPositive ? Math.Max(1, (uint)min) : (uint)min, (uint)max);
+            case "Int16": return faker.Random.Short(onlyPositive ? Math.Max((short)1, (short)min) : (short)min, (short)max);
+            case "UInt16": return faker.Random.UShort(onlyPositive ? Math.Max((ushort)1, (ushort)min) : (ushort)min, (ushort)max);
+            case "Int64": return faker.Random.Long(onlyPositive ? Math.Max(1, (long)min) : (long)min, (long)max);
+            case "UInt64": return faker.Random.ULong(onlyPositive ? Math.Max(1, (ulong)min) : (ulong)min, (ulong)max);
+            case "Double": return faker.Random.Double(onlyPositive ? Math.Max(1, (double)min) : (double)min, (double)max);
+            case "Single": return faker.Random.Float(onlyPositive ? Math.Max(1, (float)min) : (float)min, (float)max);
             default:
                 throw new NotSupportedException();
         }

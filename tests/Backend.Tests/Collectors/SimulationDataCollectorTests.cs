@@ -33,7 +33,8 @@ public class SimulationDataCollectorTests
             { "Name": "Temperature", "DataType": "Double" },
             { "Name": "Alarms", "DataType": "Boolean", "Simulation": { "BooleanGeneration": { "Array": { "IsArray": true, "ArrayItemCount": 4 } } } },
             { "Name": "Operator", "DataType": "String" },
-            { "Name": "Spare", "DataType": "Double", "Enabled": false }
+            { "Name": "Spare", "DataType": "Double", "Enabled": false },
+            { "Name": "Bounded", "DataType": "Double", "Simulation": { "GeneratorType": "RandomNumber", "RandomNumberGeneration": { "MinValue": 5, "MaxValue": 5.01 } } }
             """,
             """ "Simulation": [ { "Enabled": true, "Name": "Temperature", "DataType": "Double", "Options": { "GeneratorType": "GaussianNumber" } } ], """));
         using var collector = new SimulationDataCollector(config, null);
@@ -44,10 +45,11 @@ public class SimulationDataCollectorTests
 
         Assert.True(result.IsSimulation);
         Assert.Equal((Guid.Parse(TenantId), Guid.Parse(DeviceUid), "4"), (result.TenantId, result.DeviceUid, result.Version));
-        Assert.Equal(new[] { "Alarms", "Good", "Operator", "Scrap", "Temperature", "Total" }, result.Readings.Select(r => r.ReadingDefinitionName).Order());
+        Assert.Equal(new[] { "Alarms", "Bounded", "Good", "Operator", "Scrap", "Temperature", "Total" }, result.Readings.Select(r => r.ReadingDefinitionName).Order());
         Assert.All(result.Readings, r => Assert.True(r.IsSimulation));
         Assert.Equal(30d, CollectorTestKit.Reading(result, "Good").Values.Single().Value);   // (10 + 5) * 2
         Assert.Equal(33d, CollectorTestKit.Reading(result, "Total").Values.Single().Value);
+        Assert.InRange((double)CollectorTestKit.Reading(result, "Bounded").Values.Single().Value, 5, 5.01);   // only-positive keeps MinValue
         Assert.Equal(new int?[] { 0, 1, 2, 3 }, CollectorTestKit.Reading(result, "Alarms").Values.Select(v => v.Index));
         Assert.IsType<string>(Assert.IsType<VariantReading>(CollectorTestKit.Reading(result, "Operator")).Values.Single().Value);
         Assert.Empty(kit.Errors);

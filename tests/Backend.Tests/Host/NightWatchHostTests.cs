@@ -26,8 +26,10 @@ public class NightWatchHostTests : IAsyncLifetime
 
     private void WriteConfig(string reading) => File.WriteAllText(ConfigFile, $$"""
         { "Uid": "{{_instance}}", "Type": "OpcUA", "TenantId": "{{_tenant}}", "InstanceId": "{{_instance}}", "SimulationDataGenerationIntervalInSeconds": 1,
-          "DeviceGroups": [ { "Name": "Line", "Devices": [ { "Name": "Press", "UnitGroups": [ { "Name": "Units", "Units": [ { "Name": "Unit",
-            "ReadingDefinitions": [ { "Uid": "{{_counter}}", "Name": "{{reading}}", "DataType": "Int32", "ExtraProps": { "SignalType": "COUNT" }, "Simulation": { "NumberGeneration": { "StartValue": 1, "IncrementBy": 1 } } } ] } ] } ] } ] } ],
+          "DeviceGroups": [ { "Name": "Line", "Devices": [ { "Name": "Press", "UseMethods": true, "AdvancedMethods": [ { "Name": "Twice", "DataType": "Int32", "Code": "return c * 2;" } ],
+            "UnitGroups": [ { "Name": "Units", "Units": [ { "Name": "Unit",
+            "ReadingDefinitions": [ { "Uid": "{{_counter}}", "Name": "{{reading}}", "DataType": "Int32", "VariableName": "c", "ExtraProps": { "SignalType": "COUNT" }, "Simulation": { "NumberGeneration": { "StartValue": 1, "IncrementBy": 1 } } },
+              { "Name": "Twice", "DataType": "Int32", "AdvancedEvaluatorMethodName": "Twice" } ] } ] } ] } ] } ],
           "MqttSinks": [ { "Uid": "{{Guid.NewGuid()}}", "Name": "mqtt", "Server": "127.0.0.1", "Port": 1883, "Topics": [ { "PublishType": "Device_Flat" } ] } ] }
         """);
 
@@ -68,6 +70,7 @@ public class NightWatchHostTests : IAsyncLifetime
         _system = NightWatchHost.Build(_folder);
 
         await Arrives("Counter");
+        await Arrives("Twice");   // the generated class's method on the counter
         await Assert.ThrowsAsync<ActorNotFoundException>(() => MesCoordinator());   // MES is off (None)
     }
 
@@ -105,8 +108,13 @@ public class NightWatchHostTests : IAsyncLifetime
         WriteConfig("Pressure");
         await Arrives("Pressure");
         WriteConfig("Speed");   // a second change reloads too
-
         await Arrives("Speed");
+
+        File.WriteAllText(ConfigFile, "{ broken");   // a failed load does not stop the checks
+        await Task.Delay(2500);
+        WriteConfig("Torque");
+
+        await Arrives("Torque");
     }
 
     [Fact]
