@@ -249,9 +249,8 @@ namespace Lorvilio.NightWatch.ActorModel
         {
             if (payload == null) return null;
 
-            // This mutates the caller's definitions. Clearing DisplayName on both sides of the
-            // join lets equality ignore the culture-dependent text, given that
-            // ChartReadingDefinition's equality includes it.
+            // This mutates the caller's definitions. The join compares Key (name, index and unit)
+            // only, so the culture-dependent DisplayName and Enabled on either side do not matter.
             readingDefs.ForEach(x => x.DisplayName = null); // the display name depends on culture, so clear it - not needed
 
             // select numeric readings
@@ -281,7 +280,7 @@ namespace Lorvilio.NightWatch.ActorModel
 
             // group readings by unit + definition, only those in definitions
             var result = readingDefs
-                .Join(numelist, rd => rd, r => r.ChartReadingDefinition, (rd, r) => r)
+                .Join(numelist, rd => rd.Key, r => r.ChartReadingDefinition.Key, (rd, r) => r)
                 .GroupBy(x => new { x.UnitUid, x.ChartReadingDefinition })
                 .Select(
                     g => new

@@ -396,7 +396,8 @@ namespace Lorvilio.NightWatch.Data.Services
                         ServerUtcTimestamp = reading.ServerUtcTimestamp,
                         Index = reading.Index,
                         CorrelationId = reading.CorrelationId,
-                        Value = reading.Value,
+                        // PostgreSQL's timestamp with time zone takes only UTC DateTimes.
+                        Value = _sinkConfig.DbType == SupportedDatabases.Postgres ? reading.Value.ToUniversalTime() : reading.Value,
                         IsExpression = reading.IsExpression,
                         IsManualEntry = false,
                         VersionNo = data.VersionNo,

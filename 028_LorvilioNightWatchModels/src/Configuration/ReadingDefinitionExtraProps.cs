@@ -157,18 +157,21 @@ public class ReadingDefinitionExtraProps
     public bool HasValidResetPulseCounterUid => ResetPulseCounterUids?.Exists(x => x != Guid.Empty) ?? false;
 
     /// <summary>
-    /// Serialized as the enum name rather than its number.
+    /// Serialized as the enum name rather than its number, by System.Text.Json and Newtonsoft.Json
+    /// alike (the Kafka schema registry serializer writes with the latter).
     /// </summary>
     [Category("005.MES Cycle")]
     [DisplayName(@"01.Stock Cycle Type")]
     [Description("This value is used with STOCK_CYCLE signal type")]
     [JsonConverter(typeof(JsonStringEnumConverter))]
+    [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
     public NwCycleTypes? StockCycleType { get; set; }
     
     [Category("005.MES Cycle")]
     [DisplayName(@"02.Stock Cycle Duration Type")]
     [Description("This value is used with STOCK_CYCLE signal type")]
     [JsonConverter(typeof(JsonStringEnumConverter))]
+    [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
     public NwCycleDurationTypes? StockCycleDurationType { get; set; }
     
     [Category("005.MES Cycle")]

@@ -1,6 +1,9 @@
 using Akka.Actor;
 using Akka.Event;
+using Lorvilio.NightWatch.ActorModel.Commons.Events;
 using Lorvilio.NightWatch.Data.Entities;
+using Lorvilio.NightWatch.Models;
+using Lorvilio.NightWatch.Models.Events;
 using Lorvilio.NightWatch.Models.Messages;
 using Lorvilio.NightWatch.Models.Sinks;
 using Microsoft.EntityFrameworkCore;
@@ -50,6 +53,17 @@ public class DatabaseSinkTests
             await SinkTestHost.Until(() => db.Data.AnyAsync(), () => host.PublishReadings(("energy", 42.5)));
             var value = await db.Data.FirstAsync();
             Assert.Equal((host.EnergyUid, 42.5), (value.ReadingDefinitionUid, value.Value));
+
+            // A local DateTime (as the simulator's) and a string of the same device, saved after it.
+            var variants = new object[] { new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Local), "on" }.Select(v =>
+            {
+                var r = new VariantReading(host.DeviceUid, host.UnitUid, "unit", host.EnergyUid, null, NwDataTypes.String, DateTimeOffset.UtcNow);
+                r.Values.Add(new VariantReadingValue(host.EnergyUid, v));
+                return (DataReading)r;
+            }).ToList();
+            host.System.EventStream.Publish(new CollectorDataReceivedEvent(new DataReadingResult(host.Config.Version) { TenantId = host.TenantId, InstanceId = host.InstanceId, DeviceUid = host.DeviceUid, Readings = variants }));
+            await SinkTestHost.Until(async () => await db.StringData.AnyAsync() && await db.DateTimeData.AnyAsync());
+            Assert.Equal("on", (await db.StringData.SingleAsync()).Value);
 
             using var mqtt = new MqttClientFactory().CreateMqttClient();
             await mqtt.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build());

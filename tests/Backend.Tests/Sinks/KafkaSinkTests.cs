@@ -1,5 +1,6 @@
 using HttpStandIn;
 using KafkaStandIn;
+using Lorvilio.NightWatch.Models;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -26,6 +27,8 @@ public class KafkaSinkTests
               { "Uid": "{{alertSink}}", "Name": "alerts", "SinkKind": "Alert", {{kafka}}, "TopicName": "alerts" } ]
             """);
         RecordedMessage On(string topic) => broker.Messages.FirstOrDefault(m => m.Topic == topic);
+        var energy = host.Config.DeviceGroups[0].Devices[0].UnitGroups[0].Units[0].ReadingDefinitions[0];
+        (energy.ExtraProps.StockCycleType, energy.ExtraProps.StockCycleDurationType) = (NwCycleTypes.Duration, NwCycleDurationTypes.Seconds);
 
         host.PublishReadings(("energy", 42.5));
         host.PublishReadingAlert(alertSink);
@@ -35,6 +38,7 @@ public class KafkaSinkTests
         Assert.Contains("42.5", On("readings").Value);
         Assert.Equal(1, On("readings-schema").SchemaId);
         Assert.Contains("42.5", On("readings-schema").Value);
+        Assert.Contains("\"StockCycleDurationType\":\"Seconds\"", On("readings-schema").Value);
         Assert.Contains("hot", On("alerts").Value);
     }
 }

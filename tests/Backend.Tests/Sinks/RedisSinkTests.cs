@@ -34,7 +34,7 @@ public class RedisSinkTests
     public async Task ChartData_KeepsTheLatestMaxChartDataPointCountValues()
     {
         using var host = new SinkTestHost($$"""
-            "Widgets": [ { "ReadingDefinitions": [ { "Name": "energy", "MeasurementUnit": "kWh" } ] } ],
+            "Widgets": [ { "ReadingDefinitions": [ { "Enabled": true, "Name": "energy", "MeasurementUnit": "kWh" } ] } ],
             "RedisSinks": [ { "Uid": "{{Guid.NewGuid()}}", "Name": "charts", "Server": "127.0.0.1:6379", "PublishChartData": true, "MaxChartDataPointCount": 10 } ]
             """);
         using var redis = await ConnectionMultiplexer.ConnectAsync("127.0.0.1:6379");
