@@ -53,7 +53,7 @@ public class AlertStatus
         if (_alert.TrackDurationInSeconds == null)
         {
             var isOn = value > _alert.EffectiveThreshold;
-            return (isOn, !isOn);
+            return (isOn, false);
         }
 
         // A value equal to the threshold counts as not above and clears any running window.
@@ -83,7 +83,7 @@ public class AlertStatus
         if (_alert.TrackDurationInSeconds == null)
         {
             var isOn = value < _alert.EffectiveThreshold;
-            return (isOn, !isOn);
+            return (isOn, false);
         }
 
         // A value equal to the threshold counts as not below and clears any running window.
@@ -113,7 +113,7 @@ public class AlertStatus
             // On the first call there is no previous value, so null never equals the reading and
             // the alert stays off.
             var isOn = lastEvaluateValue == value;
-            return (isOn, !isOn);
+            return (isOn, false);
         }
 
         if (lastEvaluateValue != value)

@@ -21,6 +21,7 @@ namespace Lorvilio.NightWatch.Models.Alerts
         private readonly ConcurrentDictionary<Guid, AlertStatus> _alertStatuses = new ConcurrentDictionary<Guid, AlertStatus>();
 
         private HashSet<Guid> _filterUnitUids = new HashSet<Guid>();
+        private bool _noUnitFilter;
 
         #region lifecycle 
 
@@ -105,6 +106,7 @@ namespace Lorvilio.NightWatch.Models.Alerts
                 _filterUnitUids.UnionWith(notificaationUids);
             }
 
+            _noUnitFilter = _filterUnitUids.Count == 0;
             PopulateAlertStatuses();
         }
 
@@ -181,9 +183,9 @@ namespace Lorvilio.NightWatch.Models.Alerts
             if (readingResult == null) return null;
             _alert.ShouldNotBeNull();
 
-            // With no filter configured, the first reading batch fixes the unit set; units first
-            // seen in later batches are not added.
-            if (_filterUnitUids.Count == 0)
+            // With no filter configured, every batch's units join the unit set, so each unit whose
+            // readings match the alert is watched.
+            if (_noUnitFilter)
             {
                 _filterUnitUids.UnionWith(readingResult.Readings.Select(x => x.UnitUid));
                 PopulateAlertStatuses();

@@ -125,7 +125,7 @@ public class AlertsTests
         {
             var config = Config();
             config.AlertChartsEnabled = true;
-            config.ChartGeneratorRemoteActorPath = $"akka.tcp://NightWatchCharts@127.0.0.1:{chartPort}/user/chartgenerator";
+            config.ChartGeneratorRemoteActorPath = $"akka.tcp://NightWatchCharts@localhost:{chartPort}/user/chartgenerator";
             config.SmtpChannels.Add(new SmtpChannel { Name = "mail", HostName = "127.0.0.1", Port = smtpPort, From = "nightwatch@plant.example" });
             config.TelegramChannels.Add(new TelegramChannel { Name = "bot", AccessToken = "123456:test-token", BotApiBaseUrl = url });
             config.MSTeamsChannels.Add(new MSTeamsChannel { Name = "teams", IncomingWebhookConnection = $"{url}/hooks/teams" });
