@@ -94,17 +94,8 @@ namespace Quanotra.Tools.Patty.Server
         /// <param name="response">The IPattyResponse is a future response. You can modify it and finally the HandleRequest method will send it to the user.</param>
         private async Task WrapOnRequest(IPattyRequest request, IPattyResponse response)
         {
-            // The handler is awaited, so its output is in before the response is sent; a handler
-            // that throws ends the request with 500 (unless it already terminated it) instead of
-            // leaving OnTermination, and with it the whole server, waiting forever.
-            try
-            {
-                await OnRequest(request, response).ConfigureAwait(false);
-            }
-            catch (Exception)
-            {
-                response.Terminate(System.Net.HttpStatusCode.InternalServerError);
-            }
+            // The handler is awaited, so its output is in before the response is sent.
+            await OnRequest(request, response).ConfigureAwait(false);
         }
     }
 }

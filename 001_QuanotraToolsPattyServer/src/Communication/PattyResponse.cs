@@ -33,9 +33,9 @@ namespace Quanotra.Tools.Patty.Server.Communication
 
         public void Terminate(HttpStatusCode code)
         {
-            // Only the first call counts; a later one (such as the 500 after a throwing handler)
-            // is ignored.
-            CompletionSource.TrySetResult(code);
+            // SetResult throws if called a second time, so Terminate must be called only once per
+            // response.
+            CompletionSource.SetResult(code);
             
         }
 

@@ -101,9 +101,14 @@ namespace Lorvilio.NightWatch.Data.Services
                         // ExternalId and ExternalGroupCode are set only on creation; the fields
                         // below are refreshed on every run.
                         unitEntity.DisplayName = unit.DisplayName;
+                        unitEntity.MinWarming = unit.MinWarming;
+                        unitEntity.WarmupTimeoutSec = unit.WarmupTimeoutSec;
+                        unitEntity.MinOptimum = unit.MinOptimum;
+                        unitEntity.PeakLifetimeSec = unit.PeakLifetimeSec;
+                        unitEntity.CoolingTimeoutSec = unit.CoolingTimeoutSec;
                     }
-                    //proces the reading defintions of the device's units
-                    foreach (var item in device.UnitGroups.SelectMany(g => g.Units).SelectMany(u => u.ReadingDefinitions))
+                    //proces declared reading defintions
+                    foreach (var item in deviceGroup.DeclaredReadingDefinitions)
                     {
                         var entity1 = await db.ReadingDefinitions
                             .Where(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.ReadingDefinitionUid == item.Uid)

@@ -17,6 +17,12 @@ namespace Lorvilio.NightWatch.Models.Configuration
         [TypeConverter(typeof(ExpandableObjectConverter))]
         public List<Device>? Devices { get; set; } = new List<Device>() { new Device{ Name = "Default" } };
 
+        /// <summary>
+        /// The reading definitions of the units of the group's devices.
+        /// </summary>
+        [JsonIgnore]
+        public List<ReadingDefinition> DeclaredReadingDefinitions => Devices?.SelectMany(d => d.UnitGroups).SelectMany(g => g.Units).SelectMany(u => u.ReadingDefinitions).ToList() ?? new();
+
         public override string type { get { return "device_group"; } }
     }
 }

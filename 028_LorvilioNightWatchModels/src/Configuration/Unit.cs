@@ -19,6 +19,13 @@ public class Unit:NamedModel
     public int ReadingDefinitionCount => ReadingDefinitions?.Count ?? 0;
 
     public bool UndefinedStoppagesDisabled { get; set; }
+
+    // Warm-up, optimum and cooling limits of the unit, stored with it by the Database sink.
+    public double? MinWarming { get; set; }
+    public int? WarmupTimeoutSec { get; set; }
+    public double? MinOptimum { get; set; }
+    public int? PeakLifetimeSec { get; set; }
+    public int? CoolingTimeoutSec { get; set; }
         
     /// <summary>
     /// Falls back to the base text when Name is blank or whitespace only.

@@ -51,25 +51,5 @@ namespace Backend.Tests.Libraries
                 var put = await Client.PutAsync(baseUrl + "/b", new StringContent("{\"v\":2}"));
                 Assert.Equal("Put /b {\"v\":2}", (await put.Content.ReadAsStringAsync()).Trim());
             });
-
-        [Fact]
-        public Task Throwing_handler_gets_500_and_the_server_keeps_answering() => RunServer(
-            async (request, response) =>
-            {
-                await Task.Yield();
-                if (request.Url == "/throw")
-                    throw new InvalidOperationException("boom");
-                response.WriteLine("ok");
-                response.Terminate(HttpStatusCode.OK);
-            },
-            async baseUrl =>
-            {
-                var failed = await Client.GetAsync(baseUrl + "/throw");
-                Assert.Equal(HttpStatusCode.InternalServerError, failed.StatusCode);
-
-                var next = await Client.GetAsync(baseUrl + "/ok");
-                Assert.Equal(HttpStatusCode.OK, next.StatusCode);
-                Assert.Equal("ok", (await next.Content.ReadAsStringAsync()).Trim());
-            });
     }
 }

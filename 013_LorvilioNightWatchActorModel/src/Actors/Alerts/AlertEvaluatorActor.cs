@@ -56,10 +56,9 @@ public class AlertEvaluatorActor : ReceiveActor, IWithTimers
 
     private async Task HandleEvaluateAlertMessage(EvaluateAlertMessage message)
     {
-        // This guards both the timer and data-driven triggers, so an evaluation arriving more than
-        // a second sooner than the interval after the last one is ignored; the second of slack
-        // keeps a timer tick that fires a few milliseconds early from being skipped.
-        if ((_lastEvaluatedOn?.AddSeconds(-1)).WithinWaitInterval(_alert.EvalIntervalInSeconds))
+        // This guards both the timer and data-driven triggers, so an evaluation arriving sooner
+        // than the interval after the last one is ignored.
+        if (_lastEvaluatedOn.WithinWaitInterval(_alert.EvalIntervalInSeconds))
             return;
 
         _lastEvaluatedOn = DateTime.Now;
@@ -204,12 +203,12 @@ public class AlertEvaluatorActor : ReceiveActor, IWithTimers
         {
             _log.Debug($"TryGenerateCharts Will generate chart for {_alert.Name}");
             var factory = Context.ActorSelection(_config.ChartGeneratorRemoteActorPath);
-            // Resolving the remote actor waits up to five seconds and the answer up to thirty; on
-            // failure or timeout the error is logged and the alert goes out without charts.
+            // Resolving the remote actor waits up to five seconds; on failure or timeout the error
+            // is logged and the alert goes out without charts.
             var remote = await factory.ResolveOne(TimeSpan.FromSeconds(5));
 
             var chartPngMessage = new GenerateChartPngMessage(_chartDataManager.ChartData);
-            var chartPngGeneratedMessage = await remote.Ask<ChartPngGeneratedMessage>(chartPngMessage, TimeSpan.FromSeconds(30));
+            var chartPngGeneratedMessage = await remote.Ask<ChartPngGeneratedMessage>(chartPngMessage);
             _log.Debug($"TryGenerateCharts Received chart for {_alert.Name}");
             return chartPngGeneratedMessage;
         }

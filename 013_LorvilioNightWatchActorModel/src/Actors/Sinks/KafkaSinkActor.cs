@@ -35,9 +35,9 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
         private IProducer<string, string> _producer;
         private const string OauthConfigRegexPattern = "^(\\s*(\\w+)\\s*=\\s*(\\w+))+\\s*$";
         private const string OauthConfigKeyValueRegexPattern = @"(\w+)\s*=\s*(\w+)";
-        private string PrincipalClaimNameKey => _config.OAuth.PrincipalClaimNameKey;
-        private string PrincipalKey => _config.OAuth.PrincipalKey;
-        private string ScopeKey => _config.OAuth.ScopeKey;
+        private const string PrincipalClaimNameKey = "principalClaimName";
+        private const string PrincipalKey = "principal";
+        private const string ScopeKey = "scope";
 
         public KafkaSinkActor(Guid tenantId, Guid instanceId, KafkaSinkConfig kafkaSinkConfig)
         {
@@ -489,10 +489,9 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
                 expectedConfigs[match.Groups[1].ToString()] = match.Groups[2].ToString();
             }
 
-            // The config must hold the principal and scope keys and may hold principalClaimName.
-            // A missing key or any other key throws, and OauthCallback turns that into a token
-            // failure.
-            if (!expectedConfigs.ContainsKey(PrincipalKey) || !expectedConfigs.ContainsKey(ScopeKey) || expectedConfigs.Count > (expectedConfigs.ContainsKey(PrincipalClaimNameKey) ? 3 : 2))
+            // The config must hold exactly the principal and scope keys. A missing key or any
+            // third key throws, and OauthCallback turns that into a token failure.
+            if (!expectedConfigs.ContainsKey(PrincipalKey) || !expectedConfigs.ContainsKey(ScopeKey) || expectedConfigs.Count > 2)
             {
                 throw new Exception("Invalid OAuth config " + oauthConfig + " passed.");
             }
