@@ -8,6 +8,7 @@ using Akka.Actor.Dsl;
 using Akka.Configuration;
 using Akka.DependencyInjection;
 using Akka.Event;
+using Backend.Tests.Sinks;
 using ChartGenerator;
 using HttpStandIn;
 using Lorvilio.NightWatch.ActorModel.Actors;
@@ -81,13 +82,6 @@ public class AlertsTests
         return seen;
     }
 
-    private static async Task Until(Func<bool> done, int seconds = 20)
-    {
-        for (var deadline = DateTime.UtcNow.AddSeconds(seconds); !done() && DateTime.UtcNow < deadline;)
-            await Task.Delay(200);
-        Assert.True(done());
-    }
-
     /// <summary>Waits until AlertsActor (named "alerts") has created its reading alert evaluators.</summary>
     private static async Task EvaluatorsStarted(ActorSystem sys)
     {
@@ -117,7 +111,7 @@ public class AlertsTests
         using var smtp = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-u -m aiosmtpd -n -l 127.0.0.1:{smtpPort}") { RedirectStandardOutput = true });
         smtp!.OutputDataReceived += (_, e) => { if (e.Data != null) mails.Enqueue(e.Data); };
         smtp.BeginOutputReadLine();
-        await Until(() => { try { using var probe = new TcpClient("127.0.0.1", smtpPort); return true; } catch (SocketException) { return false; } });
+        await SinkTestHost.Until(() => { try { using var probe = new TcpClient("127.0.0.1", smtpPort); return true; } catch (SocketException) { return false; } });
         var chartPort = FreePort();
         using var charts = ChartGeneratorStandIn.Start(chartPort);
         using var sys = Start("akka.actor.provider = remote\nakka.remote.dot-netty.tcp { hostname = 127.0.0.1, port = 0 }");
@@ -151,7 +145,7 @@ public class AlertsTests
             await EvaluatorsStarted(sys);
 
             sys.EventStream.Publish(Temp(config, 95));
-            await Until(() => mails.Any(l => l.Contains("Subject: Alert: Too hot")) && recorder.For("/bot").Count > 0
+            await SinkTestHost.Until(() => mails.Any(l => l.Contains("Subject: Alert: Too hot")) && recorder.For("/bot").Count > 0
                 && recorder.For("/hooks/").Count >= 3 && !redisAlerts.IsEmpty);
             Assert.Contains("/sendPhoto", recorder.For("/bot")[0].Path);   // the chart goes as a photo
             var hook = recorder.For("/hooks/hook").Single();
@@ -162,7 +156,7 @@ public class AlertsTests
             Assert.Contains("Too hot", redisAlerts.First());
 
             sys.EventStream.Publish(Temp(config, 70));
-            await Until(() => recorder.For("/hooks/hook").Count == 2);
+            await SinkTestHost.Until(() => recorder.For("/hooks/hook").Count == 2);
             Assert.Contains("\"IsAlertEndedNotification\":true", recorder.For("/hooks/hook")[1].Body);
         }
         finally
@@ -188,7 +182,7 @@ public class AlertsTests
 
         foreach (var value in new[] { 90, 91, 92, 93 })
             sys.EventStream.Publish(Temp(config, value));
-        await Until(() => delivered.Count >= 2);
+        await SinkTestHost.Until(() => delivered.Count >= 2);
         await Task.Delay(1000);
         Assert.Equal(2, delivered.Count);
     }

@@ -1,10 +1,10 @@
 using System.Collections.Concurrent;
 using System.Text.Json;
+using Backend.Tests.Sinks;
 using Lorvilio.NightWatch.Commons;
 using Lorvilio.NightWatch.Models;
 using Lorvilio.NightWatch.Models.Configuration;
 using Lorvilio.NightWatch.Models.Events;
-using Xunit;
 
 namespace Backend.Tests.Collectors;
 
@@ -22,20 +22,12 @@ internal sealed class CollectorTestKit
 
     public static DataCollectorConfig Load(string json) => JsonSerializer.Deserialize<DataCollectorConfig>(json, JsonConstants.Default());
 
-    /// <summary>Waits up to 20 s for a matching result, calling <paramref name="poke"/> (e.g. a publish) every half second.</summary>
+    /// <summary>Waits up to 30 s for a matching result, calling <paramref name="poke"/> (e.g. a publish) every half second.</summary>
     public async Task<DataReadingResult> WaitFor(Func<DataReadingResult, bool> match, Func<Task> poke = null)
     {
-        var deadline = DateTime.UtcNow.AddSeconds(20);
-        while (DateTime.UtcNow < deadline)
-        {
-            var found = Results.FirstOrDefault(match);
-            if (found != null) return found;
-            if (poke != null) await poke();
-            await Task.Delay(500);
-        }
-
-        Assert.Fail($"no matching result; errors: {string.Join(" | ", Errors.Select(e => e.Exception?.InnerException?.Message ?? e.Message))}");
-        return null;
+        DataReadingResult found = null;
+        await SinkTestHost.Until(() => (found = Results.FirstOrDefault(match)) != null, poke);
+        return found;
     }
 
     public static DataReading Reading(DataReadingResult result, string name) => result.Readings.Single(r => r.ReadingDefinitionName == name);

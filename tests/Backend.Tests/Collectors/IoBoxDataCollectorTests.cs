@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests.Collectors;
 
-// B4: IoBox cards on a serial port, against stubs/IoBoxCard.
+// IoBox cards on a serial port, against stubs/IoBoxCard.
 public class IoBoxDataCollectorTests
 {
     private static string Config(params (string Uid, string ComPort, string Readings)[] devices) => $$"""

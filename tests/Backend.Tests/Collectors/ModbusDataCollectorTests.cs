@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests.Collectors;
 
-// B2 (Modbus TCP) and B3 (Modbus RTU on a serial port) against stubs/ModbusDevice.
+// Modbus TCP and Modbus RTU (on a serial port) against stubs/ModbusDevice.
 public class ModbusDataCollectorTests
 {
     // Slave 1: 1234 | float 3.14159 (0x4049 0x0FDB) | 65535 | U32 65538 (0x0001 0x0002) | 7 8 9 10 | 0x1234

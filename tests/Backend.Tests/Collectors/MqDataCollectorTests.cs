@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Backend.Tests.Collectors;
 
-// B8: broker ingestion from mosquitto, RabbitMQ and Redis (127.0.0.1, started by scripts/hosts.sh).
+// Broker ingestion from mosquitto, RabbitMQ and Redis (127.0.0.1, started by scripts/hosts.sh).
 public class MqDataCollectorTests
 {
     private const string SpeedDeserializer = @"

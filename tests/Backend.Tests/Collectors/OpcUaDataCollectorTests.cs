@@ -7,7 +7,7 @@ using static Backend.Tests.Collectors.DeviceImages;
 
 namespace Backend.Tests.Collectors;
 
-// B5: OPC UA polling and subscriptions against the stand-in's device image (OPCUA_DEVICE_IMAGE_DIR).
+// OPC UA polling and subscriptions against the stand-in's device image (OPCUA_DEVICE_IMAGE_DIR).
 public class OpcUaDataCollectorTests
 {
     private const string Variable = "OPCUA_DEVICE_IMAGE_DIR";

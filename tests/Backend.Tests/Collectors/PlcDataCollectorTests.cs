@@ -9,7 +9,7 @@ using static Backend.Tests.Collectors.DeviceImages;
 
 namespace Backend.Tests.Collectors;
 
-// B6 (Siemens S7) and B7 (LibPlc tags) against the stand-ins' device images (S7_DEVICE_IMAGE_DIR, LIBPLC_DEVICE_IMAGE_DIR).
+// Siemens S7 and LibPlc tags against the stand-ins' device images (S7_DEVICE_IMAGE_DIR, LIBPLC_DEVICE_IMAGE_DIR).
 public class PlcDataCollectorTests
 {
     [Fact]

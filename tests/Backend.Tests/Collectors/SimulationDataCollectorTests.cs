@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests.Collectors;
 
-// B1 (simulated readings), B9 through a collector, B11 (cycles from work orders), J13 (on-demand reads).
+// Simulated readings, expressions through a collector, cycles from work orders, on-demand reads.
 public class SimulationDataCollectorTests
 {
     private const string TenantId = "7d0f54d4-5b55-4c59-9d4f-3e0c2b1a0001", InstanceId = "7d0f54d4-5b55-4c59-9d4f-3e0c2b1a0002";

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Backend.Tests.Host;
 
-// A1-A4: the program's own start (NightWatchHost.Build) with settings written to a folder; a simulated
+// The program's own start (NightWatchHost.Build) with settings written to a folder; a simulated
 // configuration whose readings go to an MQTT sink on mosquitto.
 public class NightWatchHostTests : IAsyncLifetime
 {
@@ -58,7 +58,7 @@ public class NightWatchHostTests : IAsyncLifetime
     }
 
     private Task Arrives(string reading) =>
-        SinkTestHost.Until(() => Task.FromResult(_received.Any(m => m.Contains($"\"ReadingDefName\":\"{reading}\""))));
+        SinkTestHost.Until(() => _received.Any(m => m.Contains($"\"ReadingDefName\":\"{reading}\"")));
 
     [Fact]
     public async Task Starts_from_the_settings_folder_and_the_simulated_readings_reach_the_mqtt_sink()
@@ -90,7 +90,7 @@ public class NightWatchHostTests : IAsyncLifetime
 
         await Arrives("Counter");
         using var mes = new MesDbContext(SupportedDatabases.Sqlite, $"Data Source={Path.Combine(_folder, "mes.db")};Pooling=false");
-        await SinkTestHost.Until(() => Task.FromResult(mes.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == _counter && c.CurrentValue > 0)));
+        await SinkTestHost.Until(() => mes.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == _counter && c.CurrentValue > 0));
     }
 
     private Task<IActorRef> MesCoordinator() =>

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests.IoBox
 {
-    // B4: 023 command builders, the text written to the card through SerialPortSignalSource.WriteCommands.
+    // 023 command builders, the text written to the card through SerialPortSignalSource.WriteCommands.
     public class IoCardCommandBuilderTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Range = AlririoSystem::Alririo.Range;
 
 namespace Backend.Tests.Libraries
 {
-    // G2: 002 integer ranges, half-open [begin..end).
+    // 002 integer ranges, half-open [begin..end).
     public class RangeTests
     {
         [Fact]

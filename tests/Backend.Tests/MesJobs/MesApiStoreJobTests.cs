@@ -1,10 +1,11 @@
+using Backend.Tests.Sinks;
 using HttpStandIn;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
-// F12: the run MesApi (DataStoreType EasyMesApi) from the program's start; what the EasyMes API
+// The run MesApi (DataStoreType EasyMesApi) from the program's start; what the EasyMes API
 // stand-in received is read back from its recorder.
 public class MesApiStoreJobTests
 {
@@ -14,14 +15,13 @@ public class MesApiStoreJobTests
         await using var api = StandIn.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", Directory.CreateTempSubdirectory("standin-").FullName });
         await api.StartAsync();
         var url = api.Urls.First();
-        await using var run = new MesRun("MesApi");
-        var topic = $"mes-jobs/{Guid.NewGuid():N}";
-        run.Start("--config", run.MesLine(topic), $"--Mes:EasyThingsDataStore:BaseUrl={url}",
+        await using var run = new MesLineHost("MesApi");
+        await run.StartAsync($"--Mes:EasyThingsDataStore:BaseUrl={url}",
             $"--Mes:EasyThingsDataStore:IdentityClient:TokenEndpoint={url}/connect/token");
 
         var recorder = api.Services.GetRequiredService<Recorder>();
-        await MesRun.Until(() => recorder.For("/api/app/core-mes-counter-slice-data/counter-status")
-                .Any(r => r.Method == "PUT" && r.Body.Contains(MesRun.Count.ToString()) && r.Body.Contains("\"CurrentValue\":5")),
-            () => MesRun.Publish(topic, """{"name":"Count","value":5}"""));
+        await SinkTestHost.Until(() => recorder.For("/api/app/core-mes-counter-slice-data/counter-status")
+                .Any(r => r.Method == "PUT" && r.Body.Contains(MesLineHost.Count.ToString()) && r.Body.Contains("\"CurrentValue\":5")),
+            () => run.Publish("Count", 5));
     }
 }

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
-// F1 counter slices on the cron, long-cycle counters, counter status; F2 pulse counters and their reset.
+// Counter slices on the cron, long-cycle counters, counter status; pulse counters and their reset.
 public class MesCounterJobTests
 {
     [Fact]

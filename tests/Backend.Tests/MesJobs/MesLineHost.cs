@@ -1,43 +1,49 @@
 using System.Text;
 using System.Text.Json;
 using Akka.Actor;
+using Backend.Tests.Sinks;
 using Lorvilio.Mes.Data;
 using Lorvilio.NightWatch.Host;
 using Lorvilio.NightWatch.Models.Sinks;
 using MQTTnet;
-using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
 /// <summary>
-/// The host's shipped MES run (DOTNET_ENVIRONMENT=Mes: nightwatchsettings.Mes.json, messettings.Mes.json,
-/// config/mes.json) in a settings folder of its own, with its own tenant, device (the collector's MQTT
-/// client id), topic and SQLite files, started through NightWatchHost.Build with the counter-slice cron
-/// every second. Readings are published to mosquitto as a user would ({"name","value"}).
+/// One of the host's shipped MES runs (nightwatchsettings.&lt;Run&gt;.json, messettings.&lt;Run&gt;.json and
+/// config/, as DOTNET_ENVIRONMENT=&lt;Run&gt; picks them; the MES line is the run Mes) in a settings folder of
+/// its own, with its own tenant, device (the collector's MQTT client id), topic and SQLite files, started
+/// through NightWatchHost.Build with command-line overrides (database files, stand-in addresses, ports); the
+/// MES line's counter-slice cron runs every second. Readings are published to mosquitto as a user would
+/// ({"name","value"}).
 /// </summary>
 internal sealed class MesLineHost : IAsyncDisposable
 {
     private const string ShippedTenant = "5e1f0c3a-0000-4000-8000-0000000000aa", ShippedDevice = "5e1f0c3a-0000-4000-8000-000000000d09";
     public static readonly Guid Instance = Guid.Parse("5e1f0c3a-0000-4000-8000-000000000001");
     public static readonly Guid Unit = Guid.Parse("5e1f0c3a-0000-4000-8000-000000000e09");
+    public static readonly Guid Count = Guid.Parse("5e1f0c3a-0000-4000-8000-000000000f01");
 
-    public Guid Tenant { get; } = Guid.NewGuid();
+    public Guid Tenant { get; }
     public Guid Device { get; } = Guid.NewGuid();
     public string Folder { get; } = Directory.CreateTempSubdirectory("mes-line-").FullName;
     public ActorSystem System { get; private set; }
     private readonly IMqttClient _mqtt = new MqttClientFactory().CreateMqttClient();
 
-    public MesLineHost()
+    /// <param name="tenant">the tenant of another run this one is to work with; a new one if not given</param>
+    public MesLineHost(string run = "Mes", Guid? tenant = null)
     {
+        Tenant = tenant ?? Guid.NewGuid();
         var shipped = AppContext.BaseDirectory;
         string Own(string text) => text.Replace(ShippedTenant, Tenant.ToString()).Replace(ShippedDevice, Device.ToString())
-            .Replace("nightwatch-demo/mes", $"nightwatch-test/{Tenant}")
+            .Replace("nightwatch-demo/mes", $"nightwatch-test/{Tenant}").Replace("\"0/10 * * * * *\"", "\"* * * * * *\"")
             .Replace("/tmp/nightwatch-mes.db", Path.Combine(Folder, "mes.db")).Replace("/tmp/nightwatch-data.db", Path.Combine(Folder, "data.db"));
         File.Copy(Path.Combine(shipped, "akka.conf"), Path.Combine(Folder, "akka.conf"));
-        File.Copy(Path.Combine(shipped, "nightwatchsettings.Mes.json"), Path.Combine(Folder, "nightwatchsettings.json"));
-        File.WriteAllText(Path.Combine(Folder, "messettings.json"), Own(File.ReadAllText(Path.Combine(shipped, "messettings.Mes.json"))));
+        File.Copy(Path.Combine(shipped, $"nightwatchsettings.{run}.json"), Path.Combine(Folder, "nightwatchsettings.json"));
+        File.WriteAllText(Path.Combine(Folder, "messettings.json"), Own(File.ReadAllText(Path.Combine(shipped, $"messettings.{run}.json"))));
         Directory.CreateDirectory(Path.Combine(Folder, "config"));
-        File.WriteAllText(Path.Combine(Folder, "config", "mes.json"), Own(File.ReadAllText(Path.Combine(shipped, "config", "mes.json"))));
+        foreach (var file in Directory.GetFiles(Path.Combine(shipped, "config")))
+            File.WriteAllText(Path.Combine(Folder, "config", Path.GetFileName(file)), Own(File.ReadAllText(file)));
     }
 
     public Guid ReadingDef(string name) => Guid.Parse(JsonDocument.Parse(File.ReadAllText(Path.Combine(Folder, "config", "mes.json"))).RootElement
@@ -47,7 +53,7 @@ internal sealed class MesLineHost : IAsyncDisposable
     public async Task StartAsync(params string[] args)
     {
         if (!_mqtt.IsConnected) await _mqtt.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build());
-        System = NightWatchHost.Build(Folder, ["--Mes:CounterSlice:Cron=* * * * * *", .. args]);
+        System = NightWatchHost.Build(Folder, args);
     }
 
     public async Task StopAsync()
@@ -61,20 +67,12 @@ internal sealed class MesLineHost : IAsyncDisposable
     public Task PublishTo(string topic, string payload) =>
         _mqtt.PublishAsync(new MqttApplicationMessageBuilder().WithTopic(topic).WithPayload(Encoding.UTF8.GetBytes(payload)).Build());
 
-    public MesDbContext Db() => new(SupportedDatabases.Sqlite, $"Data Source={Path.Combine(Folder, "mes.db")};Pooling=false");
+    public string Db(string name) => $"Data Source={Path.Combine(Folder, name)};Pooling=false";
+
+    public MesDbContext Db() => new(SupportedDatabases.Sqlite, Db("mes.db"));
 
     /// <summary>Repeats the step (a publish; the first ones may come before the collector subscribed) until the check (on the MES tables) holds.</summary>
-    public Task Until(Func<MesDbContext, bool> check, Func<Task> step = null) => Until(() => { using var db = Db(); return check(db); }, step);
-
-    public static async Task Until(Func<bool> check, Func<Task> step = null)
-    {
-        bool Done() { try { return check(); } catch (Exception) { return false; } }
-        for (var deadline = DateTime.UtcNow.AddSeconds(30); !Done(); await Task.Delay(500))
-        {
-            Assert.True(DateTime.UtcNow < deadline, "not there in 30 seconds");
-            if (step != null) await step();
-        }
-    }
+    public Task Until(Func<MesDbContext, bool> check, Func<Task> step = null) => SinkTestHost.Until(() => { using var db = Db(); return check(db); }, step);
 
     public async ValueTask DisposeAsync()
     {

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
-// F4 MES alerts; F5 work orders from signals and external work orders; F6 test production.
+// MES alerts; work orders from signals and external work orders; test production.
 public class MesOrderJobTests
 {
     [Fact]

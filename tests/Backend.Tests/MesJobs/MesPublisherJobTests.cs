@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.Text;
+using Backend.Tests.Sinks;
 using Lorvilio.Mes.Model.Configuration;
 using Lorvilio.NightWatch.Models;
 using MQTTnet;
@@ -9,7 +10,7 @@ using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
-// F10 MES state changes published to MQTT, RabbitMQ and Redis (the shipped settings' Publisher, one type per run).
+// MES state changes published to MQTT, RabbitMQ and Redis (the shipped settings' Publisher, one type per run).
 public class MesPublisherJobTests
 {
     private readonly ConcurrentQueue<(string Topic, string Payload)> _received = new();
@@ -50,7 +51,7 @@ public class MesPublisherJobTests
             await line.Publish("Pulse", 2);
             await line.Publish("Stop", 1);
 
-            await MesLineHost.Until(() =>
+            await SinkTestHost.Until(() =>
             {
                 if (broker == "RabbitMQ") Drain();
                 return Got("stoppage/signal", "StartedOnUtc") && Got("counter/slice", "\"TriggeredBy\":\"SSS\"") && Got("counter/slice", "\"SignalType\":\"PULSE_COUNT\"");

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using Backend.Tests.Sinks;
 using Lorvilio.Mes.Data;
 using Lorvilio.NightWatch.Models.Sinks;
 using Microsoft.EntityFrameworkCore;
@@ -7,11 +8,11 @@ using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
-// F13: two programs on loopback, each started by NightWatchHost.Build with its own settings: the run
+// Two programs on loopback, each started by NightWatchHost.Build with its own settings: the run
 // MesServer (MES only, remoting on the fixed port of its settings) and the run MesRemote (the MES line's
-// collector with DeploymentType Remote); readings published to A's line reach B's MES tables. The
-// collector resolves the remote MES once, within 1 s, as it starts, so this runs apart from the other
-// tests (a loaded machine may take longer to associate).
+// collector with DeploymentType Remote); readings published to the collector's line reach the server's
+// MES tables. The collector resolves the remote MES once, within 1 s, as it starts, so this runs apart
+// from the other tests (a loaded machine may take longer to associate).
 [CollectionDefinition(nameof(MesRemoteJobTests), DisableParallelization = true)]
 [Collection(nameof(MesRemoteJobTests))]
 public class MesRemoteJobTests
@@ -23,17 +24,16 @@ public class MesRemoteJobTests
         listener.Start();
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        await using var server = new MesRun("MesServer");
-        await using var collector = new MesRun("MesRemote");
-        var topic = $"mes-jobs/{Guid.NewGuid():N}";
+        await using var server = new MesLineHost("MesServer");
+        await using var collector = new MesLineHost("MesRemote", server.Tenant);
 
-        var mes = server.Start($"--Akka:Port={port}", $"--Mes:DbDataStore:Databases:0:PlainTextConnectionString={server.Db("mes.db")}");
+        await server.StartAsync($"--Akka:Port={port}", $"--Mes:DbDataStore:Databases:0:PlainTextConnectionString={server.Db("mes.db")}");
         var path = $"akka.tcp://NightWatch@127.0.0.1:{port}/user/nightwatch_coordinator/mes_coordinator";
-        await MesRun.Until(() => mes.ActorSelection(path).ResolveOne(TimeSpan.FromSeconds(1)).Wait(TimeSpan.FromSeconds(2)), () => Task.CompletedTask);
-        collector.Start("--config", collector.MesLine(topic), $"--Mes:MesRemoteActorPath={path}");
+        await SinkTestHost.Until(() => server.System.ActorSelection(path).ResolveOne(TimeSpan.FromSeconds(1)).Wait(TimeSpan.FromSeconds(2)));
+        await collector.StartAsync($"--Mes:MesRemoteActorPath={path}");
 
         using var db = new MesDbContext(SupportedDatabases.Sqlite, server.Db("mes.db"));
-        await MesRun.Until(() => db.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == MesRun.Count && c.CurrentValue == 5),
-            () => MesRun.Publish(topic, """{"name":"Count","value":5}"""));
+        await SinkTestHost.Until(() => db.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == MesLineHost.Count && c.CurrentValue == 5),
+            () => collector.Publish("Count", 5));
     }
 }

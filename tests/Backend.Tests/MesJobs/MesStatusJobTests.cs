@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
-// F7 system status and heartbeat; F8 definitions into the MES store (from the configuration and from
-// readings); the collector's status for MES' on-demand reads (collectors.md §3 item 11).
+// System status and heartbeat; definitions into the MES store (from the configuration and from
+// readings); the collector's status for MES' on-demand reads.
 public class MesStatusJobTests
 {
     [Fact]

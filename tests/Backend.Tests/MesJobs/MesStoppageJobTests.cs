@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
-// F3 stoppages and their slices, undefined stoppages after the cycle time, force-end at start.
+// Stoppages and their slices, undefined stoppages after the cycle time, force-end at start.
 public class MesStoppageJobTests
 {
     [Fact]

@@ -1,3 +1,4 @@
+using Backend.Tests.Sinks;
 using HttpStandIn;
 using Lorvilio.Mes.Data;
 using Lorvilio.Mes.Entities;
@@ -8,35 +9,31 @@ using Xunit;
 
 namespace Backend.Tests.MesJobs;
 
-// F9: the run MesSync (local SQLite MES store with state sync) from the program's start: the state
+// The run MesSync (local SQLite MES store with state sync) from the program's start: the state
 // the published readings make is pushed to the sync database, or to the EasyMes API stand-in.
 public class MesSyncJobTests
 {
-    private readonly string _topic = $"mes-jobs/{Guid.NewGuid():N}";
-
-    private Task Publish() => MesRun.Publish(_topic, """{"name":"Count","value":5}""");
-
-    private static bool Synced(MesRun run)
+    private static bool Synced(MesLineHost run)
     {
         using var local = new MesDbContext(SupportedDatabases.Sqlite, run.Db("mes.db"));
-        return local.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == MesRun.Count && c.CurrentValue == 5 && !c.Sync && c.RemoteId != null);
+        return local.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == MesLineHost.Count && c.CurrentValue == 5 && !c.Sync && c.RemoteId != null);
     }
 
     [Fact]
     public async Task Counter_status_is_synced_to_the_sync_database()
     {
-        await using var run = new MesRun("MesSync");
+        await using var run = new MesLineHost("MesSync");
         var target = run.Db("sync.db");
         // The sync database is another MES's store: it holds the MES schema already.
         var options = new DbContextOptionsBuilder<MesDbContext>();
         options.UseMesDbContext(SupportedDatabases.Sqlite, target);
         using (var db = new MesDbContext(options.Options)) db.Database.Migrate();
 
-        run.Start("--config", run.MesLine(_topic), $"--Mes:DbDataStore:Databases:0:PlainTextConnectionString={run.Db("mes.db")}",
+        await run.StartAsync($"--Mes:DbDataStore:Databases:0:PlainTextConnectionString={run.Db("mes.db")}",
             $"--Mes:DbSync:PlainTextConnectionString={target}");
 
         using var synced = new MesDbContext(SupportedDatabases.Sqlite, target);
-        await MesRun.Until(() => Synced(run) && synced.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == MesRun.Count && c.CurrentValue == 5), Publish);
+        await SinkTestHost.Until(() => Synced(run) && synced.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == MesLineHost.Count && c.CurrentValue == 5), () => run.Publish("Count", 5));
     }
 
     [Fact]
@@ -45,13 +42,13 @@ public class MesSyncJobTests
         await using var api = StandIn.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", Directory.CreateTempSubdirectory("standin-").FullName });
         await api.StartAsync();
         var url = api.Urls.First();
-        await using var run = new MesRun("MesSync");
+        await using var run = new MesLineHost("MesSync");
 
-        run.Start("--config", run.MesLine(_topic), $"--Mes:DbDataStore:Databases:0:PlainTextConnectionString={run.Db("mes.db")}",
+        await run.StartAsync($"--Mes:DbDataStore:Databases:0:PlainTextConnectionString={run.Db("mes.db")}",
             "--Mes:StateSyncServiceType=EasyThings", $"--Mes:EasyThingsSync:BaseUrl={url}", $"--Mes:EasyThingsSync:IdentityClient:TokenEndpoint={url}/connect/token");
 
         var recorder = api.Services.GetRequiredService<Recorder>();
-        await MesRun.Until(() => Synced(run) && recorder.For("/api/app/core-mes-sync/counterstatus")
-            .Any(r => r.Method == "PUT" && r.Body.Contains(MesRun.Count.ToString())), Publish);
+        await SinkTestHost.Until(() => Synced(run) && recorder.For("/api/app/core-mes-sync/counterstatus")
+            .Any(r => r.Method == "PUT" && r.Body.Contains(MesLineHost.Count.ToString())), () => run.Publish("Count", 5));
     }
 }

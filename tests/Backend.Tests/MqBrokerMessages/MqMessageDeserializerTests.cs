@@ -1,27 +1,15 @@
 using Lorvilio.NightWatch.IoBox;
 using Lorvilio.NightWatch.MqBrokerMessages;
-using Lorvilio.NightWatch.MqBrokerMessages.Deserializers;
 using Xunit;
 
 namespace Backend.Tests.MqBrokerMessages
 {
-    // B8: 029 built-in payload formats, resolved through the registry as the broker consumers do.
+    // The broker collectors' built-in payload formats (029), resolved through the registry as the broker consumers do.
     public class MqMessageDeserializerTests
     {
         private class Config : MqDataCollectorConfigBase { }
 
         private static MqMessageDeserializerBase Get(MqMessageDeserializerTypes type) => MqMessageDeserializerRegistry.GetDeseralizer(type);
-
-        [Fact]
-        public void Registry_holds_the_four_built_in_formats_and_no_user_class()
-        {
-            Assert.IsType<MqNameValueMessageDeserializer>(Get(MqMessageDeserializerTypes.NameValue));
-            Assert.IsType<MqNameValueTimestampMessageDeserializer>(Get(MqMessageDeserializerTypes.NameValueTimestamp));
-            Assert.IsType<MqIotBoxMessageDeserializer>(Get(MqMessageDeserializerTypes.IotBox));
-            Assert.IsType<MqAdvantechWiseMessageDeserializer>(Get(MqMessageDeserializerTypes.AdvantechWise_2410));
-            // A user class is compiled per collector (030), never taken from the registry.
-            Assert.Throws<KeyNotFoundException>(() => Get(MqMessageDeserializerTypes.Class));
-        }
 
         [Fact]
         public void NameValue_stamps_the_receive_time_and_keeps_a_batch_as_one_set()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests.Scripting
 {
-    // B9 (advanced methods): C# compiled at run time by DeviceCodeEvaluator and run on variable values.
+    // Advanced methods: C# compiled at run time by DeviceCodeEvaluator and run on variable values.
     [Collection("Scripting")]
     public class DeviceCodeEvaluatorTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests.Scripting
 {
-    // G3: the checks an editor runs on expressions, user classes and deserializer classes.
+    // The checks an editor runs on expressions, user classes and deserializer classes.
     [Collection("Scripting")]
     public class EditorCompileCheckTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests.Scripting
 {
-    // J10: a user deserializer class compiled from the collector config's source code.
+    // A user deserializer class compiled from the collector config's source code.
     [Collection("Scripting")]
     public class MqBrokerDeserializerEvaluatorTests
     {

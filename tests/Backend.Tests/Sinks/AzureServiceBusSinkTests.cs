@@ -32,7 +32,7 @@ public class AzureServiceBusSinkTests
         host.PublishReadings(("energy", 42.5));
         host.PublishReadingAlert(alertSink);
         host.PublishDeviceAlert(alertSink);
-        await SinkTestHost.Until(() => Task.FromResult(Bodies(queue).Count > 0 && Bodies(topic).Count >= 2));
+        await SinkTestHost.Until(() => Bodies(queue).Count > 0 && Bodies(topic).Count >= 2);
 
         Assert.Contains("42.5", Assert.Single(Bodies(queue)));
         Assert.Contains(Bodies(topic), b => b.Contains("hot"));

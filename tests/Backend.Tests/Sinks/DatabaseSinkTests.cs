@@ -46,11 +46,11 @@ public class DatabaseSinkTests
         await using var db = new NwDataDbContext(dbType, cs);
         try
         {
-            await SinkTestHost.Until(async () => await db.ReadingDefinitions.CountAsync() == 2);
+            await SinkTestHost.Until(() => db.ReadingDefinitions.Count() == 2);
             Assert.Equal(host.DeviceUid, (await db.Devices.SingleAsync()).DeviceUid);
             Assert.Equal(host.UnitUid, (await db.Units.SingleAsync()).UnitUid);
 
-            await SinkTestHost.Until(() => db.Data.AnyAsync(), () => host.PublishReadings(("energy", 42.5)));
+            await SinkTestHost.Until(() => db.Data.Any(), () => { host.PublishReadings(("energy", 42.5)); return Task.CompletedTask; });
             var value = await db.Data.FirstAsync();
             Assert.Equal((host.EnergyUid, 42.5), (value.ReadingDefinitionUid, value.Value));
 
@@ -62,7 +62,7 @@ public class DatabaseSinkTests
                 return (DataReading)r;
             }).ToList();
             host.System.EventStream.Publish(new CollectorDataReceivedEvent(new DataReadingResult(host.Config.Version) { TenantId = host.TenantId, InstanceId = host.InstanceId, DeviceUid = host.DeviceUid, Readings = variants }));
-            await SinkTestHost.Until(async () => await db.StringData.AnyAsync() && await db.DateTimeData.AnyAsync());
+            await SinkTestHost.Until(() => db.StringData.Any() && db.DateTimeData.Any());
             Assert.Equal("on", (await db.StringData.SingleAsync()).Value);
 
             using var mqtt = new MqttClientFactory().CreateMqttClient();
@@ -73,8 +73,8 @@ public class DatabaseSinkTests
                    "stock": { "stockNo": "S-1", "stockExternalId": "ST-1" },
                    "stockCycle": { "duration": 30, "type": "Duration", "durationType": "Seconds" } }]
                 """;
-            await SinkTestHost.Until(() => Task.FromResult(cycleUpdate.Task.IsCompleted),
-                () => mqtt.PublishStringAsync($"nightwatch/{host.TenantId}/workorder/transactions", batch).Wait());
+            await SinkTestHost.Until(() => cycleUpdate.Task.IsCompleted,
+                () => mqtt.PublishStringAsync($"nightwatch/{host.TenantId}/workorder/transactions", batch));
 
             Assert.Equal("WO-1", Assert.Single((await cycleUpdate.Task).WorkOrders).Order.ExternalId);
             var order = await db.WorkOrders.SingleAsync();

@@ -24,7 +24,7 @@ public class DcasEnergySinkTests
 
         host.PublishReadings(("energy", 100), ("mode", 2));
         host.PublishReadings(("energy", 130), ("mode", 0));
-        await SinkTestHost.Until(async () => await db.EnergyEntries.CountAsync() == 2);
+        await SinkTestHost.Until(() => db.EnergyEntries.Count() == 2);
 
         var rows = await db.EnergyEntries.OrderBy(x => x.TransactionID).ToListAsync();
         Assert.Equal(((short)3, 7, 100d, (double?)null, (byte?)1), (rows[0].PWORKSTATIONID, rows[0].COMPANYID, rows[0].ENERGYQTY_TOTAL.Value, rows[0].ENERGYQTY, rows[0].ENERGYMODE));

@@ -26,8 +26,8 @@ public class EasyThingsSinkTests
             """);
         List<RecordedRequest> Sent(string route) => recorder.For(EasyThingsSinkApi.Base + route);
 
-        await SinkTestHost.Until(() => Task.FromResult(Sent("numeric-values").Count > 0), () => host.PublishReadings(("energy", 42.5)));
-        await SinkTestHost.Until(() => Task.FromResult(Sent("work-orders").Count > 0), host.PublishWorkOrder);
+        await SinkTestHost.Until(() => Sent("numeric-values").Count > 0, () => { host.PublishReadings(("energy", 42.5)); return Task.CompletedTask; });
+        await SinkTestHost.Until(() => Sent("work-orders").Count > 0, host.PublishWorkOrder);
 
         Assert.Contains(host.DeviceUid.ToString(), Assert.Single(Sent("devices")).Body);
         Assert.Contains("42.5", Sent("numeric-values")[0].Body);

@@ -31,11 +31,11 @@ public class FileStoreSinkTests
               { "Uid": "{{alertSink}}", "Name": "alerts", "SinkKind": "Alert", {{db}} } ]
             """);
 
-        await SinkTestHost.Until(() => Task.FromResult(Rows(folder, "NwDataNumeric").Count > 0), () => host.PublishReadings(("energy", 42.5)));
-        await SinkTestHost.Until(() => Task.FromResult(Rows(folder, "NwWorkOrder").Count > 0), host.PublishWorkOrder);
+        await SinkTestHost.Until(() => Rows(folder, "NwDataNumeric").Count > 0, () => { host.PublishReadings(("energy", 42.5)); return Task.CompletedTask; });
+        await SinkTestHost.Until(() => Rows(folder, "NwWorkOrder").Count > 0, host.PublishWorkOrder);
         host.PublishReadingAlert(alertSink);
         host.PublishDeviceAlert(alertSink);
-        await SinkTestHost.Until(() => Task.FromResult(Rows(folder, "DeviceAlertStatusResult").Count > 0));
+        await SinkTestHost.Until(() => Rows(folder, "DeviceAlertStatusResult").Count > 0);
 
         Assert.Equal(host.DeviceUid.ToString(), (string)Rows(folder, "DataCollectorConfig")[0]!["DeviceGroups"]![0]!["Devices"]![0]!["Uid"]);
         var value = Rows(folder, "NwDataNumeric")[0]!;
@@ -63,7 +63,7 @@ public class FileStoreSinkTests
 
         host.PublishReadings(("energy", 42.5));
         host.PublishReadingAlert(alertSink);
-        await SinkTestHost.Until(() => Task.FromResult(Rows(folder, "NwDataNumeric").Count > 0 && Rows(folder, "ReadingAlertStatusResult").Count > 0));
+        await SinkTestHost.Until(() => Rows(folder, "NwDataNumeric").Count > 0 && Rows(folder, "ReadingAlertStatusResult").Count > 0);
 
         var value = Assert.Single(Rows(folder, "NwDataNumeric"))!;
         Assert.Equal(("energy", "42.5", "DOUBLE"), ((string)value["MeasureName"], (string)value["MeasureValue"], (string)value["MeasureValueType"]));

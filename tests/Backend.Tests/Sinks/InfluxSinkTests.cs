@@ -24,7 +24,7 @@ public class InfluxSinkTests
 
         host.PublishReadings(("energy", 42.5));
         host.PublishReadingAlert(alertSink);
-        await SinkTestHost.Until(() => Task.FromResult(InfluxWrite.Points(recorder).Count >= 2));
+        await SinkTestHost.Until(() => InfluxWrite.Points(recorder).Count >= 2);
 
         var reading = Assert.Single(InfluxWrite.Points(recorder, "readings"));
         Assert.Equal(("nw-reading", 42.5, "press", "kWh", host.TenantId.ToString()),

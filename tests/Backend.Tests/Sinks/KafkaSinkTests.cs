@@ -32,7 +32,7 @@ public class KafkaSinkTests
 
         host.PublishReadings(("energy", 42.5));
         host.PublishReadingAlert(alertSink);
-        await SinkTestHost.Until(() => Task.FromResult(new[] { "readings", "readings-schema", "alerts" }.All(t => On(t) != null)));
+        await SinkTestHost.Until(() => new[] { "readings", "readings-schema", "alerts" }.All(t => On(t) != null));
 
         Assert.Equal(($"{host.TenantId}_{host.InstanceId}_{host.DeviceUid}_{host.EnergyUid}", (int?)null), (On("readings").Key, On("readings").SchemaId));
         Assert.Contains("42.5", On("readings").Value);

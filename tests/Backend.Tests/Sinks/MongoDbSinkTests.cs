@@ -24,11 +24,11 @@ public class MongoDbSinkTests
             """);
         List<BsonDocument> Docs(string collection) => mongo.Store.Documents("nw", collection);
 
-        await SinkTestHost.Until(() => Task.FromResult(Docs("NwDataNumeric").Count > 0), () => host.PublishReadings(("energy", 42.5)));
-        await SinkTestHost.Until(() => Task.FromResult(Docs("NwWorkOrder").Count > 0), host.PublishWorkOrder);
+        await SinkTestHost.Until(() => Docs("NwDataNumeric").Count > 0, () => { host.PublishReadings(("energy", 42.5)); return Task.CompletedTask; });
+        await SinkTestHost.Until(() => Docs("NwWorkOrder").Count > 0, host.PublishWorkOrder);
         host.PublishReadingAlert(alertSink);
         host.PublishDeviceAlert(alertSink);
-        await SinkTestHost.Until(() => Task.FromResult(Docs("DeviceAlertStatusResult").Count > 0));
+        await SinkTestHost.Until(() => Docs("DeviceAlertStatusResult").Count > 0);
 
         Assert.Contains(Docs("DataCollectorConfig"), d => d["TenantId"].AsGuid == host.TenantId);
         Assert.Equal("MetaData", mongo.Store.CollectionOptions("nw", "NwDataNumeric")["timeseries"]["metaField"].AsString);

@@ -26,10 +26,11 @@ public class MqttSinkTests
         await client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build());
         await client.SubscribeAsync($"nw/{host.TenantId}/#");
 
-        await SinkTestHost.Until(() => Task.FromResult(received.Count >= 2), () =>
+        await SinkTestHost.Until(() => received.Count >= 2, () =>
         {
             host.PublishReadings(("energy", 42.5));
             host.PublishReadingAlert(alertSink);
+            return Task.CompletedTask;
         });
 
         var reading = received.Single(r => r.Key.StartsWith($"nw/{host.TenantId}/{host.InstanceId}/{host.DeviceUid}/device_flat"));

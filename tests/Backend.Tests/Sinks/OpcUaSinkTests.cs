@@ -20,7 +20,7 @@ public class OpcUaSinkTests
         JsonNode Node(string id) => JsonNode.Parse(File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable(variable), file)))!["nodes"]![id]!["value"];
 
         host.PublishReadings(("energy", 42.5));
-        await SinkTestHost.Until(() => Task.FromResult(Node("ns=2;s=Press.Energy")?.GetValue<double>() == 42.5));
+        await SinkTestHost.Until(() => Node("ns=2;s=Press.Energy")?.GetValue<double>() == 42.5);
 
         Assert.Equal(42, Node("ns=2;s=Press.EnergyRounded")!.GetValue<long>());
     }

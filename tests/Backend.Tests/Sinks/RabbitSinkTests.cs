@@ -40,12 +40,13 @@ public class RabbitSinkTests
                 {
                 }
             }
-            return Task.FromResult(received.Count == queues.Length);
+            return received.Count == queues.Length;
         }, () =>
         {
             host.PublishReadings(("energy", 42.5));
             host.PublishReadingAlert(alertSink);
             host.PublishDeviceAlert(alertSink);
+            return Task.CompletedTask;
         });
 
         Assert.Contains("42.5", received[queues[0]]);

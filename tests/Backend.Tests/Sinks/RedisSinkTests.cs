@@ -20,10 +20,11 @@ public class RedisSinkTests
         var received = new ConcurrentDictionary<string, string>();
         await redis.GetSubscriber().SubscribeAsync(RedisChannel.Pattern($"nw:{host.TenantId}:*"), (channel, value) => received[channel.ToString()] = value);
 
-        await SinkTestHost.Until(() => Task.FromResult(received.Count >= 2), () =>
+        await SinkTestHost.Until(() => received.Count >= 2, () =>
         {
             host.PublishReadings(("energy", 42.5));
             host.PublishReadingAlert(alertSink);
+            return Task.CompletedTask;
         });
 
         Assert.Contains("42.5", received.Single(r => r.Key.StartsWith($"nw:{host.TenantId}:{host.InstanceId}:{host.DeviceUid}:device_flat")).Value);
@@ -42,7 +43,7 @@ public class RedisSinkTests
         var key = $"nightwatch:{host.TenantId}:chartdata:{host.UnitUid}:{new ChartReadingDefinition { Name = "energy", MeasurementUnit = "kWh" }.KeyHash_Sha1}";
 
         for (var i = 1; i <= 12; i++) host.PublishReadings(("energy", i));
-        await SinkTestHost.Until(async () => ((string)await db.ListGetByIndexAsync(key, 0))?.EndsWith(":12}") == true);
+        await SinkTestHost.Until(() => ((string)db.ListGetByIndex(key, 0))?.EndsWith(":12}") == true);
 
         var values = await db.ListRangeAsync(key);
         Assert.Equal(10, values.Length);

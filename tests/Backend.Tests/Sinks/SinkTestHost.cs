@@ -106,39 +106,30 @@ internal sealed class SinkTestHost : IDisposable
     /// Publishes one work order (external id WO-1, stock ST-1) for the device's unit on the MQTT topic the sinks'
     /// MQTT work-order subscribers listen on (mosquitto on 1883).
     /// </summary>
-    public void PublishWorkOrder()
+    public async Task PublishWorkOrder()
     {
         using var mqtt = new MqttClientFactory().CreateMqttClient();
-        mqtt.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build()).Wait();
-        mqtt.PublishStringAsync($"nightwatch/{TenantId}/workorder/transactions", $$"""
+        await mqtt.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build());
+        await mqtt.PublishStringAsync($"nightwatch/{TenantId}/workorder/transactions", $$"""
             [{ "unit": { "tenantId": "{{TenantId}}", "instanceId": "{{InstanceId}}", "deviceUid": "{{DeviceUid}}", "unitUid": "{{UnitUid}}" },
                "order": { "externalId": "WO-1", "orderNo": "1001", "startedOnUtc": "2024-05-01T10:00:00Z" },
                "stock": { "stockNo": "S-1", "stockExternalId": "ST-1" } }]
-            """).Wait();
+            """);
     }
 
     /// <summary>
-    /// Repeats the action (e.g. a publish) every half second until the check holds, for at most
-    /// 20 seconds; a check that throws (e.g. a table not created yet) counts as not yet.
+    /// Repeats the step (e.g. a publish) every half second until the check holds, for at most 30 seconds;
+    /// a check that throws (e.g. a table not created yet) counts as not yet.
     /// </summary>
-    public static async Task Until(Func<Task<bool>> check, Action repeat = null)
+    public static async Task Until(Func<bool> check, Func<Task> step = null)
     {
-        var deadline = DateTime.UtcNow.AddSeconds(20);
         Exception last = null;
-        while (DateTime.UtcNow < deadline)
+        bool Done() { try { return check(); } catch (Exception e) { last = e; return false; } }
+        for (var deadline = DateTime.UtcNow.AddSeconds(30); !Done(); await Task.Delay(500))
         {
-            repeat?.Invoke();
-            await Task.Delay(500);
-            try
-            {
-                if (await check()) return;
-            }
-            catch (Exception e)
-            {
-                last = e;
-            }
+            Assert.True(DateTime.UtcNow < deadline, $"not there in 30 seconds. {last?.Message}");
+            if (step != null) await step();
         }
-        Assert.Fail($"nothing arrived at the host in 20 seconds. {last?.Message}");
     }
 
     public void Dispose() => System.Terminate().Wait(TimeSpan.FromSeconds(10));

@@ -21,7 +21,7 @@ public class WebHookSinkTests
 
         host.PublishReadings(("energy", 42.5));
         host.PublishReadingAlert(alertSink);
-        await SinkTestHost.Until(() => Task.FromResult(recorder.For("/hooks/").Count >= 2));
+        await SinkTestHost.Until(() => recorder.For("/hooks/").Count >= 2);
 
         Assert.Contains("42.5", Assert.Single(recorder.For("/hooks/readings")).Body);
         Assert.Contains("hot", Assert.Single(recorder.For("/hooks/alerts")).Body);

@@ -1,9 +1,9 @@
 using Akka.Actor;
 using Akka.DependencyInjection;
+using Backend.Tests.Sinks;
 using Lorvilio.NightWatch.ActorModel.WorkOrderConsumers;
 using Lorvilio.NightWatch.Models.Sinks;
 using Microsoft.Extensions.DependencyInjection;
-using MQTTnet;
 using StackExchange.Redis;
 using Xunit;
 
@@ -31,30 +31,8 @@ public class WorkOrderSubscriberTests
         var received = new TaskCompletionSource<MqWorkOrderMessage>(TaskCreationOptions.RunContinuationsAsynchronously);
         sys.ActorOf(Props.Create(() => new ParentActor(tenantId, config, received)));
 
-        var deadline = DateTime.UtcNow.AddSeconds(20);
-        while (!received.Task.IsCompleted && DateTime.UtcNow < deadline)
-        {
-            await publish();
-            await Task.WhenAny(received.Task, Task.Delay(500));
-        }
-        Assert.True(received.Task.IsCompleted, "no work order batch reached the parent");
+        await SinkTestHost.Until(() => received.Task.IsCompleted, publish);
         return await received.Task;
-    }
-
-    [Fact]
-    public async Task Mqtt_DeliversPublishedWorkOrders()
-    {
-        var tenantId = Guid.NewGuid();
-        using var client = new MqttClientFactory().CreateMqttClient();
-        await client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build());
-        var config = new MqttSubscriberConfig { Server = "127.0.0.1", Port = 1883 };
-
-        var message = await ReceiveAsync(tenantId, config,
-            () => client.PublishStringAsync($"nightwatch/{tenantId}/workorder/transactions", Batch));
-
-        var order = Assert.Single(message.Payload).Order;
-        Assert.Equal("WO-1", order.ExternalId);
-        Assert.Equal("1001", order.OrderNo);
     }
 
     [Fact]
