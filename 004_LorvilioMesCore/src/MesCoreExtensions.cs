@@ -245,6 +245,12 @@ namespace Lorvilio.Mes.Core
 					return;
 
 				case StateSyncServiceTypes.Database:
+					// The sync database is migrated like the store, unless its ExecuteMigrations is false.
+					var syncOptionsBuilder = new DbContextOptionsBuilder<MesDbContext>();
+					syncOptionsBuilder.UseMesDbContext(mesConfig.DbSync.Provider, mesConfig.DbSync.ConnectionString);
+					if (mesConfig.DbSync.ExecuteMigrations ?? true)
+						using (var dbContext = new MesDbContext(syncOptionsBuilder.Options))
+							dbContext.Database.Migrate();
 					services.AddSingleton(mesConfig.DbSync);
 					services.AddTransient<IMesStateSyncService>(sp => new DbMesSystemStatusSyncService(sp.GetRequiredService<SyncDbConfig>()));
 					break;

@@ -1,12 +1,11 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using Lorvilio.NightWatch.Models;
 
 namespace Lorvilio.Mes.Model;
 
 /// <summary>
-/// Process-wide singleton holding per-unit flags. The dictionary is not locked, so concurrent
-/// callers must synchronize themselves.
+/// Process-wide singleton holding per-unit flags, safe for concurrent units.
 /// </summary>
 public class MesGlobalUnitStateManager
 {
@@ -23,7 +22,7 @@ public class MesGlobalUnitStateManager
 
     #endregion
     
-    private IDictionary<ReadingPayloadUnitKey, MesGlobalUnitState> _state = new Dictionary<ReadingPayloadUnitKey, MesGlobalUnitState>();
+    private ConcurrentDictionary<ReadingPayloadUnitKey, MesGlobalUnitState> _state = new ConcurrentDictionary<ReadingPayloadUnitKey, MesGlobalUnitState>();
     
     private MesGlobalUnitStateManager() {
 
@@ -56,9 +55,7 @@ public class MesGlobalUnitStateManager
         if (action == null) return false;
         if (unitKey == null) return false;
 
-        if (!_state.ContainsKey(unitKey)) _state.Add(unitKey, new MesGlobalUnitState());
-        
-        action.Invoke(_state[unitKey]);
+        action.Invoke(_state.GetOrAdd(unitKey, _ => new MesGlobalUnitState()));
         return true;
     }
     

@@ -27,10 +27,7 @@ public class MesSyncJobTests
     {
         await using var run = new MesRun("MesSync");
         var target = run.Db("sync.db");
-        // The sync database is another MES's store: it holds the MES schema already.
-        var options = new DbContextOptionsBuilder<MesDbContext>();
-        options.UseMesDbContext(SupportedDatabases.Sqlite, target);
-        using (var db = new MesDbContext(options.Options)) db.Database.Migrate();
+        // The sync database starts without tables: the program gives it the MES schema.
 
         run.Start("--config", run.MesLine(_topic), $"--Mes:DbDataStore:Databases:0:PlainTextConnectionString={run.Db("mes.db")}",
             $"--Mes:DbSync:PlainTextConnectionString={target}");
