@@ -45,7 +45,16 @@ namespace Lorvilio.NightWatch.IoBox.Serial
                         return;
                     }
 
-                    int bytesRead = BaseStream.EndRead(ar);
+                    int bytesRead;
+                    try
+                    {
+                        bytesRead = BaseStream.EndRead(ar);
+                    }
+                    catch (Exception e) when (e is ObjectDisposedException or IOException or InvalidOperationException or OperationCanceledException)
+                    {
+                        // The port closed during the read; thrown on this callback it would end the process.
+                        return;
+                    }
                     byte[] receivedData = new byte[bytesRead];
                     Buffer.BlockCopy(buffer, 0, receivedData, 0, bytesRead);
 
