@@ -107,36 +107,35 @@ namespace Lorvilio.NightWatch.Data.Services
                         unitEntity.PeakLifetimeSec = unit.PeakLifetimeSec;
                         unitEntity.CoolingTimeoutSec = unit.CoolingTimeoutSec;
                     }
-                    //proces declared reading defintions
-                    foreach (var item in deviceGroup.DeclaredReadingDefinitions)
+                }
+                //proces declared reading defintions
+                foreach (var item in deviceGroup.DeclaredReadingDefinitions)
+                {
+                    var entity1 = await db.ReadingDefinitions
+                        .Where(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.ReadingDefinitionUid == item.Uid)
+                        .FirstOrDefaultAsync();
+                    if (entity1 == null)
                     {
-                        var entity1 = await db.ReadingDefinitions
-                            .Where(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.ReadingDefinitionUid == item.Uid)
-                            .FirstOrDefaultAsync();
-                        if (entity1 == null)
+                        entity1 = new NwReadingDefEntity()
                         {
-                            entity1 = new NwReadingDefEntity()
-                            {
-                                Id = _guidGen.Create(),
-                                TenantId = config.TenantId,
-                                InstanceId = config.InstanceId,
-                                ReadingDefinitionUid = item.Uid,
-                                ExternalId = item.ExternalId,
-                                ExternalGroupCode = item.ExternalGroupCode
-                            };
-                            db.ReadingDefinitions.Add(entity1);
-                        }
-                        // ExternalId and ExternalGroupCode are set only on creation; everything
-                        // below is refreshed on every run.
-                        entity1.ReadingType = item.DataType;
-                        entity1.MeasurementUnit = item.MeasurementUnit;
-                        entity1.ArrayStartIdx = item.ArrayStartIdx;
-                        entity1.ArrayEndIdx = item.ArrayEndIdx;
-                        entity1.ExtraProps = item.ExtraProps;
-                        entity1.DisplayName = item.DisplayName;
-                        entity1.AggregationMethod = item.AggregationMethod;
+                            Id = _guidGen.Create(),
+                            TenantId = config.TenantId,
+                            InstanceId = config.InstanceId,
+                            ReadingDefinitionUid = item.Uid,
+                            ExternalId = item.ExternalId,
+                            ExternalGroupCode = item.ExternalGroupCode
+                        };
+                        db.ReadingDefinitions.Add(entity1);
                     }
-
+                    // ExternalId and ExternalGroupCode are set only on creation; everything
+                    // below is refreshed on every run.
+                    entity1.ReadingType = item.DataType;
+                    entity1.MeasurementUnit = item.MeasurementUnit;
+                    entity1.ArrayStartIdx = item.ArrayStartIdx;
+                    entity1.ArrayEndIdx = item.ArrayEndIdx;
+                    entity1.ExtraProps = item.ExtraProps;
+                    entity1.DisplayName = item.DisplayName;
+                    entity1.AggregationMethod = item.AggregationMethod;
                 }
             }
 

@@ -20,8 +20,8 @@ public class DatabaseSinkTests
     }
 
     /// <summary>
-    /// On the config push the sink creates the schema and stores device, unit and reading
-    /// definition; then it stores reading values; a work order from its MQTT subscriber is stored
+    /// On the config push the sink creates the schema and stores devices, units and each reading
+    /// definition once; then it stores reading values; a work order from its MQTT subscriber is stored
     /// and announced as a CycleUpdateMessage.
     /// </summary>
     [Theory]
@@ -40,15 +40,20 @@ public class DatabaseSinkTests
         using var host = new SinkTestHost($$"""
             "ModbusDataDbSinks": [ { "Uid": "{{Guid.NewGuid()}}", "Name": "db", "DbType": "{{dbType}}", "PlainTextConnectionString": "{{cs}}",
               "MqttWorkOrderSubscribers": [ { "Uid": "{{Guid.NewGuid()}}", "Server": "127.0.0.1", "Port": 1883 } ] } ]
+            """, $$"""
+            , { "Uid": "{{Guid.NewGuid()}}", "Name": "oven", "IpAddress": "127.0.0.1", "PortNo": 502, "UnitGroups": [ { "Name": "ug", "Units": [ {
+                "Uid": "{{Guid.NewGuid()}}", "Name": "zone", "ReadingDefinitions": [ { "Uid": "{{Guid.NewGuid()}}", "Name": "heat", "Address": 5, "DataType": "Double" } ] } ] } ] }
             """);
         var cycleUpdate = new TaskCompletionSource<CycleUpdateMessage>(TaskCreationOptions.RunContinuationsAsynchronously);
         host.System.EventStream.Subscribe<CycleUpdateMessage>(host.System.ActorOf(Props.Create(() => new CycleUpdateProbe(cycleUpdate))));
         await using var db = new NwDataDbContext(dbType, cs);
         try
         {
-            await SinkTestHost.Until(() => db.ReadingDefinitions.Count() == 2);
-            Assert.Equal(host.DeviceUid, (await db.Devices.SingleAsync()).DeviceUid);
-            Assert.Equal(host.UnitUid, (await db.Units.SingleAsync()).UnitUid);
+            // Two devices in one group: each of the group's three definitions is stored once.
+            await SinkTestHost.Until(() => db.ReadingDefinitions.Any());
+            Assert.Equal(3, await db.ReadingDefinitions.CountAsync());
+            Assert.Contains(host.DeviceUid, await db.Devices.Select(d => d.DeviceUid).ToListAsync());
+            Assert.Contains(host.UnitUid, await db.Units.Select(u => u.UnitUid).ToListAsync());
 
             await SinkTestHost.Until(() => db.Data.Any(), () => { host.PublishReadings(("energy", 42.5)); return Task.CompletedTask; });
             var value = await db.Data.FirstAsync();

@@ -22,8 +22,8 @@ namespace Backend.Tests.Sinks;
 /// The sinks coordinator in an actor system built as the host builds it (the NightWatch service
 /// registration, DependencyResolverSetup), started with a collector configuration written as JSON:
 /// one device (ExternalId 7) with one unit (ExternalId 3) reading "energy" (kWh) and "mode", one
-/// reading alert, the device's no-data alert, and the sinks given ("{EnergyUid}" in them stands
-/// for the energy reading definition's uid).
+/// reading alert, the device's no-data alert, the sinks given ("{EnergyUid}" in them stands
+/// for the energy reading definition's uid) and, after the device, any further devices given.
 /// </summary>
 internal sealed class SinkTestHost : IDisposable
 {
@@ -35,7 +35,7 @@ internal sealed class SinkTestHost : IDisposable
     public DataCollectorConfig Config { get; }
     public ActorSystem System { get; }
 
-    public SinkTestHost(string sinksJson)
+    public SinkTestHost(string sinksJson, string moreDevicesJson = "")
     {
         var json = $$"""
         {
@@ -45,7 +45,7 @@ internal sealed class SinkTestHost : IDisposable
             "NoDataAlert": { "Uid": "{{Guid.NewGuid()}}", "Name": "No Data", "TriggerWhen": "NoValue", "TrackDurationInSeconds": 60 },
             "UnitGroups": [ { "Name": "ug", "Units": [ { "Uid": "{{UnitUid}}", "Name": "unit", "ExternalId": "3", "ReadingDefinitions": [
               { "Uid": "{{EnergyUid}}", "Name": "energy", "Address": 1, "DataType": "Double", "MeasurementUnit": "kWh" },
-              { "Uid": "{{Guid.NewGuid()}}", "Name": "mode", "Address": 3, "DataType": "Int16" } ] } ] } ] } ] } ],
+              { "Uid": "{{Guid.NewGuid()}}", "Name": "mode", "Address": 3, "DataType": "Int16" } ] } ] } ] }{{moreDevicesJson}} ] } ],
           "Alerts": [ { "Uid": "{{Guid.NewGuid()}}", "Name": "hot", "TriggerWhen": "ValueAbove", "ReadingDefinitionName": "energy", "Value": 90 } ],
           {{sinksJson.Replace("{EnergyUid}", EnergyUid.ToString())}}
         }
