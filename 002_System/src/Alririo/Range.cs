@@ -262,8 +262,6 @@ namespace Alririo
         /// </summary>
         private static IRangeElement[] MergeItemsArray(this IRangeItem[] items)
         {
-            var count = 0;
-
             for (var iLeft = 0; iLeft < items.Length - 1; iLeft++)
             {
                 var left = items[iLeft];
@@ -285,16 +283,15 @@ namespace Alririo
                                     return parts;
                                 items[iLeft] = null;
                                 items[iRight] = part as IRangeItem;
-                                count++;
                             }
                         }
                     }
                 }
             }
 
-            // Null slots exist only if at least one merge happened, so the array is filtered only
-            // in that case.
-            return count != 0 ? items.NonNull().ToArray() : items;
+            // Null slots can come from merges or from null items passed in, so the array is
+            // always filtered.
+            return items.NonNull().ToArray();
         }
 
         private static IEnumerable<IRangeElement> IntersectItems(this IRangeItem source, IEnumerable<IRangeItem> items)
