@@ -124,8 +124,8 @@ namespace System.IO
 			// On Windows, "C:\dir\file.txt" gives root "C:\", directory "dir\" and file name
 			// "file.txt". A trailing separator leaves the file name empty.
 			root = Path.GetPathRoot(path);
-			directory = Path.GetDirectoryName(path);
-			if(directory.Length > 0)
+			directory = Path.GetDirectoryName(path) ?? root;
+			if(directory.Length > 0 && !EndsWithSlash(directory))
 			{
 				directory += Path.DirectorySeparatorChar;
 			}
