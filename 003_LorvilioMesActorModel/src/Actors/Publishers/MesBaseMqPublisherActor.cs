@@ -67,14 +67,21 @@ public abstract class MesBaseMqPublisherActor : ReceiveActor, IWithTimers
     }
 
     /// <summary>
-    /// This is async void, so CloseMqClient may still be running when base.AroundPostStop runs.
+    /// CloseMqClient is waited for before base.AroundPostStop runs.
     /// </summary>
-    public override async void AroundPostStop()
+    public override void AroundPostStop()
     {
         Timers?.Cancel(_timerKey);
 
         Context.System.EventStream.Unsubscribe<BrokerPublishMessageBase>(_self);
-        await CloseMqClient();
+        try
+        {
+            CloseMqClient().GetAwaiter().GetResult();
+        }
+        catch (Exception ex)
+        {
+            _log.Error(ex, "Closing the broker client failed");
+        }
 
         base.AroundPostStop();
     }
