@@ -81,9 +81,9 @@ public class MesMqttPublisherActor : MesBaseMqPublisherActor
             return;
         }
 
-        // An existing client is kept only while it is both started and connected. Otherwise it is
-        // closed and rebuilt.
-        if (_client?.IsStarted == true && _client?.IsConnected == true) return;
+        // An existing client is kept while it is started, since it reconnects on its own. Otherwise
+        // it is closed and rebuilt.
+        if (_client?.IsStarted == true) return;
         await CloseMqClient();
 
         var conn = _config!.Connection!;
