@@ -77,14 +77,14 @@ public class MesRabbitPublisherActor : MesBaseMqPublisherActor
 
     protected override Task CloseMqClient()
     {
-        // The connection is closed before the channel. The channel is then closed even if its
-        // connection has already gone.
+        // The connection is closed before the channel. The channel is then closed only if it is
+        // still open.
         if (_connection != null && _connection.IsOpen)
             _connection.Close();
         _connection?.Dispose();
         _connection = null;
 
-        if (_channel != null)
+        if (_channel != null && _channel.IsOpen)
             _channel.Close();
         _channel?.Dispose();
         _channel = null;
