@@ -76,10 +76,13 @@ public class MesRedisPublisherActor : MesBaseMqPublisherActor
             return;
         }
 
-        // A multiplexer that exists but is disconnected is not disposed here. It is replaced by a
+        // A multiplexer that exists but is disconnected is disposed here and replaced by a
         // new ConnectAsync.
         if (_multiplexer?.IsConnected == true)
             return;
+
+        _multiplexer?.Dispose();
+        _multiplexer = null;
 
         var conn = _config!.Connection!;
 
