@@ -15,6 +15,7 @@ namespace Lorvilio.Mes.Core
     public class CounterSliceCachedStateService : CounterSliceStateService, ICounterSliceStateService
     {
         private Dictionary<ReadingPayloadKey, MesCounterSliceDto> _cache;
+        private readonly HashSet<Guid> _loadedUnits = new HashSet<Guid>();
 
         public CounterSliceCachedStateService(ICounterSliceDataStore store, ILogger<CounterSliceCachedStateService> logger)
         : base(store, logger)
@@ -23,9 +24,9 @@ namespace Lorvilio.Mes.Core
 
         private async Task<bool> TryToInitializeCacheFromStore(Guid unitUid, Guid tenantId, Guid instanceId, CancellationToken cancellationToken = default)
         {
-            // The cache is loaded once for the whole instance, using the unit, tenant and instance
-            // of the first batch that arrives; later batches never reload it.
-            if (_cache != null)
+            // The stored slices of each unit are loaded into the cache once, the first time a
+            // batch for that unit arrives; later batches for that unit never reload it.
+            if (_cache != null && _loadedUnits.Contains(unitUid))
             {
                 _log.LogDebug($"{nameof(CounterSliceCachedStateService)} cache already initialized from the store");
                 return false;
@@ -41,7 +42,7 @@ namespace Lorvilio.Mes.Core
             List<MesCounterSliceDto> slices = await _store.GetAll(request, cancellationToken);
             // Only the slice with the latest SliceOn for each key is kept; groups whose key is
             // null are dropped.
-            _cache = slices
+            var loaded = slices
                         .GroupBy(x => x.Key())
                         .Select(g => new 
                         { 
@@ -50,6 +51,13 @@ namespace Lorvilio.Mes.Core
                         })
                         .Where(x => x.Key != null && x.Item != null)
                         .ToDictionary(x => x.Key, x => x.Item);
+
+            _cache ??= new Dictionary<ReadingPayloadKey, MesCounterSliceDto>();
+            foreach (var entry in loaded)
+            {
+                _cache[entry.Key] = entry.Value;
+            }
+            _loadedUnits.Add(unitUid);
 
             _log.LogDebug($"Initialized {nameof(CounterSliceCachedStateService)} cache from the store");
             return true;
