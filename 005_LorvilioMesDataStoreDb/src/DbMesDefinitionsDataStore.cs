@@ -363,7 +363,8 @@ public class DbMesDefinitionsDataStore : IDefinitionsDataStore
                             // definition Uid under several units ends up on one row owned by the
                             // last unit visited. The stoppage definition added for every unit
                             // falls under this rule.
-                            var readingDefEnt = db.ReadingDefinitions.FirstOrDefault(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.Uid == readingDef.readingDef.Uid);
+                            var readingDefEnt = db.ReadingDefinitions.Local.FirstOrDefault(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.Uid == readingDef.readingDef.Uid)
+                                ?? db.ReadingDefinitions.FirstOrDefault(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.Uid == readingDef.readingDef.Uid);
                             if (readingDefEnt == null)
                             {
                                 readingDefEnt = new MesReadingDefEntity { Id = this._guidGen.Create() };
