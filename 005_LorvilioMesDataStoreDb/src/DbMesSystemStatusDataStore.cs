@@ -60,7 +60,7 @@ public class DbMesSystemStatusDataStore : IMesSystemStatusDataStore
                 existing.EndedOnUtc = existing.HeartbeatOnUtc;
                 existing.Sync = true;
                 existing.Purge = true;
-                existing.Remove = true;
+                existing.Remove = false;
                 // Null when the heartbeat lies after now, so no negative duration is stored.
                 existing.DurationMilliseconds = existing.EndedOnUtc.Value > now
                     ? null
@@ -79,7 +79,7 @@ public class DbMesSystemStatusDataStore : IMesSystemStatusDataStore
                         ? null
                         : ( now - existing.HeartbeatOnUtc.Value ).TotalMilliseconds,
                     IsOnline = false,
-                    IsPlanned = true,
+                    IsPlanned = false,
                     HeartbeatOnUtc = null,
                     Sync = true,
                     Purge = true,
