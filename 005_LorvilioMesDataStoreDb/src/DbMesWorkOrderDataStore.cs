@@ -188,9 +188,8 @@ namespace Lorvilio.Mes.DataStore.Db
 
             foreach (var payload in validWorkOrders)
             {
-                // Payloads without Stock are skipped entirely, so only stock orders are merged
-                // here.
-                if (payload?.Stock != null)
+                // Payloads with Stock are merged as stock orders, the rest as work orders.
+                if (payload != null)
                 {
                     // Blank external ids drop that filter, so with both blank the first row for
                     // the unit with an empty reading definition is reused.
@@ -222,8 +221,8 @@ namespace Lorvilio.Mes.DataStore.Db
                         db.WorkOrders.Add(wo);
                     }
 
-                    // Stock is always non-null here, so the order becomes a stock order numbered
-                    // by StockNo.
+                    // With Stock the order becomes a stock order numbered by StockNo; otherwise a
+                    // work order numbered by OrderNo.
                     wo.OrderNo = payload.Stock != null ? payload.Stock.StockNo : payload.Order.OrderNo;
                     wo.IsStock = payload.Stock != null;
                     wo.IsWorkOrder = payload.Stock == null;
