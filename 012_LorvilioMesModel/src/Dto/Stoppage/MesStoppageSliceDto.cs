@@ -32,10 +32,14 @@ public class MesStoppageSliceDto : MesStoppageSliceBaseDto
     /// <returns></returns>
     public MesStoppageSliceDto ShallowCopy()
     {
-        // Shallow copy, so all fields carry over, including RemoteId and the sync markers.
+        // Shallow copy, so all fields carry over; RemoteId and the sync markers are reset below.
         var copy = (MesStoppageSliceDto)MemberwiseClone();
         // Clears the key so the copy is stored as a new slice, not taken for the source row.
         copy.Id = Guid.Empty;
+        copy.RemoteId = null;
+        copy.Purge = false;
+        copy.Sync = false;
+        copy.Remove = false;
 
         return copy;
     }
