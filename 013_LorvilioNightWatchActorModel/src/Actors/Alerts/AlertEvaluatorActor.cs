@@ -208,7 +208,7 @@ public class AlertEvaluatorActor : ReceiveActor, IWithTimers
             var remote = await factory.ResolveOne(TimeSpan.FromSeconds(5));
 
             var chartPngMessage = new GenerateChartPngMessage(_chartDataManager.ChartData);
-            var chartPngGeneratedMessage = await remote.Ask<ChartPngGeneratedMessage>(chartPngMessage);
+            var chartPngGeneratedMessage = await remote.Ask<ChartPngGeneratedMessage>(chartPngMessage, TimeSpan.FromSeconds(5));
             _log.Debug($"TryGenerateCharts Received chart for {_alert.Name}");
             return chartPngGeneratedMessage;
         }
