@@ -79,9 +79,9 @@ public class TelegramChannelActor : ReceiveActor
         }
 
         // Record recipient chart details
-        var recipientsTextMessage = new Dictionary<Guid, string>();
-        var recipientsHtmlMessage = new Dictionary<Guid, string>();
-        var recipientPhotoImages = new Dictionary<Guid, string>();
+        var recipientsTextMessage = new Dictionary<ChartDataKey, string>();
+        var recipientsHtmlMessage = new Dictionary<ChartDataKey, string>();
+        var recipientPhotoImages = new Dictionary<ChartDataKey, string>();
 
         // The combined attachment starts with the message body followed by a rule. Each alert's
         // HTML is then appended with its own rule, so the file reads as body, then the alerts one
@@ -110,15 +110,14 @@ public class TelegramChannelActor : ReceiveActor
                 var textMessage = alert.PrepareHtmlMessage(message?.Body);
                 var htmlMessage = alert.PrepareHtmlMessage(chartUri: unitChart, dataPoints: dataPoints, aggregateDataPoint: aggDataPoint);
 
-                // The dictionaries are keyed by UnitUid, so a second alert for the same unit
-                // throws on Add. The catch below logs it, and that alert is dropped from every
-                // recipient's delivery.
-                recipientsTextMessage.Add(alert.UnitUid, textMessage);
-                recipientsHtmlMessage.Add(alert.UnitUid, htmlMessage);
+                // The dictionaries are keyed by unit plus reading definition name, so alerts for
+                // different readings of the same unit each keep their own entry.
+                recipientsTextMessage.Add(chartKey, textMessage);
+                recipientsHtmlMessage.Add(chartKey, htmlMessage);
 
                 if (!string.IsNullOrWhiteSpace(unitChart))
                 {
-                    recipientPhotoImages.Add(alert.UnitUid, unitChart);
+                    recipientPhotoImages.Add(chartKey, unitChart);
                 }
 
                 // In attach mode nothing is sent per alert. The combined file below goes to every
@@ -177,7 +176,7 @@ public class TelegramChannelActor : ReceiveActor
                 {
                     var chatId = new ChatId(recipient);
 
-                    // Each recipient gets one message per unit, in the dictionary's enumeration
+                    // Each recipient gets one message per unit reading, in the dictionary's enumeration
                     // order. If one send throws, the catch ends this recipient's loop and the
                     // remaining units are skipped, while the other recipients are still tried.
                     foreach (var item in recipientsTextMessage)
