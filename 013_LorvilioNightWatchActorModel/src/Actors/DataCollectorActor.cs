@@ -98,17 +98,33 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
             {
                 // ReceiveAsync suspends the mailbox until this read finishes, so no other message
                 // runs concurrently with it.
-                var readingResult = await _dc.ReadData(message.DeviceUid, message.UnitUid, message.SignalTypes);
-                response = new ReadDataFromDataCollectorResponse
+                try
                 {
-                    SupportOnDemandData = _dc.SupportOnDemandData,
-                    TenantId = _tenantId,
-                    InstanceId = _instanceId,
-                    DeviceUid = message.DeviceUid,
-                    UnitUid = message.UnitUid,
-                    Result = readingResult,
-                    TimeZoneOffset = _dcConfig?.GetTimeZoneOffset(message.DeviceUid)
-                };
+                    var readingResult = await _dc.ReadData(message.DeviceUid, message.UnitUid, message.SignalTypes);
+                    response = new ReadDataFromDataCollectorResponse
+                    {
+                        SupportOnDemandData = _dc.SupportOnDemandData,
+                        TenantId = _tenantId,
+                        InstanceId = _instanceId,
+                        DeviceUid = message.DeviceUid,
+                        UnitUid = message.UnitUid,
+                        Result = readingResult,
+                        TimeZoneOffset = _dcConfig?.GetTimeZoneOffset(message.DeviceUid)
+                    };
+                }
+                catch (Exception e)
+                {
+                    _log.Error(e, $"On demand data read failed. TenantId={_tenantId}");
+                    response = new ReadDataFromDataCollectorResponse
+                    {
+                        SupportOnDemandData = _dc.SupportOnDemandData,
+                        TenantId = _tenantId,
+                        InstanceId = _instanceId,
+                        DeviceUid = message.DeviceUid,
+                        UnitUid = message.UnitUid,
+                        TimeZoneOffset = _dcConfig?.GetTimeZoneOffset(message.DeviceUid)
+                    };
+                }
                 
             }
             
