@@ -325,10 +325,10 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
             _client = null;
         }
 
-        public override async void AroundPostStop()
+        public override void AroundPostStop()
         {
             // The client is closed before the base post-stop runs.
-            await CloseServiceBusClient();
+            CloseServiceBusClient().GetAwaiter().GetResult();
             base.AroundPostStop();
         }
 

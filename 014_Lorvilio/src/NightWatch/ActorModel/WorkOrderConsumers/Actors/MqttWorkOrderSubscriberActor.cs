@@ -232,14 +232,13 @@ public class MqttWorkOrderSubscriberActor : ReceiveActor, IWithTimers
 
 
     /// <summary>
-    /// async void: Akka does not await this, so the client may still be stopping after the actor is
-    /// gone and PostStop has disposed the scope.
+    /// The client is closed before PostStop disposes the scope.
     /// </summary>
-    public override async void AroundPostStop()
+    public override void AroundPostStop()
     {
         Timers?.Cancel(_timerKey);
 
-        await CloseMqClient();
+        CloseMqClient().GetAwaiter().GetResult();
 
         base.AroundPostStop();
     }
