@@ -135,7 +135,16 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
             // message or payload the list is null and is still passed to PersistWorkOrder.
             var workOrders = message?.Payload?.Where(x => x.Unit.TenantId == _tenantId && x.Unit.InstanceId == _instanceId).ToList();
             _log.Info($"DatabaseSinkActor: External work orders will be persisted to database. TenantId={_tenantId}");
-            await _dbPublishService.PersistWorkOrder(workOrders);
+            try
+            {
+                await _dbPublishService.PersistWorkOrder(workOrders);
+            }
+            catch (Exception e)
+            {
+                _log.Error(e,
+                    $"Error while saving external work orders to database. TenantId={_tenantId}. Error Message='{e.ToErrorMessage()}'");
+                return;
+            }
 
             // An order is announced only when its stock cycle is valid and is also a valid cycle
             // signal for undefined stoppage.

@@ -149,7 +149,15 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks
 
             _log.Info($"{nameof(MongoDbSinkActor)}: External work orders will be persisted to MongoDb. TenantId={_tenantId}");
 
-            await _dbPublishService.PersistWorkOrder(externalWorkOrderPayload);
+            try
+            {
+                await _dbPublishService.PersistWorkOrder(externalWorkOrderPayload);
+            }
+            catch (Exception ex)
+            {
+                _log.Error(ex, $"Error while saving external work orders to MongoDb. TenantId={_tenantId}");
+                return;
+            }
 
             //Send cycle work order to event stream as is.
 

@@ -156,7 +156,15 @@ public class ReThinkDbSinkActor : ReceiveActor
 
         // Persisted before filtering, so every matching work order is stored, not only the stock
         // cycles published below.
-        await _dbPublishService.PersistWorkOrder(payload);
+        try
+        {
+            await _dbPublishService.PersistWorkOrder(payload);
+        }
+        catch (Exception exc)
+        {
+            _log.Error(exc, $"Error while saving external work orders to ReThinkDb. TenantId={_tenantId}");
+            return;
+        }
 
         // Only orders with a valid stock cycle that is also a valid cycle signal for an undefined
         // stoppage go to the event stream.
