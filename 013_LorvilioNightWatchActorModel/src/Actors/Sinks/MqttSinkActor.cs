@@ -300,12 +300,30 @@ public class MqttSinkActor : ReceiveActor
     }
 
     /// <summary>
-    /// async void means the base call runs after StopAsync finishes, and Akka does not wait for it.
+    /// Waits for the client to close before the base call runs.
     /// </summary>
-    public override async void AroundPostStop()
+    public override void AroundPostStop()
     {
-        await CloseMqClient();
+        CloseMqClientAndWait();
         base.AroundPostStop();
+    }
+
+    protected override void PreRestart(Exception reason, object message)
+    {
+        CloseMqClientAndWait();
+        base.PreRestart(reason, message);
+    }
+
+    private void CloseMqClientAndWait()
+    {
+        try
+        {
+            CloseMqClient().GetAwaiter().GetResult();
+        }
+        catch (Exception ex)
+        {
+            _log.Debug(ex, $"Error while closing MQTT client. TenantId={_tenantId}");
+        }
     }
 
     public static Props CreateProps(ActorSystem sys, Guid tenantId, Guid instanceId, MqttSinkConfig config)
