@@ -266,7 +266,7 @@ public class RabbitSinkActor : ReceiveActor
             _connection.Close();
         _connection?.Dispose();
         _connection = null;
-        if (_channel != null)
+        if (_channel != null && _channel.IsOpen)
             _channel.Close();
         _channel?.Dispose();
         _channel = null;
@@ -280,6 +280,12 @@ public class RabbitSinkActor : ReceiveActor
     {
         CloseMqClient();
         base.AroundPostStop();
+    }
+
+    protected override void PreRestart(Exception reason, object message)
+    {
+        CloseMqClient();
+        base.PreRestart(reason, message);
     }
     
     /// <summary>
