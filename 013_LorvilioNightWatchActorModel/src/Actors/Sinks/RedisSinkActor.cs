@@ -57,9 +57,19 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
             ReceiveAsync<DeliverDeviceAlertMessageToSink>(HandleDeliverDeviceAlertMessageToSink);
         }
         
-        protected override async void PreStart()
+        protected override void PreStart()
         {
-            await TryToPublishChartDataKeys();
+            RunTask(async () =>
+            {
+                try
+                {
+                    await TryToPublishChartDataKeys();
+                }
+                catch (Exception ex)
+                {
+                    _log.Error(ex, $"Can not publish chart data keys to Redis. TenantId={_tenantId}");
+                }
+            });
         }
         
         private async Task HandleDataReceivedFromCollectorEvent(CollectorDataReceivedEvent message)
@@ -362,6 +372,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
 
             try
             {
+                var previousMultiplexer = _multiplexer;
                 _multiplexer = await ConnectionMultiplexer.ConnectAsync(_config.Server, options =>
                 {
                     options.ClientName = _clientId;
@@ -376,6 +387,7 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
                 // The subscriber comes from the same multiplexer, so channel publishes and list
                 // writes share one connection.
                 _subscriber = _multiplexer.GetSubscriber();
+                previousMultiplexer?.Dispose();
             }
             catch (Exception ex)
             {
@@ -397,10 +409,10 @@ namespace Lorvilio.NightWatch.ActorModel.Actors.Sinks;
             _multiplexer = null;
         }
         
-        public override async void AroundPostStop()
+        public override void AroundPostStop()
         {
             // The client is closed before the base stop logic runs.
-            await CloseMqClient();
+            CloseMqClient().GetAwaiter().GetResult();
             base.AroundPostStop();
         }
         
