@@ -43,8 +43,8 @@ public class MesRabbitConsumerActor : MesBaseMqConsumerActor
             return;
         }
 
-        // An open connection is kept; the tick only makes sure the queue is bound.
-        if (_connection?.IsOpen == true)
+        // An open connection with an open channel is kept; the tick only makes sure the queue is bound.
+        if (_connection?.IsOpen == true && _channel?.IsOpen == true)
         {
             await BindToQueueAsync();
             return;

@@ -68,15 +68,15 @@ public class RabbitWorkOrderSubscriberActor : ReceiveActor, IWithTimers
         {
             _consumer.Received -= _consumer_Received;
         }
-        // The connection is closed before the channel, so the later channel Close may act on an
-        // already closed channel.
+        // The connection is closed before the channel, so the channel may already be closed by the
+        // time it is checked.
         if (_connection != null && _connection.IsOpen)
         {
             _connection.Close();
         }
         _connection?.Dispose();
         _connection = null;
-        if (_channel != null)
+        if (_channel != null && _channel.IsOpen)
         {
             _channel.Close();
         }
@@ -93,9 +93,8 @@ public class RabbitWorkOrderSubscriberActor : ReceiveActor, IWithTimers
             return;
         }
 
-        // An open connection is kept even if the channel or consumer is gone; only the binding is
-        // rechecked.
-        if (_connection != null && _connection.IsOpen)
+        // An open connection with an open channel is kept; only the binding is rechecked.
+        if (_connection != null && _connection.IsOpen && _channel != null && _channel.IsOpen)
         {
             BindToQueue();
             return;
