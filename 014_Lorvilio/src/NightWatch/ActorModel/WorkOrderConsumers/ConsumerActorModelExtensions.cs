@@ -36,16 +36,16 @@ public static class WorkOrderActorModelExtensions
 
         foreach (var config in validConfigs)
         {
-            // The dictionary key includes the config Uid, but the child actor name is only type
-            // name plus tenant. Two enabled configs of the same type for one tenant get different
-            // keys yet the same child name, so ActorOf throws on the second.
+            // The dictionary key includes the config Uid, and the child actor name is type
+            // name plus that key. Two enabled configs of the same type for one tenant get different
+            // keys and different child names.
             var actorName = $"{config.Uid}_{tenantId}";
             if (!workOrderSubscribers.ContainsKey(actorName))
             {
                 if (config is MqttSubscriberConfig mqttSubscriberConfig)
                 {
                     var actorProps = MqttWorkOrderSubscriberActor.CreateProps(context.System, tenantId, mqttSubscriberConfig);
-                    var subscriberActor = context.ActorOf(actorProps, $"{MqttWorkOrderSubscriberActor.Name}_{tenantId}");
+                    var subscriberActor = context.ActorOf(actorProps, $"{MqttWorkOrderSubscriberActor.Name}_{actorName}");
                     workOrderSubscribers.Add(actorName, subscriberActor);
                     continue;
                 }
@@ -53,7 +53,7 @@ public static class WorkOrderActorModelExtensions
                 if (config is RabbitSubscriberConfig rabbitSubscriberConfig)
                 {
                     var actorProps = RabbitWorkOrderSubscriberActor.CreateProps(context.System, tenantId, rabbitSubscriberConfig);
-                    var subscriberActor = context.ActorOf(actorProps, $"{RabbitWorkOrderSubscriberActor.Name}_{tenantId}");
+                    var subscriberActor = context.ActorOf(actorProps, $"{RabbitWorkOrderSubscriberActor.Name}_{actorName}");
                     workOrderSubscribers.Add(actorName, subscriberActor);
                     continue;
                 }
@@ -62,7 +62,7 @@ public static class WorkOrderActorModelExtensions
                 if (config is RedisSubscriberConfig redisSubscriberConfig)
                 {
                     var actorProps = RedisWorkOrderSubscriberActor.CreateProps(context.System, tenantId, redisSubscriberConfig);
-                    var subscriberActor = context.ActorOf(actorProps, $"{RedisWorkOrderSubscriberActor.Name}_{tenantId}");
+                    var subscriberActor = context.ActorOf(actorProps, $"{RedisWorkOrderSubscriberActor.Name}_{actorName}");
                     workOrderSubscribers.Add(actorName, subscriberActor);
                     continue;
                 }
