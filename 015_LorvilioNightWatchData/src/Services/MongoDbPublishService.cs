@@ -146,10 +146,21 @@ namespace Lorvilio.NightWatch.Data.Services
 						};
 					}
 
-					this._db.CreateCollection(
-							collectionName,
-							createCollectionOptions
-					);
+					try
+					{
+						this._db.CreateCollection(
+								collectionName,
+								createCollectionOptions
+						);
+					}
+					catch (MongoCommandException)
+					{
+						// Another instance may have created the collection since startup.
+						if (!this._db.ListCollectionNames().ToListAsync().GetAwaiter().GetResult().Contains(collectionName))
+						{
+							throw;
+						}
+					}
 					// The cache is updated by hand so that later calls skip creation. Collections
 					// created or dropped outside this instance after startup are not reflected in
 					// the cache.
