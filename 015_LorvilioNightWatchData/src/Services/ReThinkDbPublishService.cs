@@ -665,12 +665,11 @@ namespace Lorvilio.NightWatch.Data.Services
                     var workOrderInDb = searchResult.BufferedItems[0];
                     NwWorkOrderEntity entity = workOrderInDb;
                     _SetWorkOrderFields(entity, x);                    
-                    // The cast to object makes Filter bind at compile time instead of through
-                    // dynamic dispatch. The update still hits every document that matches the
-                    // filter.
+                    // The update is applied only to the document that was read, selected by its
+                    // primary key.
                     var respUpdate = await _reThinkDbClient.Db(_sinkConfig.Database)
                         .Table(workOrderTableName)
-                        .Filter((object)filterDoc)
+                        .Filter(new { entity.Id })
                         .Update(entity)
                         .RunWriteAsync(conn);
                     totalUpdates += respUpdate?.Replaced ?? 0;
