@@ -12,6 +12,7 @@ using Lorvilio.NightWatch.Models.Sinks;
 using Lorvilio.NightWatch.TimeService;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Reflection;
@@ -398,7 +399,7 @@ namespace Lorvilio.NightWatch.Data.Services
                 {
                     Time = v.ReceivedOnUtc.ToUnixTimeMilliseconds().ToString(),
                     TimeUnit = TimeUnit.MILLISECONDS,
-                    MeasureValue = v.Value.ToString(),
+                    MeasureValue = v.Value.ToString(CultureInfo.InvariantCulture),
                     MeasureName = v.Name,
                     MeasureValueType = MeasureValueType.DOUBLE
                 };
