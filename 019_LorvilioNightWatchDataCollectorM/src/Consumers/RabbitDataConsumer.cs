@@ -54,7 +54,7 @@ namespace Lorvilio.NightWatch.DataCollector.MqBroker.Consumers
                     return false;
                 }
 
-                if (_connection != null && _connection.IsOpen)
+                if (_connection != null && _connection.IsOpen && _channel != null && _channel.IsOpen)
                 {
                     await BindToQueueAsync();
                     // Consumer has been started. Just bind to queue
@@ -111,7 +111,7 @@ namespace Lorvilio.NightWatch.DataCollector.MqBroker.Consumers
         }
 
         /// <summary>
-        /// Handlers are detached first; the connection is closed before the channel.
+        /// Handlers are detached first; the channel is closed before the connection.
         /// </summary>
         public async override Task StopAsync()
         {
@@ -123,19 +123,19 @@ namespace Lorvilio.NightWatch.DataCollector.MqBroker.Consumers
                     _consumer.Received -= _consumer_Received;
                 }
 
+                if(_channel != null && _channel.IsOpen)
+                {
+                    _channel.Close();
+                }
+                _channel?.Dispose();
+                _channel = null;
+
                 if(_connection != null && _connection.IsOpen)
                 {
                     _connection.Close();
                 }
                 _connection?.Dispose();
                 _connection = null;
-
-                if(_channel != null)
-                {
-                    _channel.Close();
-                }
-                _channel?.Dispose();
-                _channel = null;
 
                 // Reset so the next start binds again.
                 _isBoundToQueue = false;
