@@ -71,7 +71,7 @@ namespace Lorvilio.NightWatch.Models
                 if ((input?.Readings?.Count ?? 0) <= 0)
                     return null;
                 // this helps performance.  if none of the readin have the ProcessOnChange enbled, there is no need for the query 
-                if (!input.Readings.Any(x => x.ReadingDefExtraProps.ProcessOnChange))
+                if (!input.Readings.Any(x => x.ReadingDefExtraProps?.ProcessOnChange == true))
                     return input;
 
 
@@ -83,7 +83,7 @@ namespace Lorvilio.NightWatch.Models
                 }
 
                 var inputs = input.Readings.SelectMany(dr => dr.Values, (dr, value) => new { dr, value })
-                    .Where(a => a.dr.ReadingDefExtraProps.ProcessOnChange)
+                    .Where(a => a.dr.ReadingDefExtraProps?.ProcessOnChange == true)
                     .Where(a =>
                     {
                         // An empty or null filter list lets every unit through. The same holds for
@@ -104,7 +104,7 @@ namespace Lorvilio.NightWatch.Models
                 // Untracked values skip the cache comparison and are always passed on, but the
                 // same unit and signal filters still apply.
                 var inputs2 = input.Readings.SelectMany(dr => dr.Values, (dr, value) => new { dr, value })
-                    .Where(a => !a.dr.ReadingDefExtraProps.ProcessOnChange)
+                    .Where(a => a.dr.ReadingDefExtraProps?.ProcessOnChange != true)
                     .Where(a =>
                     {
                         if (UnitUidFilter?.Count > 0)
