@@ -492,15 +492,18 @@ public static class DataReadingResultExtensions
                 })
             .ToList();
 
-        // UnitExternalId and UnitName are part of the grouping key, so one UnitUid seen with two
-        // different names forms two groups. Those groups produce the same descriptor, and
-        // Dictionary.Add below throws ArgumentException on the second.
+        // Records are grouped by tenant, device and unit only, so each group has its own
+        // descriptor. UnitExternalId and UnitName are taken from the group's first record.
         var readingsByUnit = readings
             .GroupBy(r => new
             {
-                r.TenantId, r.DeviceUid, r.UnitUid, r.UnitExternalId, r.UnitName
+                r.TenantId, r.DeviceUid, r.UnitUid
             })
-            .Select(g => new {Unit = g.Key, Readings = g.ToList()})
+            .Select(g => new
+            {
+                Unit = new {g.Key.TenantId, g.Key.DeviceUid, g.Key.UnitUid, g.First().UnitExternalId, g.First().UnitName},
+                Readings = g.ToList()
+            })
             .Where(x => x.Readings.Count > 0)
             .ToList();
 
