@@ -62,13 +62,14 @@ public class NwDateTimeGenerator : NwGeneratorBase
     {
         DateTime result;
 
-        // Once a start date is picked, later values only step forward from it. This path sets
-        // neither LastValue nor _valueGeneratedOn, so throttling still measures from the first
-        // pick.
+        // Once a start date is picked, later values only step forward from it. This path also
+        // sets LastValue and _valueGeneratedOn, so throttling measures from the latest step.
         if (_options.PickAndIterate && _prevResult != null)
         {
             var secsToIterate = _options.PickAndIterateSeconds ?? 10;
             _prevResult = _prevResult.Value.AddSeconds(secsToIterate);
+            _valueGeneratedOn = DateTime.Now;
+            LastValue = _prevResult.Value;
             // Returns the boxed nullable DateTime rather than the result variable.
             return _prevResult;
         }
