@@ -50,11 +50,12 @@ public class NwGuidGenerator : NwGeneratorBase
     }
 
     /// <summary>
-    /// LastValue is never set here, so a throttled GetValue returns null.
+    /// LastValue is set here, so a throttled GetValue returns the last Guid.
     /// </summary>
     protected override object GenerateValue()
     {
         _valueGeneratedOn = DateTime.Now;
-        return Guid.NewGuid();
+        LastValue = Guid.NewGuid();
+        return LastValue;
     }
 }
