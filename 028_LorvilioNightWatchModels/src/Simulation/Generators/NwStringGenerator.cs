@@ -53,8 +53,7 @@ public class NwStringGenerator : NwGeneratorBase
     }
 
     /// <summary>
-    /// LastValue is never set here, so throttled calls return whatever the base class holds rather
-    /// than the last generated string.
+    /// LastValue is set on each generation, so throttled calls return the last generated string.
     /// </summary>
     protected override object GenerateValue()
     {
@@ -63,19 +62,19 @@ public class NwStringGenerator : NwGeneratorBase
         // Prefix and Postfix apply only to the word case.
         if (_options.AsFilePath)
         {
-            return _faker.System.FilePath();
+            return LastValue = _faker.System.FilePath();
         }
 
         if (_options.AsDirectory)
         {
-            return _faker.System.DirectoryPath();
+            return LastValue = _faker.System.DirectoryPath();
         }
 
         if (_options.AsFileName)
         {
-            return _faker.System.FileName();
+            return LastValue = _faker.System.FileName();
         }
 
-        return _options.Prefix + _faker.Lorem.Word() + _options.Postfix;
+        return LastValue = _options.Prefix + _faker.Lorem.Word() + _options.Postfix;
     }
 }
