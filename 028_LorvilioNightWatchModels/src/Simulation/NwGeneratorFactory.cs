@@ -76,9 +76,9 @@ public static class NwGeneratorFactory
                 case (NwGeneratorTypes.RandomNumber):
                     return options.RandomNumberGeneration;
                 default:
-                    // For a type outside the switch this returns the random options while _create
-                    // builds a Number generator.
-                    return options.RandomNumberGeneration;
+                    // For a type outside the switch this returns the number options, matching the
+                    // Number generator that _create builds.
+                    return options.NumberGeneration;
             }
         }
 
