@@ -25,7 +25,7 @@ namespace Lorvilio.NightWatch.Models.Sinks
         public bool AllowHttpRedirects { get; set; }
 
         [Category("Connection")]
-        public bool VerifySsl { get; set; }
+        public bool VerifySsl { get; set; } = true;
 
         [Category("Connection")]
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(30);
