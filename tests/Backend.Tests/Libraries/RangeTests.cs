@@ -21,6 +21,8 @@ namespace Backend.Tests.Libraries
             // Open ends stand for the infinities; blank text is everything.
             Assert.Equal("[10..oo)", Range.Parse("10..").ToString());
             Assert.True(Range.IsInfinite(Range.Parse(" ")));
+            // Empty parts, such as a trailing comma, are skipped.
+            Assert.Equal("[1..3), 7", Range.Parse("1..3, 7,").ToString());
         }
 
         [Fact]

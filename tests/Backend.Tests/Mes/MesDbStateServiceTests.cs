@@ -112,6 +112,19 @@ namespace Backend.Tests.Mes
         }
 
         [Fact]
+        public async Task A_configuration_with_two_units_stores_the_undefined_stoppage_definition_once()
+        {
+            var config = new DataCollectorConfig { TenantId = Tenant, InstanceId = Instance };
+            config.DeviceGroups[0].Devices![0].UnitGroups![0].Units.Add(new Unit { Name = "Second" });
+
+            Assert.True(await Get<IDefinitionsDataStore>().SaveAsync(config));
+
+            using var db = Db();
+            Assert.Equal(2, db.Units.Count());
+            Assert.Single(db.ReadingDefinitions.Where(r => r.Uid == SignalConsts.UndefinedStoppageReadingDefId));
+        }
+
+        [Fact]
         public async Task Start_up_force_ends_open_stoppages_at_the_last_heartbeat_and_records_the_offline_gap()
         {
             var systemStatus = Get<MesSystemStatusStateService>();
@@ -119,6 +132,7 @@ namespace Backend.Tests.Mes
             var now = DateTimeOffset.UtcNow;
             await Get<StoppageStateService>().ProcessStoppageStartAsync(Reading(_unit, Guid.NewGuid(), NwSignalTypes.STOP, 1d, now));
             await systemStatus.HeartbeatAsync(Tenant, Instance);
+            var lastBeat = Db().SystemStatuses.Single().HeartbeatOnUtc;
 
             // The next start (as the coordinator's PreStart does it) records the offline gap from
             // the last heartbeat, then ends what was left open at that heartbeat.
@@ -126,6 +140,7 @@ namespace Backend.Tests.Mes
             await Get<StoppageStateService>().ForceEndAsync(Tenant, Instance, null);
 
             var heartbeat = await systemStatus.GetLastHeartbeatAsync(Tenant, Instance);
+            Assert.Equal(lastBeat, heartbeat);
 
             using var db = Db();
             Assert.InRange((db.Stoppages.Single().EndedOnUtc - heartbeat).Value.Duration().TotalMilliseconds, 0, 1);

@@ -26,15 +26,17 @@ public class MesConsumerJobTests
             ReadingDefExtraProps = new() { SignalTypeEnum = NwSignalTypes.COUNT }, Value = 7.0, ValueType = "Double", ReceivedOnUtc = DateTimeOffset.UtcNow };
         var order = new MesExternalWorkOrderPayload { Unit = new() { TenantId = tenant, InstanceId = MesLineHost.Instance, UnitUid = MesLineHost.Unit },
             Order = new() { ExternalId = "WO-1", OrderNo = "1001", StartedOnUtc = DateTimeOffset.UtcNow }, Stock = new() { StockNo = "S-7", StockExternalId = "ST-7" } };
+        var plainOrder = new MesExternalWorkOrderPayload { Unit = order.Unit, Order = new() { ExternalId = "WO-2", OrderNo = "1002", StartedOnUtc = DateTimeOffset.UtcNow } };
         var json = JsonConstants.Default();
 
         using var mes = new MesDbContext(SupportedDatabases.Sqlite, run.Db("mes.db"));
         await SinkTestHost.Until(() => mes.CounterStatuses.AsNoTracking().Any(c => c.ReadingDefUid == MesLineHost.Count && c.CurrentValue == 7.0)
-                                 && mes.WorkOrders.AsNoTracking().Any(w => w.ExternalId == "WO-1" && w.OrderNo == "S-7" && w.IsStock),
+                                 && mes.WorkOrders.AsNoTracking().Any(w => w.ExternalId == "WO-1" && w.OrderNo == "S-7" && w.IsStock)
+                                 && mes.WorkOrders.AsNoTracking().Any(w => w.ExternalId == "WO-2" && w.OrderNo == "1002" && w.IsWorkOrder),
             async () =>
             {
                 await run.PublishTo($"trexmes/{tenant}/consumer", JsonSerializer.Serialize(new[] { reading }, json));
-                await run.PublishTo($"nightwatch/{tenant}/workorder/transactions", JsonSerializer.Serialize(new[] { order }, json));
+                await run.PublishTo($"nightwatch/{tenant}/workorder/transactions", JsonSerializer.Serialize(new[] { order, plainOrder }, json));
             });
     }
     // Undefined stoppages in the consumer deployment: a unit that goes silent after a cycle signal gets an

@@ -33,5 +33,10 @@ public class DataReadingChangeTrackerTests
         Assert.Equal(21d, second[Temp]);
 
         Assert.Equal([Count], Values(tracker.Process(Input(5, 21, 2))).Keys);
+
+        // A reading whose definition has no extra props is passed on as untracked.
+        var bare = TestReadings.Numeric(Count, "count", 3);
+        bare.ReadingDefExtraProps = null;
+        Assert.Equal(3d, Values(tracker.Process(TestReadings.Result(bare)))[Count]);
     }
 }
