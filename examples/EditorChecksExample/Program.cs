@@ -2,7 +2,7 @@ using Lorvilio.NightWatch.Commons.Configuration.Services;
 using Lorvilio.NightWatch.Models.Configuration;
 using Lorvilio.NightWatch.Scripting;
 
-// The checks a configuration editor runs (030): expressions, user classes, the generated class and
+// The checks a configuration editor runs (Lorvilio.NightWatch.Scripting): expressions, user classes, the generated class and
 // deserializer classes, on the first device of a configuration file (default: device.json beside the program).
 var path = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "device.json");
 var config = (await new NwConfigLoader<DataCollectorConfig>().Load(path))?.Configuration

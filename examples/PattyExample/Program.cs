@@ -2,7 +2,7 @@ using System.Net;
 using Quanotra.Tools.Patty.Server;
 using Quanotra.Tools.Patty.Server.Exceptions;
 
-// 001 Patty: a small HTTP server on 127.0.0.1 that calls one handler for every GET and PUT request.
+// Patty: a small HTTP server on 127.0.0.1 that calls one handler for every GET and PUT request.
 // Try: curl http://127.0.0.1:8085/hello   and   curl -X PUT -d '{"a":1}' http://127.0.0.1:8085/items
 var port = args.Length > 0 ? int.Parse(args[0]) : 8085;
 var server = new PattyFactory().CreateServer((request, response) =>

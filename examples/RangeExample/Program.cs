@@ -1,7 +1,7 @@
 using Alririo;
 using Range = Alririo.Range;
 
-// 002 System: integer ranges (half-open [begin..end)) and a few string/LINQ helpers of 002.
+// Alririo.System: integer ranges (half-open [begin..end)) and a few string/LINQ helpers.
 var text = args.Length > 0 ? string.Join(" ", args) : "1..5, 3..8, 10";
 var parsed = Range.Parse(text);
 Console.WriteLine($"Range.Parse(\"{text}\") = {parsed}");

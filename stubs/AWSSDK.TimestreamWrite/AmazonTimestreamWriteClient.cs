@@ -1,4 +1,4 @@
-// Stand-in for the unserved AWSSDK.TimestreamWrite package: only the calls 015's TimeStreamDbPublishService makes.
+// Stand-in for the unserved AWSSDK.TimestreamWrite package: only the calls TimeStreamDbPublishService makes.
 // There is no Timestream service here; AmazonTimestreamWriteConfig.ServiceURL names a local folder (a path or a
 // file:// URL; empty means <temp>/timestream-standin), and each database is a sub-folder of it holding one JSON
 // file per table (<folder>/<database>/<table>.json, a JSON array of the written records).

@@ -1,5 +1,5 @@
 // Stand-in of the EasyMes store API and of its state sync API: only the routes the MES stores
-// (006 Lorvilio.Mes.DataStore.EasyMesApi) and the sync service (Lorvilio.Mes.Sync.EasyMes) call,
+// (Lorvilio.Mes.DataStore.EasyMesApi) and the sync service (Lorvilio.Mes.Sync.EasyMes) call,
 // at the paths of Lorvilio.EasyMes.Client.Api.StoreApiEndpoints and the literals in 006. Records
 // are held in memory as JSON objects and queried the way the MES database stores query their
 // tables; every answer is ABP-style { status: { success }, data }.

@@ -1,12 +1,12 @@
 #!/usr/bin/python3
 """IoBox card stand-in for tests and runs (not a product part): plays an IoBox I/O card or a DatLog
 environment logger on a serial device, normally one end of a socat pseudo-terminal pair. It answers the
-status query with one status line in the formats the 025 parsers read, built from its JSON settings.
+status query with one status line in the formats the IoBox parsers read, built from its JSON settings.
 Needs Debian's python3-serial (run it with /usr/bin/python3).
 
   /usr/bin/python3 iobox_card.py [--device /tmp/backend-ttyIoB] [--baudrate 9600] [--config card.json]
 
-Queries (what 023's command builders send):
+Queries (what the IoBox command builders send):
   D1-x, D2-x cards: "CMD+INF\\n" (IoBoxCommandBuilder.Query)
   M2-4, M2-5, M3-2, M5-2 cards: "CAS" (IoMiniMidiCommandBuilder.Query, sent without a line end)
   DatLog: either of the two.

@@ -1,5 +1,5 @@
 // Stand-in replacement for the unserved NModbus package, written from its callers
-// (013 DataCollectorActor resolves IModbusLogger from DI and hands it to the Modbus collectors).
+// (DataCollectorActor resolves IModbusLogger from DI and hands it to the Modbus collectors).
 namespace NModbus
 {
     public enum LoggingLevel

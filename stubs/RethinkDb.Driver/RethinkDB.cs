@@ -1,4 +1,4 @@
-// Stand-in for the unserved RethinkDb.Driver package: only the calls 015's ReThinkDbPublishService makes.
+// Stand-in for the unserved RethinkDb.Driver package: only the calls ReThinkDbPublishService makes.
 // There is no RethinkDB server here; the connection's Hostname names a local folder, and each database is a
 // sub-folder of it holding one JSON file per table (<Hostname>/<db>/<table>.json, a JSON array of rows).
 using Newtonsoft.Json;

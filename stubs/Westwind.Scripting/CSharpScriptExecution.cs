@@ -1,5 +1,5 @@
 // Stand-in replacement for the unserved Westwind.Scripting package, written from its callers
-// (030 DeviceCodeEvaluator, MqBrokerDeserializerEvaluator) over the served Microsoft.CodeAnalysis.CSharp.
+// (DeviceCodeEvaluator, MqBrokerDeserializerEvaluator) over the served Microsoft.CodeAnalysis.CSharp.
 // Only class compilation is here: CompileClass / CompileClassToType compile a complete source file
 // (usings included) against References and load the assembly into AlternateAssemblyLoadContext.
 using System.Runtime.Loader;

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests.IoBox
 {
-    // 023 command builders, the text written to the card through SerialPortSignalSource.WriteCommands.
+    // IoBox command builders, the text written to the card through SerialPortSignalSource.WriteCommands.
     public class IoCardCommandBuilderTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests.IoBox
 {
-    // 025 parsers on the status lines the IoBox cards answer with.
+    // IoBox parsers on the status lines the IoBox cards answer with.
     public class IoCardParserTests
     {
         // D1: 8 inputs and 8 counters; D2: 12 of each and the HSC multiplier after the HSC_IN bits.

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backend.Tests.Libraries
 {
-    // 001 Patty server, one handler for GET and PUT, on loopback.
+    // Patty server, one handler for GET and PUT, on loopback.
     public class PattyServerTests
     {
         private static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };

@@ -5,7 +5,7 @@ using Range = AlririoSystem::Alririo.Range;
 
 namespace Backend.Tests.Libraries
 {
-    // 002 integer ranges, half-open [begin..end).
+    // Alririo integer ranges, half-open [begin..end).
     public class RangeTests
     {
         [Fact]

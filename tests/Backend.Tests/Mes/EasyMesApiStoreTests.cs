@@ -12,7 +12,7 @@ using static Backend.Tests.Mes.MesTestHost;
 
 namespace Backend.Tests.Mes
 {
-    // 004 state services over the 006 EasyMes API stores (DataStoreType EasyMesApi), against the
+    // MES state services over the EasyMes API stores (DataStoreType EasyMesApi), against the
     // EasyMes stand-in on loopback; what the API received is read back from its recorder.
     public class EasyMesApiStoreTests : IAsyncLifetime
     {

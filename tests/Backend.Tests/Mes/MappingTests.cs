@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests.Mes
 {
-    // 027: the AutoMapper profiles every MES store maps entities and DTOs with.
+    // The AutoMapper profiles every MES store maps entities and DTOs with.
     public class MappingTests
     {
         [Fact]

@@ -12,7 +12,7 @@ using static Backend.Tests.Mes.MesTestHost;
 
 namespace Backend.Tests.Mes
 {
-    // 004 state services writing and reading through the 005 database stores on SQLite, built by
+    // MES state services writing and reading through the database stores on SQLite, built by
     // ConfigureCoreMes as the host builds them.
     public class MesDbStateServiceTests : IDisposable
     {

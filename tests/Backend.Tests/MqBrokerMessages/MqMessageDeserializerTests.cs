@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests.MqBrokerMessages
 {
-    // The broker collectors' built-in payload formats (029), resolved through the registry as the broker consumers do.
+    // The broker collectors' built-in payload formats, resolved through the registry as the broker consumers do.
     public class MqMessageDeserializerTests
     {
         private class Config : MqDataCollectorConfigBase { }

@@ -1,4 +1,0 @@
-// Imported by 013 EasyThingsSinkActor; nothing from it is used.
-namespace Lorvilio.EasyMes.Client.Api.SpecificApis
-{
-}

@@ -1,0 +1,4 @@
+// Imported by EasyThingsSinkActor; nothing from it is used.
+namespace Lorvilio.EasyMes.Client.Api.SpecificApis
+{
+}
