@@ -140,9 +140,6 @@ public class TelegramChannelActor : ReceiveActor
         {
             // If all alerts added to the single message document attachment SendDocument method
             var fileBytes = System.Text.Encoding.UTF8.GetBytes(attachmentsBuilder.ToString().Replace(Environment.NewLine, "<br/>"));
-            var stream = new MemoryStream(fileBytes);
-
-            var stream_file = InputFile.FromStream(stream, $"{message.Subject}.html");
 
             foreach (var recipient in message.Recipients)
             {
@@ -153,11 +150,11 @@ public class TelegramChannelActor : ReceiveActor
                     // Each recipient gets a new stream over the same bytes. Uploading reads a
                     // stream to its end, so reusing one stream would give later recipients an
                     // empty file.
-                    var stream_file1 = InputFile.FromStream(new MemoryStream(fileBytes), $"{message.Subject}.html");
+                    var stream_file = InputFile.FromStream(new MemoryStream(fileBytes), $"{message.Subject}.html");
 
                     await _botClient.SendDocument(
                           chatId: chatId,
-                          document: stream_file1,
+                          document: stream_file,
                           caption: message.Body.Truncate(1024),
                           parseMode: ParseMode.Html,
                           protectContent: false);
