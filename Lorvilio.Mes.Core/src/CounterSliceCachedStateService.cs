@@ -14,7 +14,7 @@ namespace Lorvilio.Mes.Core
     /// </summary>
     public class CounterSliceCachedStateService : CounterSliceStateService, ICounterSliceStateService
     {
-        private Dictionary<ReadingPayloadKey, MesCounterSliceDto> _cache;
+        private readonly Dictionary<ReadingPayloadKey, MesCounterSliceDto> _cache = new Dictionary<ReadingPayloadKey, MesCounterSliceDto>();
         private readonly HashSet<Guid> _loadedUnits = new HashSet<Guid>();
 
         public CounterSliceCachedStateService(ICounterSliceDataStore store, ILogger<CounterSliceCachedStateService> logger)
@@ -26,7 +26,7 @@ namespace Lorvilio.Mes.Core
         {
             // The stored slices of each unit are loaded into the cache once, the first time a
             // batch for that unit arrives; later batches for that unit never reload it.
-            if (_cache != null && _loadedUnits.Contains(unitUid))
+            if (_loadedUnits.Contains(unitUid))
             {
                 _log.LogDebug($"{nameof(CounterSliceCachedStateService)} cache already initialized from the store");
                 return false;
@@ -52,7 +52,6 @@ namespace Lorvilio.Mes.Core
                         .Where(x => x.Key != null && x.Item != null)
                         .ToDictionary(x => x.Key, x => x.Item);
 
-            _cache ??= new Dictionary<ReadingPayloadKey, MesCounterSliceDto>();
             foreach (var entry in loaded)
             {
                 _cache[entry.Key] = entry.Value;

@@ -98,33 +98,26 @@ namespace Lorvilio.NightWatch.ActorModel.Actors
             {
                 // ReceiveAsync suspends the mailbox until this read finishes, so no other message
                 // runs concurrently with it.
+                // A failed read still answers, with no Result.
+                List<DataReadingResult> readingResult = null;
                 try
                 {
-                    var readingResult = await _dc.ReadData(message.DeviceUid, message.UnitUid, message.SignalTypes);
-                    response = new ReadDataFromDataCollectorResponse
-                    {
-                        SupportOnDemandData = _dc.SupportOnDemandData,
-                        TenantId = _tenantId,
-                        InstanceId = _instanceId,
-                        DeviceUid = message.DeviceUid,
-                        UnitUid = message.UnitUid,
-                        Result = readingResult,
-                        TimeZoneOffset = _dcConfig?.GetTimeZoneOffset(message.DeviceUid)
-                    };
+                    readingResult = await _dc.ReadData(message.DeviceUid, message.UnitUid, message.SignalTypes);
                 }
                 catch (Exception e)
                 {
                     _log.Error(e, $"On demand data read failed. TenantId={_tenantId}");
-                    response = new ReadDataFromDataCollectorResponse
-                    {
-                        SupportOnDemandData = _dc.SupportOnDemandData,
-                        TenantId = _tenantId,
-                        InstanceId = _instanceId,
-                        DeviceUid = message.DeviceUid,
-                        UnitUid = message.UnitUid,
-                        TimeZoneOffset = _dcConfig?.GetTimeZoneOffset(message.DeviceUid)
-                    };
                 }
+                response = new ReadDataFromDataCollectorResponse
+                {
+                    SupportOnDemandData = _dc.SupportOnDemandData,
+                    TenantId = _tenantId,
+                    InstanceId = _instanceId,
+                    DeviceUid = message.DeviceUid,
+                    UnitUid = message.UnitUid,
+                    Result = readingResult,
+                    TimeZoneOffset = _dcConfig?.GetTimeZoneOffset(message.DeviceUid)
+                };
                 
             }
             

@@ -666,7 +666,7 @@ namespace Lorvilio.NightWatch.Data.Services
                     NwWorkOrderEntity entity = workOrderInDb;
                     _SetWorkOrderFields(entity, x);                    
                     // The update is applied only to the document that was read, selected by its
-                    // primary key.
+                    // Id.
                     var respUpdate = await _reThinkDbClient.Db(_sinkConfig.Database)
                         .Table(workOrderTableName)
                         .Filter(new { entity.Id })
