@@ -189,11 +189,12 @@ namespace Lorvilio.Mes.Core
                 if (lastSlice != null)
                 {
                     // If the sequence has any issues to report, this is the feasible place to do so. For consistency we will use non negative value
-                    if (lastSlice.SliceOn >= newSlice.SliceOn)
+                    if (lastSlice.SliceOn > newSlice.SliceOn)
                     {
-                        _log.LogWarning($"Out of order counter slice lastSlice.SliceOn ({lastSlice.SliceOn}) >= slice.SliceOn ({newSlice.SliceOn})");
-                        // A slice that is not newer than the cached one is stored with a zero
-                        // amount, so out-of-order data never produces a negative count.
+                        _log.LogWarning($"Out of order counter slice lastSlice.SliceOn ({lastSlice.SliceOn}) > slice.SliceOn ({newSlice.SliceOn})");
+                        // A slice older than the cached one is stored with a zero amount, so
+                        // out-of-order data never produces a negative count. Readings of one call
+                        // share the slice time and count against the one before them.
                         newSlice.PrevValue = newSlice.CurrentValue;
                         newSlice.Value = 0;
                         newSlice.Hint = "OOS";

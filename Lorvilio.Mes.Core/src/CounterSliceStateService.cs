@@ -134,12 +134,12 @@ namespace Lorvilio.Mes.Core
 
                 if (lastSlice != null)
                 {
-                    // A slice whose time is not later than the stored one is still saved, but with
-                    // a zero increase and Hint "OOS". This keeps the totals from counting the same
-                    // reading twice.
-                    if (lastSlice.SliceOn >= slice.SliceOn)
+                    // A slice older than the stored one is still saved, but with a zero increase
+                    // and Hint "OOS". Readings of one call share the slice time and count against
+                    // the one saved before them.
+                    if (lastSlice.SliceOn > slice.SliceOn)
                     {
-                        _log.LogWarning($"Out of order counter slice lastSlice.SliceOn ({lastSlice.SliceOn}) >= slice.SliceOn ({slice.SliceOn})");
+                        _log.LogWarning($"Out of order counter slice lastSlice.SliceOn ({lastSlice.SliceOn}) > slice.SliceOn ({slice.SliceOn})");
                         slice.PrevValue = slice.CurrentValue;
                         slice.Value = 0;
                         slice.Hint = "OOS";

@@ -135,6 +135,13 @@ namespace Lorvilio.Mes.Core
 				_log.LogWarning("Stoppage slice can not be updated");
 			}
 
+			// The used planned duration is stored here, so later slices of this stoppage see it
+			// also when the caller ends only the slice (a preempting stoppage, a force end).
+			if (await _store.UpdateStoppageAsync(stoppage, cancellationToken) == null)
+			{
+				_log.LogWarning("Stoppage used planned duration can not be updated");
+			}
+
 			if (unplannedSlice != null)
 			{
 				_log.LogDebug("Will create unplanned stoppage slice");
@@ -416,7 +423,7 @@ namespace Lorvilio.Mes.Core
 					StartedOnUtc = readingReceivedOn,
 					StartedOnSystemTimeUtc = TimeService.NwTimeService.UtcNow,
 					IsTestProd = MesGlobalUnitStateManager.Instance[reading]?.IsTestProd,
-					ExcludeFromOee = reading.ReadingDefExtraProps?.ExcludeFromOee ?? false
+					ExcludeFromOee = nextStoppage.ExcludeFromOee
 				};
 
 				var nextStoppageSlice = await _store.CreateSliceFromStoppageAsync(createSliceDto, cancellationToken);

@@ -359,12 +359,11 @@ public class DbMesDefinitionsDataStore : IDefinitionsDataStore
 
                         foreach (var readingDef in readingDefs)
                         {
-                            // Reading definitions are matched without unit or device. The same
-                            // definition Uid under several units ends up on one row owned by the
-                            // last unit visited. The stoppage definition added for every unit
-                            // falls under this rule.
-                            var readingDefEnt = db.ReadingDefinitions.Local.FirstOrDefault(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.Uid == readingDef.readingDef.Uid)
-                                ?? db.ReadingDefinitions.FirstOrDefault(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.Uid == readingDef.readingDef.Uid);
+                            // Reading definitions are matched per unit, as the payload save matches
+                            // them, so the stoppage definition added for every unit gets one row
+                            // per unit.
+                            var readingDefEnt = db.ReadingDefinitions.Local.FirstOrDefault(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.UnitUid == unit.Unit.Uid && entity.Uid == readingDef.readingDef.Uid)
+                                ?? db.ReadingDefinitions.FirstOrDefault(entity => entity.TenantId == config.TenantId && entity.InstanceId == config.InstanceId && entity.UnitUid == unit.Unit.Uid && entity.Uid == readingDef.readingDef.Uid);
                             if (readingDefEnt == null)
                             {
                                 readingDefEnt = new MesReadingDefEntity { Id = this._guidGen.Create() };

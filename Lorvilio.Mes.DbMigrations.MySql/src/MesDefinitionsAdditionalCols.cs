@@ -42,22 +42,22 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             migrationBuilder.RenameColumn(
                 name: "readingdef_name",
                 table: "lorvilio_mes_reading_def",
-                newName: "signal_type");
+                newName: "name");
 
             migrationBuilder.RenameColumn(
                 name: "readingdef_display_text",
                 table: "lorvilio_mes_reading_def",
-                newName: "signal_category");
+                newName: "display_text");
 
             migrationBuilder.RenameColumn(
                 name: "external_signal_type",
                 table: "lorvilio_mes_reading_def",
-                newName: "name");
+                newName: "signal_type");
 
             migrationBuilder.RenameColumn(
                 name: "external_signal_category",
                 table: "lorvilio_mes_reading_def",
-                newName: "display_text");
+                newName: "signal_category");
 
             migrationBuilder.RenameColumn(
                 name: "device_uid",
@@ -122,22 +122,22 @@ namespace Lorvilio.Mes.DbMigrations.MySql.Migrations
             migrationBuilder.RenameColumn(
                 name: "signal_type",
                 table: "lorvilio_mes_reading_def",
-                newName: "readingdef_name");
+                newName: "external_signal_type");
 
             migrationBuilder.RenameColumn(
                 name: "signal_category",
                 table: "lorvilio_mes_reading_def",
-                newName: "readingdef_display_text");
+                newName: "external_signal_category");
 
             migrationBuilder.RenameColumn(
                 name: "name",
                 table: "lorvilio_mes_reading_def",
-                newName: "external_signal_type");
+                newName: "readingdef_name");
 
             migrationBuilder.RenameColumn(
                 name: "display_text",
                 table: "lorvilio_mes_reading_def",
-                newName: "external_signal_category");
+                newName: "readingdef_display_text");
 
             migrationBuilder.RenameColumn(
                 name: "uid",

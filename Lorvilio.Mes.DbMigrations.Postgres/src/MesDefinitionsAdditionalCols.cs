@@ -53,33 +53,29 @@ namespace Lorvilio.Mes.DbMigrations.Postgres.Migrations
                 table: "lorvilio_mes_reading_def",
                 newName: "uid");
 
-            // These five renames change both names and meanings. Values in readingdef_name end up
-            // under signal_type, and values from the external columns end up under name and
-            // display_text. Renaming keeps the stored data, so no rows are copied. At each step
-            // the new name is not in use yet, because name and display_text are only taken after
-            // the old readingdef columns have been moved away. Running the renames in a different
-            // order could make two columns share a name for a moment.
+            // These renames keep the meanings. Values in readingdef_name and
+            // readingdef_display_text end up under name and display_text, and values from the
+            // external columns end up under signal_type and signal_category. Renaming keeps the
+            // stored data, so no rows are copied. At each step the new name is not in use yet.
             migrationBuilder.RenameColumn(
                 name: "readingdef_name",
-                table: "lorvilio_mes_reading_def",
-                newName: "signal_type");
-
-            migrationBuilder.RenameColumn(
-                name: "readingdef_display_text",
-                table: "lorvilio_mes_reading_def",
-                newName: "signal_category");
-
-            // This rename can run only because no column called name is left in this table at this
-            // point. The same holds for display_text in the next step.
-            migrationBuilder.RenameColumn(
-                name: "external_signal_type",
                 table: "lorvilio_mes_reading_def",
                 newName: "name");
 
             migrationBuilder.RenameColumn(
-                name: "external_signal_category",
+                name: "readingdef_display_text",
                 table: "lorvilio_mes_reading_def",
                 newName: "display_text");
+
+            migrationBuilder.RenameColumn(
+                name: "external_signal_type",
+                table: "lorvilio_mes_reading_def",
+                newName: "signal_type");
+
+            migrationBuilder.RenameColumn(
+                name: "external_signal_category",
+                table: "lorvilio_mes_reading_def",
+                newName: "signal_category");
 
             // Only the device table's column is renamed here. lorvilio_mes_unit still has its own
             // device_uid column, and this step leaves it alone.
@@ -154,29 +150,27 @@ namespace Lorvilio.Mes.DbMigrations.Postgres.Migrations
                 newName: "readingdef_uid");
 
             // This goes in the opposite direction from Up. signal_type and signal_category are
-            // returned to their readingdef names before name and display_text are moved back to
-            // the external columns.
+            // returned to the external columns before name and display_text are moved back to
+            // their readingdef names.
             migrationBuilder.RenameColumn(
                 name: "signal_type",
-                table: "lorvilio_mes_reading_def",
-                newName: "readingdef_name");
-
-            migrationBuilder.RenameColumn(
-                name: "signal_category",
-                table: "lorvilio_mes_reading_def",
-                newName: "readingdef_display_text");
-
-            // The earlier renames have already cleared the readingdef names, so
-            // external_signal_type and external_signal_category are free to use here.
-            migrationBuilder.RenameColumn(
-                name: "name",
                 table: "lorvilio_mes_reading_def",
                 newName: "external_signal_type");
 
             migrationBuilder.RenameColumn(
-                name: "display_text",
+                name: "signal_category",
                 table: "lorvilio_mes_reading_def",
                 newName: "external_signal_category");
+
+            migrationBuilder.RenameColumn(
+                name: "name",
+                table: "lorvilio_mes_reading_def",
+                newName: "readingdef_name");
+
+            migrationBuilder.RenameColumn(
+                name: "display_text",
+                table: "lorvilio_mes_reading_def",
+                newName: "readingdef_display_text");
 
             migrationBuilder.RenameColumn(
                 name: "uid",

@@ -41,28 +41,28 @@ namespace Lorvilio.Mes.DbMigrations.SqlServer.Migrations
                 newName: "uid");
 
             // These renames only relabel columns; the stored values stay in place. Values formerly
-            // under readingdef_name now read as signal_type, and those under external_signal_type
-            // now read as name. Each target name is free before its rename, so the order here is
-            // not forced.
+            // under readingdef_name now read as name, and those under external_signal_type now
+            // read as signal_type. Each target name is free before its rename, so the order here
+            // is not forced.
             migrationBuilder.RenameColumn(
                 name: "readingdef_name",
-                table: "lorvilio_mes_reading_def",
-                newName: "signal_type");
-
-            migrationBuilder.RenameColumn(
-                name: "readingdef_display_text",
-                table: "lorvilio_mes_reading_def",
-                newName: "signal_category");
-
-            migrationBuilder.RenameColumn(
-                name: "external_signal_type",
                 table: "lorvilio_mes_reading_def",
                 newName: "name");
 
             migrationBuilder.RenameColumn(
-                name: "external_signal_category",
+                name: "readingdef_display_text",
                 table: "lorvilio_mes_reading_def",
                 newName: "display_text");
+
+            migrationBuilder.RenameColumn(
+                name: "external_signal_type",
+                table: "lorvilio_mes_reading_def",
+                newName: "signal_type");
+
+            migrationBuilder.RenameColumn(
+                name: "external_signal_category",
+                table: "lorvilio_mes_reading_def",
+                newName: "signal_category");
 
             migrationBuilder.RenameColumn(
                 name: "device_uid",
@@ -127,22 +127,22 @@ namespace Lorvilio.Mes.DbMigrations.SqlServer.Migrations
             migrationBuilder.RenameColumn(
                 name: "signal_type",
                 table: "lorvilio_mes_reading_def",
-                newName: "readingdef_name");
+                newName: "external_signal_type");
 
             migrationBuilder.RenameColumn(
                 name: "signal_category",
                 table: "lorvilio_mes_reading_def",
-                newName: "readingdef_display_text");
+                newName: "external_signal_category");
 
             migrationBuilder.RenameColumn(
                 name: "name",
                 table: "lorvilio_mes_reading_def",
-                newName: "external_signal_type");
+                newName: "readingdef_name");
 
             migrationBuilder.RenameColumn(
                 name: "display_text",
                 table: "lorvilio_mes_reading_def",
-                newName: "external_signal_category");
+                newName: "readingdef_display_text");
 
             migrationBuilder.RenameColumn(
                 name: "uid",

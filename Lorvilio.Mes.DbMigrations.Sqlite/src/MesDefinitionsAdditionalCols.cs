@@ -22,8 +22,8 @@ namespace Lorvilio.Mes.DbMigrations.Sqlite.Migrations
         /// <summary>
         /// Applies the renames and the new device reference. Renames relabel columns in place and
         /// do not copy data. For example, values stored under readingdef_name before this step are
-        /// read back as signal_type afterwards, and values under external_signal_type come back as
-        /// name.
+        /// read back as name afterwards, and values under external_signal_type come back as
+        /// signal_type.
         /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
@@ -55,30 +55,29 @@ namespace Lorvilio.Mes.DbMigrations.Sqlite.Migrations
                 table: "lorvilio_mes_reading_def",
                 newName: "uid");
 
-            // These four renames move data between labels. Code that reads signal_type,
-            // signal_category, name or display_text sees values that were written under the old
-            // names. Each target name must be free in this table when its rename runs.
+            // These four renames keep each value under the property it was written for: the
+            // definition's name and display text, and the external signal type and category.
+            // Each target name must be free in this table when its rename runs.
             migrationBuilder.RenameColumn(
                 name: "readingdef_name",
-                table: "lorvilio_mes_reading_def",
-                newName: "signal_type");
-
-            migrationBuilder.RenameColumn(
-                name: "readingdef_display_text",
-                table: "lorvilio_mes_reading_def",
-                newName: "signal_category");
-
-            // Runs after readingdef_name has already moved to signal_type. This column takes the
-            // label name, which the entity maps as Name.
-            migrationBuilder.RenameColumn(
-                name: "external_signal_type",
                 table: "lorvilio_mes_reading_def",
                 newName: "name");
 
             migrationBuilder.RenameColumn(
-                name: "external_signal_category",
+                name: "readingdef_display_text",
                 table: "lorvilio_mes_reading_def",
                 newName: "display_text");
+
+            // This column takes the label signal_type, which the entity maps as SignalType.
+            migrationBuilder.RenameColumn(
+                name: "external_signal_type",
+                table: "lorvilio_mes_reading_def",
+                newName: "signal_type");
+
+            migrationBuilder.RenameColumn(
+                name: "external_signal_category",
+                table: "lorvilio_mes_reading_def",
+                newName: "signal_category");
 
             // The device table frees the device_uid label here, while reading definitions gain a
             // new device_uid column further down. These are separate tables, so the order between
@@ -153,25 +152,24 @@ namespace Lorvilio.Mes.DbMigrations.Sqlite.Migrations
             migrationBuilder.RenameColumn(
                 name: "signal_type",
                 table: "lorvilio_mes_reading_def",
-                newName: "readingdef_name");
+                newName: "external_signal_type");
 
             migrationBuilder.RenameColumn(
                 name: "signal_category",
                 table: "lorvilio_mes_reading_def",
-                newName: "readingdef_display_text");
+                newName: "external_signal_category");
 
-            // name must have been moved back to external_signal_type before signal_type and
-            // signal_category are needed under their old labels. Only the labels swap, so the
+            // Each label goes back to the column it came from. Only the labels change, so the
             // relative order among these renames only matters for name clashes.
             migrationBuilder.RenameColumn(
                 name: "name",
                 table: "lorvilio_mes_reading_def",
-                newName: "external_signal_type");
+                newName: "readingdef_name");
 
             migrationBuilder.RenameColumn(
                 name: "display_text",
                 table: "lorvilio_mes_reading_def",
-                newName: "external_signal_category");
+                newName: "readingdef_display_text");
 
             migrationBuilder.RenameColumn(
                 name: "uid",

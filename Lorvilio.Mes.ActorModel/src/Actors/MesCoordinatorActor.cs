@@ -87,7 +87,7 @@ namespace Lorvilio.Mes.ActorModel.Actors
             {
                 Receive<CollectorDataReceivedEvent>(HandleCollectorDataReceivedEvent);
                 ReceiveAsync<ConfigLoadedEvent>(HandleDataCollectorConfigLoadedEventAsync);
-                Receive<CycleUpdateMessage>(HandleCycleUpdateMessage);
+                ReceiveAsync<CycleUpdateMessage>(HandleCycleUpdateMessage);
             }
         }
 
@@ -350,7 +350,7 @@ namespace Lorvilio.Mes.ActorModel.Actors
 
         #region Handle CycleUpdateMessage
 
-        private void HandleCycleUpdateMessage(CycleUpdateMessage message)
+        private async Task HandleCycleUpdateMessage(CycleUpdateMessage message)
         {
             // Keeps only work orders for this tenant and instance that have an Order. A null
             // message or null WorkOrders yields null, which is skipped below.
@@ -363,9 +363,16 @@ namespace Lorvilio.Mes.ActorModel.Actors
             }
 
             _log.Info("Work order will be created or updated");
-            // The returned task is not awaited. The handler goes on to route readings before the
-            // store write completes, and a failure of the write is not observed here.
-            _workOrderStore.CreateOrUpdateAsync(payloadToUse!);
+            // The write is awaited, so the next message waits for it, and a failed write is logged
+            // before the readings are routed.
+            try
+            {
+                await _workOrderStore.CreateOrUpdateAsync(payloadToUse!);
+            }
+            catch (Exception e)
+            {
+                _log.Error(e, "Can not create or update work orders");
+            }
 
             //There are no sensors in this environment, so the Unit actor needs to use this
             // information to generate it's own readings for TP and ROS

@@ -283,21 +283,16 @@ namespace Lorvilio.NightWatch.Data.Services
 
                     if (_sinkConfig.PublishOnlyLatestGuidValues)
                     {
-                        // Only the newest stored row for this tenant, instance, reading and index
-                        // is removed; older rows stay. The query reads the database, not rows
-                        // added earlier in this batch, so two values with the same reading and
-                        // index in one batch are both inserted.
-                        idx = await db.GuidData.Where(x => x.TenantId == reading.TenantId && x.InstanceId == reading.InstanceId
+                        // Every stored row for this tenant, instance, reading and index is loaded,
+                        // and those rows and any added earlier in this batch are removed.
+                        await db.GuidData.Where(x => x.TenantId == reading.TenantId && x.InstanceId == reading.InstanceId
                             && x.ReadingDefinitionUid == reading.Uid
                             && x.Index == reading.Index
-                            ).OrderByDescending(x => x.Time).FirstOrDefaultAsync();
+                            ).LoadAsync();
 
-                        if (idx != null)
-                        {
-                            // Remove only marks the row; the delete and the new insert are written
-                            // together by the single SaveChangesAsync below.
-                            db.Remove(idx);
-                        }
+                        // Remove only marks the rows; the delete and the new insert are written
+                        // together by the single SaveChangesAsync below.
+                        db.RemoveRange(db.GuidData.Local.Where(x => x.ReadingDefinitionUid == reading.Uid && x.Index == reading.Index).ToList());
                     }
 
                     idx = new NwDataGuidEntity()
@@ -376,15 +371,12 @@ namespace Lorvilio.NightWatch.Data.Services
                     var idx = default(NwDataDateTimeEntity);
                     if (_sinkConfig.PublishOnlyLatestDateTimeValues)
                     {
-                        idx = await db.DateTimeData.Where(x => x.TenantId == reading.TenantId && x.InstanceId == reading.InstanceId
+                        await db.DateTimeData.Where(x => x.TenantId == reading.TenantId && x.InstanceId == reading.InstanceId
                             && x.ReadingDefinitionUid == reading.Uid
                             && x.Index == reading.Index
-                            ).OrderByDescending(x => x.Time).FirstOrDefaultAsync();
+                            ).LoadAsync();
 
-                        if (idx != null)
-                        {
-                            db.Remove(idx);
-                        }
+                        db.RemoveRange(db.DateTimeData.Local.Where(x => x.ReadingDefinitionUid == reading.Uid && x.Index == reading.Index).ToList());
                     }
 
                     idx = new NwDataDateTimeEntity()
@@ -463,15 +455,12 @@ namespace Lorvilio.NightWatch.Data.Services
 
                     if (_sinkConfig.PublishOnlyLatestStringValues)
                     {
-                        idx = await db.StringData.Where(x => x.TenantId == reading.TenantId && x.InstanceId == reading.InstanceId
+                        await db.StringData.Where(x => x.TenantId == reading.TenantId && x.InstanceId == reading.InstanceId
                             && x.ReadingDefinitionUid == reading.Uid
                             && x.Index == reading.Index
-                            ).OrderByDescending(x => x.Time).FirstOrDefaultAsync();
+                            ).LoadAsync();
 
-                        if (idx != null)
-                        {
-                            db.Remove(idx);
-                        }
+                        db.RemoveRange(db.StringData.Local.Where(x => x.ReadingDefinitionUid == reading.Uid && x.Index == reading.Index).ToList());
                     }
 
                     idx = new NwDataStringEntity()

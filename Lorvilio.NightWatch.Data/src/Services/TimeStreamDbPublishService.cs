@@ -715,7 +715,7 @@ namespace Lorvilio.NightWatch.Data.Services
                 {
                     Time = now.ToUnixTimeMilliseconds().ToString(),
                     TimeUnit = TimeUnit.MILLISECONDS,
-                    MeasureValue = alert.LastValue?.ToString() ?? "",
+                    MeasureValue = alert.LastValue?.ToString(CultureInfo.InvariantCulture) ?? "",
                     MeasureName = alert.AlertName,
                     MeasureValueType = MeasureValueType.DOUBLE
                 };

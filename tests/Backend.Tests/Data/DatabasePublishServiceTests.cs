@@ -25,7 +25,17 @@ public class DatabasePublishServiceTests
             Assert.True(await service.PublishValuesAsync(new DataReadingResult { Readings = new List<DataReading> { reading } }));
         }
 
+        // Two values of one reading in one batch: only the later one stays.
+        var batch = new List<DataReading>();
+        foreach (var text in new[] { "third", "fourth" })
+        {
+            var reading = new VariantReading(Guid.NewGuid(), Guid.NewGuid(), "unit", readingDef, null, NwDataTypes.String, DateTimeOffset.UtcNow);
+            reading.Values.Add(new VariantReadingValue(readingDef, text));
+            batch.Add(reading);
+        }
+        Assert.True(await service.PublishValuesAsync(new DataReadingResult { Readings = batch }));
+
         await using var db = new NwDataDbContext(SupportedDatabases.Sqlite, cs);
-        Assert.Equal("second", Assert.Single(db.StringData).Value);
+        Assert.Equal("fourth", Assert.Single(db.StringData).Value);
     }
 }

@@ -31,6 +31,9 @@ namespace Backend.Tests.IoBox
             var lastCounter = One(d1, "CNT", 7);
             Assert.Equal(("80", "CNT7=80", IoCardSignalTypes.Integer), (lastCounter.Value, lastCounter.Raw, lastCounter.SignalType));
             Assert.Equal(("-5", IoCardSignalTypes.Status), (One(d1, "HSC").Value, One(d1, "HSC").SignalType));
+            // The speed is one value, as on D2.
+            Assert.Equal(("1", IoCardSignalTypes.Status), (One(d1, "INF_SPD").Value, One(d1, "INF_SPD").SignalType));
+            Assert.Equal("1", new SignalParserIDCardsAlt().Parse(DCardLine("D1-1", 8, "010")).OfType<Signal<string>>().Single(s => s.Name == "INF_SPD").Value);
 
             var d2 = new SignalParserIDCardsAlt().Parse(DCardLine("D2-1", 12, "010-X4"));
 

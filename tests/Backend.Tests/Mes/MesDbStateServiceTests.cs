@@ -46,10 +46,13 @@ namespace Backend.Tests.Mes
 
             foreach (var (value, minutes) in new[] { (100d, 0), (130d, 5), (10d, 10) })
                 await service.SaveSlicesAsync(new() { Reading(test._unit, counter, NwSignalTypes.COUNT, value, T0.AddMinutes(minutes)) }, T0.AddMinutes(minutes), null, true);
+            // Two readings of one call share the slice time; the second counts against the first.
+            await service.SaveSlicesAsync(new() { Reading(test._unit, counter, NwSignalTypes.COUNT, 15d, T0.AddMinutes(15)),
+                Reading(test._unit, counter, NwSignalTypes.COUNT, 25d, T0.AddMinutes(16)) }, T0.AddMinutes(16), null, true);
 
             using var db = test.Db();
-            var slices = db.CounterSlices.ToList().OrderBy(x => x.SliceOn).Select(x => (x.Value, x.Hint));
-            Assert.Equal(new (double, string)[] { (100, "FSS"), (30, null), (10, "WOC") }, slices);
+            var slices = db.CounterSlices.ToList().OrderBy(x => x.SliceOn).ThenBy(x => x.ReceivedOn).Select(x => (x.Value, x.Hint));
+            Assert.Equal(new (double, string)[] { (100, "FSS"), (30, null), (10, "WOC"), (5, null), (10, null) }, slices);
         }
 
         [Fact]
@@ -112,16 +115,33 @@ namespace Backend.Tests.Mes
         }
 
         [Fact]
-        public async Task A_configuration_with_two_units_stores_the_undefined_stoppage_definition_once()
+        public async Task A_planned_stoppage_keeps_the_planned_time_it_used_before_a_higher_priority_stoppage()
+        {
+            var service = Get<StoppageStateService>();
+            var (planned, urgent) = (Guid.NewGuid(), Guid.NewGuid());
+
+            await service.ProcessStoppageStartAsync(Reading(_unit, planned, NwSignalTypes.STOP, 1d, T0,
+                p => { p.SignalCategory = "PLANNED"; p.StoppagePlannedDurationMilliseconds = 60_000; p.SignalPriority = 1; }));
+            await service.ProcessStoppageStartAsync(Reading(_unit, urgent, NwSignalTypes.STOP, 1d, T0.AddSeconds(30),
+                p => { p.SignalCategory = "PLANNED"; p.SignalPriority = 2; }));
+
+            using var db = Db();
+            Assert.Equal(30_000, db.Stoppages.Single(x => x.ReadingDefUid == planned).UsedPlannedDurationMilliseconds);
+        }
+
+        [Fact]
+        public async Task A_configuration_with_two_units_stores_the_undefined_stoppage_definition_once_per_unit()
         {
             var config = new DataCollectorConfig { TenantId = Tenant, InstanceId = Instance };
             config.DeviceGroups[0].Devices![0].UnitGroups![0].Units.Add(new Unit { Name = "Second" });
 
             Assert.True(await Get<IDefinitionsDataStore>().SaveAsync(config));
+            await Get<IDefinitionsDataStore>().SaveAsync(config);
 
             using var db = Db();
+            Assert.Equal(db.Units.Select(u => u.Uid).OrderBy(x => x).ToList(),
+                db.ReadingDefinitions.Where(r => r.Uid == SignalConsts.UndefinedStoppageReadingDefId).Select(r => r.UnitUid).OrderBy(x => x).ToList());
             Assert.Equal(2, db.Units.Count());
-            Assert.Single(db.ReadingDefinitions.Where(r => r.Uid == SignalConsts.UndefinedStoppageReadingDefId));
         }
 
         [Fact]

@@ -62,6 +62,30 @@ namespace Backend.Tests.Mes
         }
 
         [Fact]
+        public void Migrate_keeps_a_stored_reading_definitions_name_and_signal_type_in_their_columns()
+        {
+            var folder = Directory.CreateTempSubdirectory("mes-migration-").FullName;
+            using var context = CreateContext(SupportedDatabases.Sqlite, $"Data Source={Path.Combine(folder, "mes.db")};Pooling=false");
+            try
+            {
+                // A definition stored before the columns were renamed (MesDefinitions_AdditionalCols).
+                var migrations = context.Database.GetMigrations().ToList();
+                context.GetService<IMigrator>().Migrate(migrations[migrations.FindIndex(m => m.EndsWith("_MesDefinitions_AdditionalCols")) - 1]);
+                var uid = Guid.NewGuid();
+                context.Database.ExecuteSql($"INSERT INTO lorvilio_mes_reading_def (id, unit_uid, readingdef_uid, readingdef_name, readingdef_display_text, external_signal_type, external_signal_category, inserted_on, sync, remove, purge) VALUES ({Guid.NewGuid()}, {Guid.NewGuid()}, {uid}, 'counter', 'Counter', 'COUNT', 'PRODUCTION', 0, 0, 0, 0)");
+
+                context.Database.Migrate();
+
+                var stored = context.ReadingDefinitions.Single(r => r.Uid == uid);
+                Assert.Equal(("counter", "Counter", "COUNT", "PRODUCTION"), (stored.Name, stored.DisplayText, stored.SignalType, stored.SignalCategory));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SqlServer_migrations_match_the_model_and_script_without_a_server()
         {
             using var context = CreateContext(SupportedDatabases.SqlServer, "Server=127.0.0.1;Database=mes;User Id=sa;Password=x");

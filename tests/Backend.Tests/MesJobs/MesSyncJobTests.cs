@@ -34,6 +34,29 @@ public class MesSyncJobTests
     }
 
     [Fact]
+    public async Task A_row_to_remove_stays_while_the_remote_delete_fails()
+    {
+        await using var run = new MesLineHost("MesSync");
+        var alert = Guid.NewGuid();
+        var options = new DbContextOptionsBuilder<MesDbContext>();
+        options.UseMesDbContext(SupportedDatabases.Sqlite, run.Db("mes.db"));
+        using (var db = new MesDbContext(options.Options))
+        {
+            db.Database.Migrate();
+            db.Alerts.Add(new MesAlertEntity { Id = alert, TenantId = run.Tenant, InstanceId = MesLineHost.Instance, UnitUid = MesLineHost.Unit, StartedOnUtc = DateTimeOffset.UtcNow, Remove = true, RemoteId = Guid.NewGuid() });
+            db.SaveChanges();
+        }
+
+        // No EasyMes API answers on this port, so every remote call fails.
+        await run.StartAsync($"--Mes:DbDataStore:Databases:0:PlainTextConnectionString={run.Db("mes.db")}",
+            "--Mes:StateSyncServiceType=EasyThings", "--Mes:EasyThingsSync:BaseUrl=http://127.0.0.1:9/", "--Mes:EasyThingsSync:IdentityClient:TokenEndpoint=http://127.0.0.1:9/connect/token");
+        await Task.Delay(TimeSpan.FromSeconds(6));
+
+        using var after = run.Db();
+        Assert.True(after.Alerts.AsNoTracking().Any(a => a.Id == alert));
+    }
+
+    [Fact]
     public async Task Counter_status_is_synced_to_the_easymes_api()
     {
         await using var api = StandIn.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", Directory.CreateTempSubdirectory("standin-").FullName });

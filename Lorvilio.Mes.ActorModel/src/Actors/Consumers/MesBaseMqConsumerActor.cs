@@ -347,14 +347,21 @@ namespace Lorvilio.Mes.ActorModel.Actors.Consumers
             }
         }
 
-        public async override void AroundPostStop()
+        public override void AroundPostStop()
         {
             // The timer is cancelled before StopAsync so that no further connection checks are
-            // queued during shutdown.
+            // queued during shutdown. StopAsync is waited for before base.AroundPostStop runs.
             Timers?.Cancel(_timerKey);
             Timers?.Cancel(nameof(UndefinedStoppageTimerMessage));
 
-            await StopAsync();
+            try
+            {
+                StopAsync().GetAwaiter().GetResult();
+            }
+            catch (Exception ex)
+            {
+                _log.Error(ex, "Stopping the broker consumer failed");
+            }
 
             base.AroundPostStop();
         }

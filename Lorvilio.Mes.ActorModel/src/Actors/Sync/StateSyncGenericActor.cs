@@ -161,10 +161,11 @@ namespace Lorvilio.Mes.ActorModel.Actors.Sync {
                     }
 
                     try {
-                        // The local row is deleted and saved before the remote delete is called.
+                        // The remote delete runs before the local row is deleted and saved, so a
+                        // failed remote delete keeps the row for the next tick.
+                        await _syncService.DeleteAsync<TDto>(entity.RemoteId.Value);
                         dbSet.Remove(entity);
                         await db.SaveChangesAsync();
-                        await _syncService.DeleteAsync<TDto>(entity.RemoteId.Value);
                     } catch (DbUpdateConcurrencyException dbEx) {
                         _log.Error(dbEx, $"Concurrency error! Can not sync (delete) state entity '{tName}' => '{sName}'");
                     } catch (Exception ex) {
