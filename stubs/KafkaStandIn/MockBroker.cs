@@ -24,6 +24,16 @@ public sealed class MockBroker : IDisposable
     [DllImport("librdkafka")] static extern IntPtr rd_kafka_mock_cluster_bootstraps(IntPtr mcluster);
     [DllImport("librdkafka")] static extern int rd_kafka_mock_broker_set_host_port(IntPtr mcluster, int brokerId, string host, int port);
 
+    static MockBroker()
+    {
+        // librdkafka.redist's main Linux build needs libsasl2.so.3, which Debian doesn't have; the client library then
+        // takes its centos8 build, and the P/Invokes above follow it there.
+        NativeLibrary.SetDllImportResolver(typeof(MockBroker).Assembly, (name, assembly, path) =>
+            name == "librdkafka" && !NativeLibrary.TryLoad(name, assembly, path, out _)
+            && NativeLibrary.TryLoad(Path.Combine(AppContext.BaseDirectory, "runtimes", "linux-x64", "native", "centos8-librdkafka.so"), out var centos8)
+                ? centos8 : IntPtr.Zero);
+    }
+
     private readonly IntPtr _rk;
     private readonly IntPtr _cluster;
     private readonly int _mockPort;
