@@ -197,6 +197,7 @@ public class DbMesStoppageDataStore : IStoppageDataStore
             DurationMilliseconds = 0,
             IsUnitOn = input.IsUnitOn,
             IsTestProd = input.IsTestProd,
+            ExcludeFromOee = input.ExcludeFromOee,
             Purge = false,
             Sync = true
         };

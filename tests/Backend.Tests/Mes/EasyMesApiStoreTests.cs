@@ -54,21 +54,6 @@ namespace Backend.Tests.Mes
         }
 
         [Fact]
-        public async Task A_stoppage_that_gets_its_slice_back_keeps_its_own_oee_exclusion()
-        {
-            var service = Get<StoppageStateService>();
-            var (excluded, urgent) = (Guid.NewGuid(), Guid.NewGuid());
-
-            await service.ProcessStoppageStartAsync(Reading(_unit, excluded, NwSignalTypes.STOP, 1d, T0, p => { p.ExcludeFromOee = true; p.SignalPriority = 1; }));
-            await service.ProcessStoppageStartAsync(Reading(_unit, urgent, NwSignalTypes.STOP, 1d, T0.AddMinutes(1), p => p.SignalPriority = 2));
-            await service.ProcessStoppageEndAsync(Reading(_unit, urgent, NwSignalTypes.STOP, 0d, T0.AddMinutes(2), p => p.SignalPriority = 2));
-
-            var resumed = Received("/api/app/core-mes-stoppage-data/slice-from-stoppage").Last();
-            Assert.Contains(excluded.ToString(), resumed.Body);
-            Assert.Contains("\"ExcludeFromOee\":true", resumed.Body);
-        }
-
-        [Fact]
         public async Task Alerts_work_orders_and_test_production_are_written_and_read_back_through_the_api()
         {
             var signal = Guid.NewGuid();

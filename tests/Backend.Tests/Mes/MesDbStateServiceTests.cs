@@ -130,6 +130,20 @@ namespace Backend.Tests.Mes
         }
 
         [Fact]
+        public async Task A_stoppage_that_gets_its_slice_back_keeps_its_own_oee_exclusion()
+        {
+            var service = Get<StoppageStateService>();
+            var (excluded, urgent) = (Guid.NewGuid(), Guid.NewGuid());
+
+            await service.ProcessStoppageStartAsync(Reading(_unit, excluded, NwSignalTypes.STOP, 1d, T0, p => { p.ExcludeFromOee = true; p.SignalPriority = 1; }));
+            await service.ProcessStoppageStartAsync(Reading(_unit, urgent, NwSignalTypes.STOP, 1d, T0.AddMinutes(1), p => p.SignalPriority = 2));
+            await service.ProcessStoppageEndAsync(Reading(_unit, urgent, NwSignalTypes.STOP, 0d, T0.AddMinutes(2), p => p.SignalPriority = 2));
+
+            using var db = Db();
+            Assert.True(db.StoppageSlices.Single(x => x.ReadingDefUid == excluded && x.EndedOnUtc == null).ExcludeFromOee);
+        }
+
+        [Fact]
         public async Task A_configuration_with_two_units_stores_the_undefined_stoppage_definition_once_per_unit()
         {
             var config = new DataCollectorConfig { TenantId = Tenant, InstanceId = Instance };
