@@ -41,6 +41,8 @@ namespace Lorvilio.Mes.Core
 
 		private async Task<bool> EndSliceAsync(MesStoppageSliceDto slice, DateTimeOffset endOn, MesStoppageDto? stoppage = null, CancellationToken cancellationToken = default)
 		{
+			// A caller that passes the stoppage saves it afterwards; one looked up here is saved here.
+			var saveStoppage = stoppage == null;
 			if (stoppage == null)
 			{
 				_log.LogDebug("Slice not provided will try to get unfinished stoppage");
@@ -135,9 +137,9 @@ namespace Lorvilio.Mes.Core
 				_log.LogWarning("Stoppage slice can not be updated");
 			}
 
-			// The used planned duration is stored here, so later slices of this stoppage see it
-			// also when the caller ends only the slice (a preempting stoppage, a force end).
-			if (await _store.UpdateStoppageAsync(stoppage, cancellationToken) == null)
+			// The used planned duration is stored here when the caller ends only the slice (a
+			// preempting stoppage, a force end), so later slices of this stoppage see it.
+			if (saveStoppage && await _store.UpdateStoppageAsync(stoppage, cancellationToken) == null)
 			{
 				_log.LogWarning("Stoppage used planned duration can not be updated");
 			}

@@ -279,8 +279,6 @@ namespace Lorvilio.NightWatch.Data.Services
 
                 foreach (var reading in guidReadings)
                 {
-                    var idx = default(NwDataGuidEntity);
-
                     if (_sinkConfig.PublishOnlyLatestGuidValues)
                     {
                         // Every stored row for this tenant, instance, reading and index is loaded,
@@ -295,7 +293,7 @@ namespace Lorvilio.NightWatch.Data.Services
                         db.RemoveRange(db.GuidData.Local.Where(x => x.ReadingDefinitionUid == reading.Uid && x.Index == reading.Index).ToList());
                     }
 
-                    idx = new NwDataGuidEntity()
+                    var idx = new NwDataGuidEntity()
                     {
                         Id = _guidGen.Create(),
                         TenantId = data.TenantId,
@@ -368,7 +366,6 @@ namespace Lorvilio.NightWatch.Data.Services
 
                 foreach (var reading in dateTimeReadings)
                 {
-                    var idx = default(NwDataDateTimeEntity);
                     if (_sinkConfig.PublishOnlyLatestDateTimeValues)
                     {
                         await db.DateTimeData.Where(x => x.TenantId == reading.TenantId && x.InstanceId == reading.InstanceId
@@ -379,7 +376,7 @@ namespace Lorvilio.NightWatch.Data.Services
                         db.RemoveRange(db.DateTimeData.Local.Where(x => x.ReadingDefinitionUid == reading.Uid && x.Index == reading.Index).ToList());
                     }
 
-                    idx = new NwDataDateTimeEntity()
+                    var idx = new NwDataDateTimeEntity()
                     {
                         Id = _guidGen.Create(),
                         TenantId = data.TenantId,
@@ -451,8 +448,6 @@ namespace Lorvilio.NightWatch.Data.Services
 
                 foreach (var reading in strings)
                 {
-                    var idx = default(NwDataStringEntity);
-
                     if (_sinkConfig.PublishOnlyLatestStringValues)
                     {
                         await db.StringData.Where(x => x.TenantId == reading.TenantId && x.InstanceId == reading.InstanceId
@@ -463,7 +458,7 @@ namespace Lorvilio.NightWatch.Data.Services
                         db.RemoveRange(db.StringData.Local.Where(x => x.ReadingDefinitionUid == reading.Uid && x.Index == reading.Index).ToList());
                     }
 
-                    idx = new NwDataStringEntity()
+                    var idx = new NwDataStringEntity()
                     {
                         Id = _guidGen.Create(),
                         TenantId = data.TenantId,
